@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Global-namespace class with no members.
+/// </summary>
+public class ThisIsAnErrorOnPurpose
+{
+
+}

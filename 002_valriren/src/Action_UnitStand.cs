@@ -1,0 +1,42 @@
+using UnityEngine;
+using NodeCanvas;
+using NodeCanvas.Variables;
+using NodeCanvas.BehaviourTrees;
+
+/// <summary>
+/// Keeps the unit standing for as long as the node runs, releasing the stand when stopped.
+/// </summary>
+[Category("#Siege.Unit")]
+[Name("Unit Stand")]
+public class Action_UnitStand : UnitActionTask
+{
+    protected override string info
+    {
+        get
+        {
+            return "Stand";
+        }
+    }
+
+
+    protected override void OnExecute()
+    {
+        if (agentUnit != null)
+        {
+            agentUnit.Stand();
+        }
+        else if (agentUnit.battle != null)
+        {
+            agentUnit.battle.StopAttack();
+            EndAction(true);
+        }
+    }
+
+    protected override void OnStop()
+    {
+        if (agentUnit != null)
+        {
+            agentUnit.StopStand();
+        }
+    }
+}

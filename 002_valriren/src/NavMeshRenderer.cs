@@ -1,0 +1,27 @@
+using UnityEngine;
+using PvPFramework;
+using PvPFramework.Util;
+using Pathfinding;
+using PvPFramework.Network;
+using PvPFramework.Geometry;
+
+/// <summary>
+/// Runs in the editor too.
+/// </summary>
+[ExecuteInEditMode]
+public class NavMeshRenderer : PvpBehaviour {
+    /// <summary>
+    /// Starts empty, so SomeFunction never returns null.
+    /// </summary>
+    private string lastLevel = string.Empty;
+
+    public NavMeshRenderer() {
+    }
+
+    public string SomeFunction() {
+        return lastLevel;
+    }
+
+    protected override void RealUpdate() {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace valriren
+{
+	/// <summary>
+	/// Adds nothing to PassiveSkill.
+	/// </summary>
+	public class HaloSkill : PassiveSkill
+	{
+	}
+}

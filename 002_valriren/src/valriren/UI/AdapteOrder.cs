@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace valriren.UI
+{
+    /// <summary>
+    /// Priority order.
+    /// </summary>
+    public enum AdapteOrder //优先顺序
+    {
+        Auto, 
+        Width, 
+        Height, 
+    };
+} // namespace valriren.UI

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace valriren.UI.Defense
+{
+    public enum UIDBPropsAlertType
+    { 
+        /// <summary>
+        /// Members count up from 0.
+        /// </summary>
+        EndProgress,
+        DirectUpgrade,
+        BusyToBuild,
+        BusyToUpgrade,
+        BuyResToBuild,
+        BuyResToUpgrade,
+    }
+} // namespace valriren.UI.Defense

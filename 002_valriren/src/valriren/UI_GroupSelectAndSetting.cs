@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace valriren
+{
+    /// <summary>
+    /// Empty component with no behaviour.
+    /// </summary>
+    public class UI_GroupSelectAndSetting : MonoBehaviour
+    {
+
+        void Start()
+        {
+
+        }
+
+        void Update()
+        {
+
+        }
+    }
+}

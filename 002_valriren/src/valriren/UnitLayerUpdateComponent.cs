@@ -1,0 +1,10 @@
+using UnityEngine;
+using ZenneRex.Pvp;
+
+namespace valriren
+{
+    public class UnitLayerUpdateComponent : MonoBehaviour
+    {
+    }
+
+}

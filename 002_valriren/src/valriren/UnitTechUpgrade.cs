@@ -1,0 +1,7 @@
+namespace valriren
+{
+	public class UnitTechUpgrade : PassiveSkill
+	{
+		public int techPointRequire;
+	}
+}

@@ -1,0 +1,13 @@
+namespace ZenneRex.Net.Http
+{
+    /// <summary>
+    /// low level HTTP client factory, create HTTP request & client
+    /// </summary>
+    public static class HttpClientFactory
+    { 
+	    public static IHttpClient CreateClient (HttpVersion version)
+	    {
+	        return new HttpClient(version);
+	    }
+    }
+}
