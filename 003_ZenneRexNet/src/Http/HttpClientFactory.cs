@@ -5,7 +5,7 @@ namespace ZenneRex.Net.Http
     /// </summary>
     public static class HttpClientFactory
     { 
-	    public static IHttpClient CreateClient (HttpVersion version)
+	    public static IHttpClient CreateClient (HttpVersion version = HttpVersion.V1_1)
 	    {
 	        return new HttpClient(version);
 	    }

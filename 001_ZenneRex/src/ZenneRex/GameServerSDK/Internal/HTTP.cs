@@ -193,7 +193,7 @@ namespace ZenneRex.GameServerSDK.Internal
                 Debug.Log(string.Format("[GameServerAPI] POST url:{0}, body:{1}", url, body));
             }
 
-            var request = _httpClient.CreateRequest(HttpMethod.Post, url);
+            var request = _httpClient.CreateRequest(HttpMethod.POST, url);
 
             request.SetHeader("Content-Type", "application/json");
             // Asks the server to report errors with a success status; the real result code is then

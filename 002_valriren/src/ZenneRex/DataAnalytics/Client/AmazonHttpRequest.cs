@@ -15,7 +15,7 @@ namespace ZenneRex.DataAnalytics.Client
         /// </summary>
         static AmazonHttpRequest()
         {
-            __HttpClient = HttpClientFactory.CreateClient(HttpVersion.Version10);
+            __HttpClient = HttpClientFactory.CreateClient(HttpVersion.V1_1);
         }
 
         protected static IHttpClient __HttpClient { get; private set; }

@@ -106,10 +106,8 @@ namespace ZenneRex.DataAnalytics.Client
 				{
 					switch(_httpResponse.Exception.Type)
 					{
-					case Net.Http.ErrorType.NameResolve:
+					case Net.Http.ErrorType.NetworkError:
 						return ResultType.NetworkError;
-					case Net.Http.ErrorType.ConnectionError:
-						return ResultType.ServiceError;
 					case Net.Http.ErrorType.Timeout:
 						return ResultType.Timeout;
 					default:
