@@ -1,5 +1,6 @@
 using valriren;
 using valriren.GameServer.Models;
+using Player = valriren.Player;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -46,6 +46,10 @@ public enum UnitIDEnum
     /// None is 0, so a default-initialised id means no unit.
     /// </summary>
     None = 0,
+    Initial = None,
+    Null = None,
+    Undefined = None,
+    none = None,
     AU_Tree = 102,
     AU_Spike = 103,
     AU_Viruse = 104,

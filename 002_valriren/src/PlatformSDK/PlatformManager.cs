@@ -26,7 +26,8 @@ namespace PlatformSDK
 		public enum PlatformType
 		{
 			None = 0,
-			K9 = 1
+			K9 = 1,
+			NULL = None
 		}
 		
 		public static PlatformType platformType = PlatformType.K9;

@@ -10,7 +10,9 @@ namespace valriren
 			AtTarget,
 			Formation,
 			NeedSpeedUp,
-			NeedSlowDown
+			NeedSlowDown,
+			insideCurArea,
+			leaveFromGroup
 		}
 
         readonly public bool m_isInActiveTeam;

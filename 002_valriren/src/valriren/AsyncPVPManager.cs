@@ -8,6 +8,7 @@ using UnityEngine;
 
 using valriren.GameServer;
 using valriren.GameServer.Models;
+using Opponent = valriren.GameServer.Models.Opponent;
 
 namespace valriren
 {

@@ -103,7 +103,7 @@ namespace valriren
 
         public void UploadAsync(CloudDataServiceCallback callback)
         {
-            using(DataReader temporaryDataReader = new TemporaryDataReader())
+            using(DataReader temporaryDataReader = new TemporaryDataReader(false))
             {
                 temporaryDataReader.OpenStream(__DATA_ARCHIVE_FILE_NAME);
                 var result = temporaryDataReader.ReadBytes();
@@ -130,7 +130,7 @@ namespace valriren
                 {
                     if (result.Response != null)
                     {
-                        using (DataWriter temporaryDataWriter = new TemporaryDataWriter())
+                        using (DataWriter temporaryDataWriter = new TemporaryDataWriter(false))
                         {
                             temporaryDataWriter.OpenStream(__DATA_ARCHIVE_FILE_NAME, true);
                             temporaryDataWriter.WriteBytes(result.Response);

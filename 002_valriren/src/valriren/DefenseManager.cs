@@ -792,7 +792,7 @@ namespace valriren
             }
         }
 
-        public void CollectResource(ResourceBuilding rb, int amount, string debugInfo)
+        public void CollectResource(ResourceBuilding rb, int amount, string debugInfo = null)
         {
             // The resource is credited locally first and the server is informed without waiting
             // for a reply.

@@ -296,7 +296,7 @@ namespace valriren
 			{
 				unCompleted = false;
 				
-				requestThread.Abort();
+				requestThread.Join();
 				requestThread = null;
 				
 				CommonDialog.ShowBox("Some files download fail, please reconnect the server later.","Quit");

@@ -16,6 +16,12 @@ namespace valriren
         /// </summary>
         public int Type;
 
+        public static class CommandType
+        {
+            public const int Set = 0;
+            public const int Input = 1;
+        }
+
         /// <summary>
         /// 描述
         /// </summary>

@@ -41,7 +41,8 @@ namespace valriren
     public enum BattleEventType
     {
         Battle = 0,
-        Max = 1
+        Max = 1,
+        ATTACK_BUILDING = Battle
     }
 
     /// <summary>
@@ -74,7 +75,8 @@ namespace valriren
     public enum ChangeType
     {
         Damage = 0,
-        Heal = 1
+        Heal = 1,
+        Increase = Heal
     }
 
     /// <summary>
@@ -108,7 +110,8 @@ namespace valriren
     {
         CurState = 0,
         AtSpawn = 1,
-        NeedPatrol = 2
+        NeedPatrol = 2,
+        SentryState = CurState
     }
 
     public delegate void CloudDataServiceCallback(bool success, string message);
@@ -192,7 +195,8 @@ namespace valriren
     {
         Normal = 0,
         Building = 1,
-        Upgrading = 2
+        Upgrading = 2,
+        Alive = Normal
     }
 
     public enum DefenseBuildingType
@@ -201,7 +205,8 @@ namespace valriren
         Atk = 1,
         Res = 2,
         Trap = 3,
-        Func = 4
+        Func = 4,
+        Empty = None
     }
 
     public enum EarthPointType
@@ -280,7 +285,9 @@ namespace valriren
         Paused = 5,
         GameWin = 6,
         GameLost = 7,
-        Dialog = 8
+        Dialog = 8,
+        STATE_VICTORY = GameWin,
+        STATE_DEFEATED = GameLost
     }
 
     /// <summary>
@@ -338,12 +345,18 @@ namespace valriren
         ProtectHint = 1,
         Occupy = 2,
         TrigerHint = 3,
-        TargetArea = 4
+        TargetArea = 4,
+        Destroy = DestroyHint,
+        Protect = ProtectHint,
+        Trigger = TrigerHint,
+        TargetTeam = TargetArea
     }
 
     public enum HpType
     {
         Value = 0,
-        Percent = 1
+        Percent = 1,
+        Absolute = Value,
+        Hp = Value
     }
 }

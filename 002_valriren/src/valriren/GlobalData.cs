@@ -13,6 +13,7 @@ using ZenneRex.PopupDialog;
 using ZenneRex.ResourcesManager;
 using CraftyUtility.CraftyExtensions;
 using valriren.GameServer;
+using Models = valriren.GameServer.Models;
 using CsProPrjCommon;
 using CsProPrjCommon.DAO;
 using valriren.Guide;

@@ -42,6 +42,8 @@ namespace valriren
         MM, //Main Mission
         BM1, //Branch Mission 1
         BM2, //Branch Mission 2
+        MT_DEFAULT = MM,
+        Main = MM,
     }
 
     public enum MissionStatus {
@@ -49,6 +51,8 @@ namespace valriren
         progress, 
         complete, 
         fail,
+        MS_COMPLETED = complete,
+        MS_FAILED = fail,
     }
 
     /// <summary>
@@ -56,6 +60,7 @@ namespace valriren
     /// </summary>
     public enum MissionStatusMask
     {
+        nothing = 0,
         isMain = 0x001, 
         isSucc = 0x002, 
         isDone = 0x004, 

@@ -133,7 +133,7 @@ namespace valriren
                
                 if (this._settlementConfig == null)
                 {
-                    this._settlementConfig = ResourceDataReader.ReadJson<LevelsSettlementConfig>(this._SETTLEMENT_CONFIG_FILE_NAME);
+                    this._settlementConfig = ResourceDataReader.ReadJson<LevelsSettlementConfig>(this._SETTLEMENT_CONFIG_FILE_NAME, System.Text.Encoding.UTF8);
                 }
 
                 return this._settlementConfig;
@@ -208,7 +208,7 @@ namespace valriren
 
         public void LevelStart()
         {
-            var charset = ResourceDataReader.ReadJson<nguicharset>("Config/NGUICharSet");
+            var charset = ResourceDataReader.ReadJson<nguicharset>("Config/NGUICharSet", System.Text.Encoding.UTF8);
             if(charset!=null&&charset.NGUISTR!=null)
             {
                 NGUIText.Prepare(charset.NGUISTR);
@@ -577,7 +577,7 @@ namespace valriren
 
         public void Reload()
         {
-            this.mLevelState = LocalDataReader.ReadJson<LevelState>(__LEVEL_STAT_FILE_NAME);
+            this.mLevelState = LocalDataReader.ReadJson<LevelState>(__LEVEL_STAT_FILE_NAME, System.Text.Encoding.UTF8, false);
             if (this.mLevelState == null)
             {
                 this.mLevelState = new LevelState();
@@ -696,7 +696,7 @@ namespace valriren
 
         public void Save(string path)
         {
-            using (DataWriter w = new LocalDataWriter())
+            using (DataWriter w = new LocalDataWriter(false))
             {
                 w.OpenStream(path, true);
 

@@ -7,6 +7,11 @@ namespace valriren
     // MAP_LEVEL
     public class MapLevelData
     {
+        public const int LEVEL_Normal = 0;
+        public const int LEVEL_Hero = 1;
+        public const int LEVEL_Resource = 2;
+        public const int LEVEL_Branch = 3;
+
         /// <summary>
         /// 关卡ID
         /// </summary>

@@ -73,6 +73,30 @@ namespace valriren
         canFly = 0x080, 
         canSold = 0x100,
         CanJoinTeam = 0x200,
+        CanMove = canMove,
+        CanAttack = canAttack,
+        CanHeal = canHeal,
+        canSkill = canUseSkill,
+        targetable = canBeTargeted,
+        CanHaveDot = 0x400,
+        CanFightBack = 0x800,
+        hitBack = 0x1000,
+        forceAttack = 0x2000,
+        checkAttack = 0x4000,
+        hitResponse = 0x8000,
+        rapidResponse = 0x10000,
+        searchEnemies = 0x20000,
+        attackable = 0x40000,
+        selectable = 0x80000,
+        inAIView = 0x100000,
+        canRangeAttack = 0x200000,
+        canTask = 0x400000,
+        canBeHeal = 0x800000,
+        isChildProtection = 0x1000000,
+        UseSwords = 0x2000000,
+        Flexible = 0x4000000,
+        TargetBuilding = 0x8000000,
+        Player_Normal = 0x10000000,
     }
 
     /// <summary>
@@ -81,11 +105,13 @@ namespace valriren
     public enum TriggerSource
     {
         Camp,
+        CampUnit = Camp,
     }
 
     public enum TriggerObjectType
     {
         GameObjects,
+        GameObject = GameObjects,
         UnitID,
         Camp,
     }

@@ -185,7 +185,7 @@ public class Team : PvpBehaviour
             return;
         }
 
-        for(var i = 0, icount = mUnits.Count; i < icount; i++)
+        for(int i = 0, icount = mUnits.Count; i < icount; i++)
         {
             var unit = mUnits[i];
             if(unit == null)

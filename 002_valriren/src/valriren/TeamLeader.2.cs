@@ -38,6 +38,7 @@ namespace valriren
         Active,
         Obsolete,
         Hidden,
+        Attacking,
     }
 
     public enum TeamRole

@@ -3,16 +3,6 @@ using System;
 using valriren;
 using ZenneRex.DataAnalytics.EventModel;
 
-public enum PlayerUIEnum
-{
-	//全部
-	all,
-	//兵按钮
-	unit,
-	//魔法按钮
-	skill
-}
-
 namespace valriren
 {
 	using UI;

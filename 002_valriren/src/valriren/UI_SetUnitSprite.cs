@@ -2,14 +2,6 @@ using UnityEngine;
 
 namespace valriren
 {
-    public enum UI_UnitType
-    {
-        Unit,
-        Mine,
-        Skill,
-        Leader,
-    }
-
     /// <summary>
     /// Sets sprite icons from unit, trap, skill or leader ids. Atlases come from a prefab that
     /// loads on first use.

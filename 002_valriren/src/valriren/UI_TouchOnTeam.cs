@@ -5,7 +5,6 @@ namespace valriren {
     using valriren;
     using valriren.Guide;
 
-    using UI = valriren.UI;
 
     public class UI_TouchOnTeam : UI_TouchBase {
         private   const float mHoldOnTime = 1f;

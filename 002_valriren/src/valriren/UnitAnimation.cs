@@ -4,7 +4,7 @@ using UnityEngine;
 namespace valriren
 {
     /// <summary>
-    /// None is -1; 7 is not used, and Custom is 8.
+    /// None is -1, and Custom is 8.
     /// </summary>
     public enum UnitAnimation
     {
@@ -16,6 +16,7 @@ namespace valriren
         Morph = 4,
         Skill = 5,
         DynamicWalkOrStand = 6,
+        Run = 7,
         Custom = 8,
         Stun = 9,
         Attack1 = 10,

@@ -86,5 +86,9 @@ namespace valriren
         UnitSelectedStateChange = 45,
 
         CorruptionDishBreakup = 91,
+
+        CollectSucceed = 49,
+        UE_NAME_START_MOVE = MoveStart,
+        UE_NAME_STOP_MOVE = MoveStop,
     }
 }

@@ -24,5 +24,6 @@ namespace valriren
     public enum UnitStatusType
     {
         isInvulnerable = 0,
+        Invulnerable = isInvulnerable,
     }
 } // namespace valriren

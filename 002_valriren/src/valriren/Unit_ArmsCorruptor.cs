@@ -395,7 +395,7 @@ namespace valriren {
                 return;
             }
 
-            GetTargetsAndAction(1);
+            GetTargetsAndAction(1, false, false);
         }
 	}
 }

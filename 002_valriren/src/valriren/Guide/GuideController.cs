@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using valriren.UI;
-using valriren.Unit;
 using valriren.UI.Defense;
 using valriren.UI.Framework;
 

@@ -10,5 +10,6 @@ namespace valriren.UI
         Auto, 
         Width, 
         Height, 
+        Default = Auto,
     };
 } // namespace valriren.UI

@@ -5,6 +5,7 @@ namespace valriren.UI
     {
         OnAwake,
         OnStart,
+        Awake = OnAwake,
     }
 } // namespace valriren.UI
 namespace valriren.UI.Framework

@@ -9,5 +9,6 @@ namespace valriren.UI
         /// </summary>
         DeviceOffLine,
         OtherDeviceOnline,
+        Offline = DeviceOffLine,
     }
 } // namespace valriren.UI

@@ -13,5 +13,7 @@ namespace valriren.UI.Defense
         BusyToUpgrade,
         BuyResToBuild,
         BuyResToUpgrade,
+        CompleteBuild = EndProgress,
+        CompleteUpgrade = EndProgress,
     }
 } // namespace valriren.UI.Defense
