@@ -49,6 +49,20 @@ namespace valriren
 		}
 		
 		/// <summary>
+		/// The states that SetState takes: logging in shows start (0), a new update hides it (1).
+		/// </summary>
+		public enum State
+		{
+			LOGINING = 0,
+			NEW_UPDATE = 1,
+		}
+
+		public void SetState(State state)
+		{
+			SetState((int)state);
+		}
+
+		/// <summary>
 		/// State 0 shows start and hides update; state 1 only hides start; other values do nothing.
 		/// </summary>
 		public void SetState(int state)
