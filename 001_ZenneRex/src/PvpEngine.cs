@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Security.Cryptography;
-using TNet;
 
 public class PvpEngine : MonoBehaviour {
     public enum EngineState {

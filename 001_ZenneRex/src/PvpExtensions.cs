@@ -6,6 +6,7 @@ using System.Reflection;
 public static class PvpExtensions
 {
     private static Hashtable _Object2Path = new Hashtable();
+    public const BindingFlags kBindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
     /// <summary>
     /// Paths are cached per object and never invalidated, so renaming or reparenting after the

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using NodeCanvas;
 using NodeCanvas.Variables;
-using console;
 using valriren;
 /// <summary>
 /// Unlike Target Search, this always ends with success, and an empty result clears both outputs.

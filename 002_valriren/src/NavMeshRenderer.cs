@@ -1,9 +1,5 @@
 using UnityEngine;
-using PvPFramework;
-using PvPFramework.Util;
 using Pathfinding;
-using PvPFramework.Network;
-using PvPFramework.Geometry;
 
 /// <summary>
 /// Runs in the editor too.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WarSoul;
 
 public class PanCamera : PvpBehaviour
 {

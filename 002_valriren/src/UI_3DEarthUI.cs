@@ -1,7 +1,6 @@
 using UnityEngine;
 using valriren;
 using valriren.UI;
-using valriren.Life;
 
 public class UI_3DEarthUI : MonoBehaviour
 {

@@ -84,9 +84,9 @@ public class UI_LevelDetailAnimation : MonoBehaviour
 			mUnitSkillView.SetActive(true);
 			return;
 		}
-		valriren.ButtonClickEvent analyticsEvent = ZenneRex.DataAnalytics.EventModel.AnalyticsEvent.Get(valriren.AnalyticsEventType.ButtonClick) as valriren.ButtonClickEvent;
+		ButtonClickEvent analyticsEvent = ZenneRex.DataAnalytics.EventModel.AnalyticsEvent.Get(AnalyticsEventType.ButtonClick) as ButtonClickEvent;
 		if (analyticsEvent != null)
-			analyticsEvent.Collect(valriren.ButtonClickEvent.Category.ShowUnitAndSkill);
+			analyticsEvent.Collect(ButtonClickEvent.Category.ShowUnitAndSkill);
 		// Scale is restored to one before activating because other code may have shrunk this view.
 		mUnitSkillView.transform.localScale=Vector3.one;
 		mLevelView.SetActive(false);
@@ -101,9 +101,9 @@ public class UI_LevelDetailAnimation : MonoBehaviour
         mTechView.SetActive(true);
         mCurrentView = mTechView;
         m_PanelHandbook.Reset();
-        valriren.ButtonClickEvent analyticsEvent = ZenneRex.DataAnalytics.EventModel.AnalyticsEvent.Get(valriren.AnalyticsEventType.ButtonClick) as valriren.ButtonClickEvent;
+        ButtonClickEvent analyticsEvent = ZenneRex.DataAnalytics.EventModel.AnalyticsEvent.Get(AnalyticsEventType.ButtonClick) as ButtonClickEvent;
         if (analyticsEvent != null)
-            analyticsEvent.Collect(valriren.ButtonClickEvent.Category.ShowHandBook);
+            analyticsEvent.Collect(ButtonClickEvent.Category.ShowHandBook);
     }
 
     void BacktoUnitSKillView()
@@ -111,17 +111,17 @@ public class UI_LevelDetailAnimation : MonoBehaviour
         mTechView.SetActive(false);
         mUnitSkillView.SetActive(true);
         mCurrentView = mUnitSkillView;
-        valriren.ButtonClickEvent analyticsEvent = ZenneRex.DataAnalytics.EventModel.AnalyticsEvent.Get(valriren.AnalyticsEventType.ButtonClick) as valriren.ButtonClickEvent;
+        ButtonClickEvent analyticsEvent = ZenneRex.DataAnalytics.EventModel.AnalyticsEvent.Get(AnalyticsEventType.ButtonClick) as ButtonClickEvent;
         if (analyticsEvent != null)
-            analyticsEvent.Collect(valriren.ButtonClickEvent.Category.HideHandBook);
+            analyticsEvent.Collect(ButtonClickEvent.Category.HideHandBook);
     }
     void BacktoLevelView()
     {
 		if(mUnitSkillView!=null&&mLevelView!=null)
 		{
-            valriren.ButtonClickEvent analyticsEvent = ZenneRex.DataAnalytics.EventModel.AnalyticsEvent.Get(valriren.AnalyticsEventType.ButtonClick) as valriren.ButtonClickEvent;
+            ButtonClickEvent analyticsEvent = ZenneRex.DataAnalytics.EventModel.AnalyticsEvent.Get(AnalyticsEventType.ButtonClick) as ButtonClickEvent;
             if (analyticsEvent != null)
-                analyticsEvent.Collect(valriren.ButtonClickEvent.Category.ShowLevelSelect);
+                analyticsEvent.Collect(ButtonClickEvent.Category.ShowLevelSelect);
             // The selection is cleared before the level view is shown again, and ShowDetail
             // replays its intro.
             m_SkillUnitSelect.Clear();

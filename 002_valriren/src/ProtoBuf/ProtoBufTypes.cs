@@ -81,10 +81,10 @@ namespace ProtoBuf.Serializers
 {
     internal interface IProtoTypeSerializer : IProtoSerializer
     {
-        bool HasCallbacks(ProtoBuf.Meta.TypeModel.CallbackType callbackType);
+        bool HasCallbacks(ProtoBuf.Meta.CallbackType callbackType);
         bool CanCreateInstance();
         object CreateInstance(ProtoReader source);
-        void Callback(object value, ProtoBuf.Meta.TypeModel.CallbackType callbackType, SerializationContext context);
+        void Callback(object value, ProtoBuf.Meta.CallbackType callbackType, SerializationContext context);
     }
 
     internal interface ISerializerProxy

@@ -1,6 +1,5 @@
 using UnityEngine;
 using NodeCanvas;
-using UnityEngine.EventSystems;
 
 namespace valriren {
     /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Pathfinding.Serialization.JsonFx;
 using Pathfinding;
 using Pathfinding.RVO;
-using Math3D;
 
 namespace valriren
 {

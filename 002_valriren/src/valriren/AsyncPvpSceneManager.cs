@@ -4,7 +4,6 @@ using System.IO;
 using System.Collections.Generic;
 using ZenneRex.EasyJson;
 using ZenneRex;
-using Siege;
 
 namespace valriren
 {

@@ -1,6 +1,5 @@
 using LitJson;
 using System.Collections.Generic;
-using ZenneRex.Pvp;
 using UnityEngine;
 
 namespace valriren

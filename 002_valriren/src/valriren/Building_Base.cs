@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using valriren.SystemData;
 using UnityEngine;
 
 namespace valriren

@@ -62,7 +62,7 @@ namespace valriren
                 return false;
             }
 
-            AttributeBuff buff = targetUnit.GetBuff(buffID);
+            Buff buff = targetUnit.GetBuff(buffID);
             return buff != null;
         }
 

@@ -1,4 +1,3 @@
-using Lite;
 using UnityEngine;
 
 namespace valriren

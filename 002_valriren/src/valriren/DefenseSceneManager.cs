@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using ZenneRex.EasyJson;
 using ZenneRex;
-using Siege;
 
 namespace valriren
 {

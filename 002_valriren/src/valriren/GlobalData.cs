@@ -5,17 +5,10 @@ using System.Text;
 using System.Linq;
 using ZenneRex;
 using ZenneRex.DataManager;
-using ZenneRex.GameDataEditor;
 using ZenneRex.GameServerSDK;
 using ZenneRex.EasyJson;
-using ZenneRex.PopupManager;
-using ZenneRex.PopupDialog;
-using ZenneRex.ResourcesManager;
-using CraftyUtility.CraftyExtensions;
 using valriren.GameServer;
 using Models = valriren.GameServer.Models;
-using CsProPrjCommon;
-using CsProPrjCommon.DAO;
 using valriren.Guide;
 
 namespace valriren

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using ZenneRex.GameServerSDK;
 using valriren.GameServer;
-using valriren.GameServer.Constants;
 
 namespace valriren
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using valriren;
-using siege.net;
 using LitJson;
 
 namespace valriren

@@ -2,13 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 using ZenneRex.DataManager;
 using valriren;
-using DataAnalytics;
 using ZenneRex.GameServerSDK;  
 using valriren.GameServer;
 using valriren.GameServer.Models;
 using System;
 using valriren.UI;
-using valriren.GameServer.Guide;
 using valriren.Guide;
 
 namespace valriren

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using valriren.GameServer.Models;
-using valriren.GameServer.Models.Exceptions;
 using valriren.UI.Framework;
-using valriren.UI.Dialogs;
-using valriren.GameServer.Constants;
 
 namespace valriren
 {

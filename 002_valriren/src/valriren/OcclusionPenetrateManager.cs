@@ -1,4 +1,3 @@
-using Siege;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using valriren.SystemData;
 using valriren.UI;
 using valriren.UI.Framework;
 

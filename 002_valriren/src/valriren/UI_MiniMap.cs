@@ -1,4 +1,3 @@
-using UI;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 namespace valriren
 {
-    using Product;
     using ZenneRex.DataAnalytics.EventModel;
     using UnityEngine;
 

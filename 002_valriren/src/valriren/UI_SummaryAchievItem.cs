@@ -1,5 +1,3 @@
-using siege.network;
-using siege.ng;
 using UnityEngine;
 
 namespace valriren

@@ -1,5 +1,4 @@
 using UnityEngine;
-using valriren.battleLevel;
 
 namespace valriren
 {

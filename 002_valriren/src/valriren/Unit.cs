@@ -203,7 +203,7 @@ namespace valriren
             var unitLevelData = UnitLevelData.Get(unitID, level);
             if (unitData != null)
             {
-                race = (RaceEnum)unitData.Race;
+                race = (Race)unitData.Race;
                 SetMask(UnitMask.canFly, unitData.Sky == SiegeConfig.TRUE);
                 population = unitData.Population;
                 sizeType = unitData.Size;
@@ -562,7 +562,7 @@ namespace valriren
             var buildLevelData = BuildingTrapLevelData.Get(unitID, level);
             if (unitData != null)
             {
-                race = (RaceEnum)unitData.Race;
+                race = (Race)unitData.Race;
                 SetMask(UnitMask.canFly, unitData.Sky == SiegeConfig.TRUE);
                 population = unitData.Population;
                 sizeType = unitData.Size;                

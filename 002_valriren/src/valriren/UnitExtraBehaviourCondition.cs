@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ZenneRex.Pvp;
 
 namespace valriren
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZenneRex.Pvp;
 
 namespace valriren
 {

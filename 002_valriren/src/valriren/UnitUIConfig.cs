@@ -1,7 +1,6 @@
 using System;
 using ZenneRex;using ZenneRex.EasyJson;
 using UnityEngine;
-using ScriptableObj;
 namespace valriren
 {
     [Serializable]

@@ -8,7 +8,6 @@ using valriren.GameServer;
 using LitJson;
 using valriren.GameServer.Models;
 using System.Linq;
-using valriren.GameServer.ExtensionMethods;
 
 namespace valriren
 {   

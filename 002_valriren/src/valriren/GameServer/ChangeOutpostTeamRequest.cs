@@ -18,7 +18,7 @@ namespace valriren.GameServer
             get; set;
         }
 
-        public OutpostTeam team
+        public Models.OutpostTeam team
         {
             get; set;
         }

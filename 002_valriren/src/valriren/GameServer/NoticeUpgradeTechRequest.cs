@@ -10,7 +10,7 @@ namespace valriren.GameServer
 	{
 		protected override string CommandName
 		{
-			get { return "armory-cancel-upgrade-tech"; }
+			get { return "armory-notice-upgrade-tech"; }
 		}
 
 		/// <summary>

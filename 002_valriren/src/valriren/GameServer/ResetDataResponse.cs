@@ -8,6 +8,6 @@ namespace valriren.GameServer
 	/// </summary>
 	public class ResetDataResponse : GameCommandResponse
 	{
-		public Player data { get; set; }
+		public Models.Player data { get; set; }
 	}
 }

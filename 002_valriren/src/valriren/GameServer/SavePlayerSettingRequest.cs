@@ -9,6 +9,6 @@ namespace valriren.GameServer
 	public class SavePlayerSettingRequest : GameCommand<SavePlayerSettingResponse>
 	{
 		protected override string CommandName { get { return "Player.SaveSetting"; } }
-		public PlayerSetting setting { get; set; }
+		public Models.PlayerSetting setting { get; set; }
 	}
 }

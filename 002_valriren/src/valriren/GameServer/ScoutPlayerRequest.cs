@@ -29,7 +29,7 @@ namespace valriren.GameServer
             get; set;
         }
 
-        public List<TeamLeader> teamLeaders
+        public List<Models.TeamLeader> teamLeaders
         {
             get; set;
         }

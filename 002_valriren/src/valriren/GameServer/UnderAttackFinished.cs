@@ -12,7 +12,7 @@ namespace valriren.GameServer
 		{
 		}
 
-		public Player playerData {
+		public Models.Player playerData {
 			get;
 			set;
 		}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using valriren;
-using valriren.sg;
 using UnityEngine;
 
 namespace valriren.UI

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI;
 
 namespace valriren.UI {
 public class UI_TouchOnResourceBuilding : UI_TouchBase

@@ -1,4 +1,3 @@
-using Logito.EventModel;
 using valriren.GameServer;
 using valriren.UI.Framework;
 using ZenneRex.GameServerSDK;

@@ -4,7 +4,6 @@ using System.Threading;
 using ZenneRex.EasyJson;
 using UnityEngine;
 using WebSocketSharp;
-using WebSocketSharp.Net.WebSockets;
 
 namespace ZenneRex.GameServerSDK.Internal {
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using valriren.GameServer.Models;
-using valriren.ServerCommunication.DataProvider;
 using valriren.UI.Framework;
 using valriren.UI.Framework.External;
 

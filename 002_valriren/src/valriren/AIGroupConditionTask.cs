@@ -1,0 +1,29 @@
+using NodeCanvas;
+using UnityEngine;
+
+namespace valriren
+{
+    /// <summary>
+    /// A condition task on the AI area group of its agent unit (m_group).
+    /// </summary>
+    [Name("")]
+    [Category("")]
+    public class AIGroupConditionTask : ConditionTask
+    {
+        protected Unit agentUnit = null;
+
+        /// <summary>
+        /// Read at each use, since units change groups.
+        /// </summary>
+        protected AIAreaGroup m_group
+        {
+            get { return agentUnit == null ? null : agentUnit.currentAIGroup; }
+        }
+
+        protected override string OnInit()
+        {
+            agentUnit = agent == null ? null : UnitManager.GetUnit(agent.gameObject) as Unit;
+            return null;
+        }
+    }
+}

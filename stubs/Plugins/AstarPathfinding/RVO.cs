@@ -1,0 +1,285 @@
+// Stand-in for A* Pathfinding's local avoidance (Pathfinding.RVO): the simulator moves its agents in the XZ plane at their desired velocities, capped at their speed, and pushes apart agents that overlap on layers they collide with; obstacles are kept but not avoided.
+using System.Collections.Generic;
+using Pathfinding.RVO.Sampled;
+using UnityEngine;
+
+namespace Pathfinding.RVO
+{
+    [System.Flags]
+    public enum RVOLayer
+    {
+        DefaultAgent = 1 << 0,
+        DefaultObstacle = 1 << 1,
+        Layer2 = 1 << 2,
+        Layer3 = 1 << 3,
+        Layer4 = 1 << 4,
+        Layer5 = 1 << 5,
+        Layer6 = 1 << 6,
+        Layer7 = 1 << 7,
+        Layer8 = 1 << 8,
+        Layer9 = 1 << 9,
+        Layer10 = 1 << 10,
+        Layer11 = 1 << 11,
+        Layer12 = 1 << 12,
+        Layer13 = 1 << 13,
+        Layer14 = 1 << 14,
+        Layer15 = 1 << 15,
+        Layer16 = 1 << 16,
+        Layer17 = 1 << 17,
+        Layer18 = 1 << 18,
+        Layer19 = 1 << 19,
+        Layer20 = 1 << 20,
+        Layer21 = 1 << 21,
+        Layer22 = 1 << 22,
+        Layer23 = 1 << 23,
+        Layer24 = 1 << 24,
+        Layer25 = 1 << 25,
+        Layer26 = 1 << 26,
+        Layer27 = 1 << 27,
+        Layer28 = 1 << 28,
+        Layer29 = 1 << 29,
+        Layer30 = 1 << 30
+    }
+
+    /// <summary>The tree names this type only in an alias.</summary>
+    public enum RVOAgentType
+    {
+    }
+
+    /// <summary>A vertex of an obstacle outline.</summary>
+    public class ObstacleVertex
+    {
+        public Vector3 position;
+        public ObstacleVertex next;
+        public ObstacleVertex prev;
+        public RVOLayer layer = RVOLayer.DefaultObstacle;
+        public float height;
+    }
+
+    public class Simulator
+    {
+        private List<Agent> m_agents = new List<Agent>();
+        private Dictionary<int, Vector3[]> m_activeObstacles = new Dictionary<int, Vector3[]>();
+        private int m_nextObstacleID;
+
+        public List<Agent> GetAgents()
+        {
+            return m_agents;
+        }
+
+        public Agent AddAgent(Vector3 position)
+        {
+            Agent agent = new Agent(position);
+            m_agents.Add(agent);
+            return agent;
+        }
+
+        public void RemoveAgent(Agent agent)
+        {
+            m_agents.Remove(agent);
+        }
+
+        /// <summary>Keeps an obstacle outline and returns its id.</summary>
+        public int AddActiveObstacle(Vector3[] vertices)
+        {
+            int id = m_nextObstacleID++;
+            m_activeObstacles[id] = (Vector3[])vertices.Clone();
+            return id;
+        }
+
+        public void RemoveActiveObstacle(int id)
+        {
+            m_activeObstacles.Remove(id);
+        }
+
+        /// <summary>One step of dt seconds for every agent.</summary>
+        public void Update(float dt)
+        {
+            for (int i = 0; i < m_agents.Count; i++)
+            {
+                Agent agent = m_agents[i];
+                agent.neighbours.Clear();
+                Vector3 velocity = Vector3.zero;
+                if (!agent.locked)
+                {
+                    velocity = agent.DesiredVelocity;
+                    velocity.y = 0f;
+                    if (velocity.magnitude > agent.maxSpeed)
+                    {
+                        velocity = velocity.normalized * agent.maxSpeed;
+                    }
+                }
+                for (int j = 0; j < m_agents.Count; j++)
+                {
+                    Agent other = m_agents[j];
+                    if (other == agent || (agent.CollidesWith & other.Layer) == 0)
+                    {
+                        continue;
+                    }
+                    Vector3 offset = agent.Position - other.Position;
+                    offset.y = 0f;
+                    float minDistance = agent.radius + other.radius;
+                    float distance = offset.magnitude;
+                    if (distance >= minDistance + agent.neighbourDist)
+                    {
+                        continue;
+                    }
+                    agent.neighbours.Add(other);
+                    if (agent.locked || distance >= minDistance || dt <= 0f)
+                    {
+                        continue;
+                    }
+                    // Overlapping agents move apart; a locked one stays and the other takes the whole push.
+                    Vector3 away = distance > 1e-4f ? offset / distance : new Vector3(1f, 0f, 0f);
+                    float share = other.locked ? 1f : 0.5f;
+                    velocity += away * ((minDistance - distance) * share / dt);
+                }
+                agent.Velocity = velocity;
+            }
+            for (int i = 0; i < m_agents.Count; i++)
+            {
+                Agent agent = m_agents[i];
+                agent.Position += agent.Velocity * dt;
+                agent.InterpolatedPosition = agent.Position;
+            }
+        }
+    }
+
+    public class RVOSimulator : MonoBehaviour
+    {
+        public float stepScale = 1f;
+        public float incompressibility = 1f;
+        public float desiredVelocityWeight = 0.1f;
+        public int desiredSimulationFPS = 20;
+        public bool oversampling;
+
+        private Simulator m_simulator;
+
+        public Simulator GetSimulator()
+        {
+            if (m_simulator == null)
+            {
+                m_simulator = new Simulator();
+            }
+            return m_simulator;
+        }
+
+        private void Update()
+        {
+            GetSimulator().Update(Time.deltaTime);
+        }
+    }
+
+    /// <summary>
+    /// An agent of the scene's simulator. It keeps its own position (Teleport sets it); it does
+    /// not move its transform.
+    /// </summary>
+    public class RVOController : MonoBehaviour
+    {
+        public float radius = 5;
+        public float height = 1;
+        public float maxSpeed = 10;
+        public RVOLayer layer = RVOLayer.DefaultAgent;
+        public RVOLayer collidesWith = (RVOLayer)(-1);
+        public bool locked;
+        public bool lockWhenNotMoving = true;
+        public LayerMask mask = -1;
+
+        protected Agent rvoAgent;
+        protected Simulator simulator;
+        private Vector3 m_desiredVelocity;
+
+        public Vector3 velocity
+        {
+            get { return rvoAgent != null ? rvoAgent.Velocity : Vector3.zero; }
+        }
+
+        public Vector3 position
+        {
+            get { return rvoAgent != null ? rvoAgent.InterpolatedPosition : transform.position; }
+        }
+
+        public List<Agent> neighbours
+        {
+            get { return rvoAgent != null ? rvoAgent.neighbours : new List<Agent>(); }
+        }
+
+        /// <summary>The velocity the agent should move at from now on.</summary>
+        public void Move(Vector3 vel)
+        {
+            m_desiredVelocity = vel;
+        }
+
+        public void Teleport(Vector3 pos)
+        {
+            if (rvoAgent != null)
+            {
+                rvoAgent.Position = pos;
+                rvoAgent.InterpolatedPosition = pos;
+            }
+        }
+
+        protected virtual void OnEnable()
+        {
+            RVOSimulator sim = FindObjectOfType<RVOSimulator>();
+            if (sim == null)
+            {
+                Debug.LogError("No RVOSimulator in the scene");
+                return;
+            }
+            simulator = sim.GetSimulator();
+            rvoAgent = simulator.AddAgent(transform.position);
+        }
+
+        protected virtual void OnDisable()
+        {
+            if (simulator != null && rvoAgent != null)
+            {
+                simulator.RemoveAgent(rvoAgent);
+            }
+            rvoAgent = null;
+        }
+
+        protected virtual void Update()
+        {
+            if (rvoAgent == null)
+            {
+                return;
+            }
+            rvoAgent.radius = radius;
+            rvoAgent.height = height;
+            rvoAgent.maxSpeed = maxSpeed;
+            rvoAgent.Layer = layer;
+            rvoAgent.CollidesWith = collidesWith;
+            rvoAgent.locked = locked || (lockWhenNotMoving && m_desiredVelocity.sqrMagnitude < 0.0001f);
+            rvoAgent.DesiredVelocity = m_desiredVelocity;
+        }
+    }
+}
+
+namespace Pathfinding.RVO.Sampled
+{
+    public class Agent
+    {
+        public float radius = 5;
+        public float height = 1;
+        public float maxSpeed = 10;
+        /// <summary>Extra distance within which other agents count as neighbours.</summary>
+        public float neighbourDist = 10;
+        public bool locked;
+        public RVOLayer Layer = RVOLayer.DefaultAgent;
+        public RVOLayer CollidesWith = (RVOLayer)(-1);
+        public Vector3 Position;
+        public Vector3 InterpolatedPosition;
+        public Vector3 DesiredVelocity;
+        public Vector3 Velocity;
+        /// <summary>The agents found near this one in the last step.</summary>
+        public List<Agent> neighbours = new List<Agent>();
+
+        public Agent(Vector3 position)
+        {
+            Position = position;
+            InterpolatedPosition = position;
+        }
+    }
+}

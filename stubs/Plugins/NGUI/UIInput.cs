@@ -1,0 +1,124 @@
+// Stand-in for NGUI's UIInput and UIPopupList: keep the text or item chosen; a change calls onChange, a submit onSubmit.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIInput : MonoBehaviour
+{
+    public static UIInput current;
+
+    /// <summary>
+    /// The input that has the keyboard focus.
+    /// </summary>
+    public static UIInput selection;
+
+    public List<EventDelegate> onSubmit = new List<EventDelegate>();
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+    public bool selectAllTextOnFocus = true;
+
+    string mValue = "";
+
+    public string value
+    {
+        get { return mValue; }
+        set
+        {
+            if (value == null)
+            {
+                value = "";
+            }
+            if (mValue != value)
+            {
+                mValue = value;
+                if (current == null)
+                {
+                    current = this;
+                    EventDelegate.Execute(onChange);
+                    current = null;
+                }
+            }
+        }
+    }
+
+    public bool isSelected
+    {
+        get { return selection == this; }
+        set
+        {
+            if (!value)
+            {
+                if (isSelected)
+                {
+                    selection = null;
+                }
+            }
+            else
+            {
+                selection = this;
+            }
+        }
+    }
+
+    public void RemoveFocus()
+    {
+        isSelected = false;
+    }
+
+    /// <summary>
+    /// What the Return key does in NGUI: runs onSubmit with current set to this input.
+    /// </summary>
+    public void Submit()
+    {
+        if (current == null)
+        {
+            current = this;
+            EventDelegate.Execute(onSubmit);
+            current = null;
+        }
+    }
+}
+
+public class UIPopupList : UIWidgetContainer
+{
+    public static UIPopupList current;
+
+    public List<string> items = new List<string>();
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    string mSelectedItem;
+
+    /// <summary>
+    /// Nothing opens the drawn list here, so it is never open.
+    /// </summary>
+    public static bool isOpen
+    {
+        get { return false; }
+    }
+
+    public string value
+    {
+        get { return mSelectedItem; }
+        set
+        {
+            if (mSelectedItem != value)
+            {
+                mSelectedItem = value;
+                if (mSelectedItem != null && current == null)
+                {
+                    current = this;
+                    EventDelegate.Execute(onChange);
+                    current = null;
+                }
+            }
+        }
+    }
+
+    public void AddItem(string text)
+    {
+        items.Add(text);
+    }
+
+    public void Clear()
+    {
+        items.Clear();
+    }
+}

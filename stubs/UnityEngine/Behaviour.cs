@@ -1,0 +1,31 @@
+// Stand-in for UnityEngine.Behaviour: a component that can be enabled; MonoBehaviours get OnEnable/OnDisable from it.
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        internal bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value)
+                {
+                    return;
+                }
+                m_Enabled = value;
+                MonoBehaviour mb = this as MonoBehaviour;
+                if (mb != null)
+                {
+                    mb.RefreshEnabled();
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return m_Enabled && m_GameObject.activeInHierarchy; }
+        }
+    }
+}
