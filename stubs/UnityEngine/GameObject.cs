@@ -242,6 +242,12 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
+        {
+            result.Clear();
+            CollectComponents(result, true, includeInactive);
+        }
+
         void CollectComponents<T>(List<T> found, bool children, bool includeInactive)
         {
             if (children && !includeInactive && !activeInHierarchy)

@@ -27,6 +27,12 @@ namespace UnityEngine
             return null;
         }
 
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Object asset = Load(path);
+            return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
+        }
+
         public static T Load<T>(string path) where T : Object
         {
             return Load(path) as T;

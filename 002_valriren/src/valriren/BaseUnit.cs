@@ -1514,8 +1514,12 @@ namespace valriren
         public UnitMorphState currentMorphState = UnitMorphState.None;
         protected UnitMorphState m_morphTarget = UnitMorphState.None;
 
+        /// <summary>
+        /// A new life starts unmorphed; units that morph set their first state after base.
+        /// </summary>
         public virtual void InitMorph()
         {
+            currentMorphState = UnitMorphState.None;
             m_morphTarget = UnitMorphState.None;
         }
 

@@ -1,6 +1,5 @@
 using valriren;
 using UnityEngine;
-using siege;
 
 namespace valriren
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WellFired.USharpScript;
 
 namespace valriren
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using valriren.GameServer.Models;
-using TouchScript.Gestures;
 
 
 

@@ -3,8 +3,6 @@ using TNet;
 using System.Collections.Generic;
 using valriren;
 using ZenneRex;
-using UniLua;
-using UniLua.Lib;
 using Pathfinding.Serialization.JsonFx;
 
 namespace valriren
@@ -408,12 +406,12 @@ namespace valriren
 
         }
         // This function is automatically called when any player joins
-        void OnNetworkPlayerJoin(Player p)
+        void OnNetworkPlayerJoin(TNet.Player p)
         {
             UpdatePlayers();
         }
         // This function is automatically called when any player leaves
-        void OnNetworkPlayerLeave(Player p)
+        void OnNetworkPlayerLeave(TNet.Player p)
         {
             if (p.id == TNManager.hostID)
             {

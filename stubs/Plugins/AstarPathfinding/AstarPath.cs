@@ -1,9 +1,13 @@
-// Stand-in for A* Pathfinding's AstarPath, Seeker and path modifiers: paths queued with StartPath are searched on the next Update (or at once with WaitForPath) and handed back through the seeker's modifiers to the callback.
+// Stand-in for A* Pathfinding's AstarPath, Seeker and path modifiers: paths queued with StartPath are searched on the next logical frame (or at once with WaitForPath) and handed back through the seeker's modifiers to the callback.
 using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
 
-public class AstarPath : MonoBehaviour
+/// <summary>
+/// Works on the game's logical frames (RealUpdate), so that paths complete on the same frame for
+/// every player of a synchronised battle; it takes no sync id, as a plain MonoBehaviour.
+/// </summary>
+public class AstarPath : PvpBehaviour
 {
     public static AstarPath active;
 
@@ -25,21 +29,27 @@ public class AstarPath : MonoBehaviour
         get { return astarData.graphs; }
     }
 
-    private void Awake()
+    public AstarPath()
+    {
+        NeedSync = false;
+    }
+
+    protected override void RealAwake()
     {
         active = this;
         astarData.active = this;
     }
 
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         if (active == this)
         {
             active = null;
         }
     }
 
-    private void Update()
+    protected override void RealUpdate()
     {
         NavmeshCut.UpdateCuts(this);
         while (m_pathQueue.Count > 0)

@@ -1,4 +1,4 @@
-// Stand-in for A* Pathfinding's local avoidance (Pathfinding.RVO): the simulator moves its agents in the XZ plane at their desired velocities, capped at their speed, and pushes apart agents that overlap on layers they collide with; obstacles are kept but not avoided.
+// Stand-in for A* Pathfinding's local avoidance (Pathfinding.RVO): on each logical frame the simulator moves its agents in the XZ plane at their desired velocities, capped at their speed, and pushes apart agents that overlap on layers they collide with; obstacles are kept but not avoided.
 using System.Collections.Generic;
 using Pathfinding.RVO.Sampled;
 using UnityEngine;
@@ -145,7 +145,11 @@ namespace Pathfinding.RVO
         }
     }
 
-    public class RVOSimulator : MonoBehaviour
+    /// <summary>
+    /// Steps on the game's logical frames with PvpTime, so that agents move the same for every
+    /// player of a synchronised battle; it takes no sync id, as a plain MonoBehaviour.
+    /// </summary>
+    public class RVOSimulator : PvpBehaviour
     {
         public float stepScale = 1f;
         public float incompressibility = 1f;
@@ -154,6 +158,12 @@ namespace Pathfinding.RVO
         public bool oversampling;
 
         private Simulator m_simulator;
+        private List<RVOController> m_controllers = new List<RVOController>();
+
+        public RVOSimulator()
+        {
+            NeedSync = false;
+        }
 
         public Simulator GetSimulator()
         {
@@ -164,9 +174,24 @@ namespace Pathfinding.RVO
             return m_simulator;
         }
 
-        private void Update()
+        internal void AddController(RVOController controller)
         {
-            GetSimulator().Update(Time.deltaTime);
+            m_controllers.Add(controller);
+        }
+
+        internal void RemoveController(RVOController controller)
+        {
+            m_controllers.Remove(controller);
+        }
+
+        /// <summary>The controllers hand their settings to their agents, then the agents move.</summary>
+        protected override void RealUpdate()
+        {
+            for (int i = 0; i < m_controllers.Count; i++)
+            {
+                m_controllers[i].CopyToAgent();
+            }
+            GetSimulator().Update(PvpTime.deltaTime);
         }
     }
 
@@ -187,6 +212,7 @@ namespace Pathfinding.RVO
 
         protected Agent rvoAgent;
         protected Simulator simulator;
+        private RVOSimulator m_rvoSimulator;
         private Vector3 m_desiredVelocity;
 
         public Vector3 velocity
@@ -221,26 +247,29 @@ namespace Pathfinding.RVO
 
         protected virtual void OnEnable()
         {
-            RVOSimulator sim = FindObjectOfType<RVOSimulator>();
-            if (sim == null)
+            m_rvoSimulator = FindObjectOfType<RVOSimulator>();
+            if (m_rvoSimulator == null)
             {
                 Debug.LogError("No RVOSimulator in the scene");
                 return;
             }
-            simulator = sim.GetSimulator();
+            simulator = m_rvoSimulator.GetSimulator();
             rvoAgent = simulator.AddAgent(transform.position);
+            m_rvoSimulator.AddController(this);
         }
 
         protected virtual void OnDisable()
         {
-            if (simulator != null && rvoAgent != null)
+            if (m_rvoSimulator != null && rvoAgent != null)
             {
                 simulator.RemoveAgent(rvoAgent);
+                m_rvoSimulator.RemoveController(this);
             }
             rvoAgent = null;
         }
 
-        protected virtual void Update()
+        /// <summary>Runs before each simulation step.</summary>
+        internal void CopyToAgent()
         {
             if (rvoAgent == null)
             {

@@ -11,7 +11,6 @@ namespace BestHTTP
 
     public enum HTTPMethods
     {
-        Get,
         Post
     }
 
@@ -68,7 +67,7 @@ namespace BestHTTP
 
         internal HttpRequestMessage CreateMessage()
         {
-            HttpRequestMessage message = new HttpRequestMessage(MethodType == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, Uri);
+            HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, Uri);
             if (Credentials != null)
             {
                 string token = Convert.ToBase64String(Encoding.UTF8.GetBytes(Credentials.UserName + ":" + Credentials.Password));
@@ -77,10 +76,6 @@ namespace BestHTTP
             if (HTTPManager.IsCachingDisabled)
             {
                 message.Headers.CacheControl = new CacheControlHeaderValue { NoCache = true };
-            }
-            if (MethodType != HTTPMethods.Post)
-            {
-                return message;
             }
             if (m_BinaryFields.Count == 0)
             {
@@ -122,11 +117,6 @@ namespace BestHTTP
         public bool IsSuccess
         {
             get { return (StatusCode >= 200 && StatusCode < 300) || StatusCode == 304; }
-        }
-
-        public string DataAsText
-        {
-            get { return Data == null ? null : Encoding.UTF8.GetString(Data); }
         }
     }
 }

@@ -15,7 +15,7 @@ namespace NodeCanvas
         /// </summary>
         public bool _local;
         public Blackboard blackboard;
-        /// <summary>Seconds between updates; 0 updates on every manager update.</summary>
+        /// <summary>Seconds between updates (on PvpTime, or Unity's time when local); 0 updates on every manager update.</summary>
         public float updateInterval;
         public Node primeNode;
 
@@ -77,7 +77,8 @@ namespace NodeCanvas
         }
 
         /// <summary>
-        /// Starts the graph (or resumes it when paused); callback runs when it stops.
+        /// Starts the graph (or resumes it when paused) with the agent (else the one it has, else
+        /// its own transform) and the blackboard (else its own); callback runs when it stops.
         /// </summary>
         public void StartGraph(Component agent, Blackboard blackboard, Action callback)
         {
@@ -94,14 +95,17 @@ namespace NodeCanvas
             }
 
             m_agent = agent != null ? agent : (m_agent != null ? m_agent : transform);
-            this.blackboard = blackboard;
+            if (blackboard != null)
+            {
+                this.blackboard = blackboard;
+            }
             m_onFinish = callback;
             m_isRunning = true;
             m_nextUpdateTime = 0;
             s_runningGraphs.Add(this);
             for (int i = 0; i < m_allNodes.Count; i++)
             {
-                m_allNodes[i].UpdateNodeBBFields(blackboard);
+                m_allNodes[i].UpdateNodeBBFields(this.blackboard);
                 m_allNodes[i].OnGraphStarted();
             }
             OnGraphStarted();
@@ -211,11 +215,12 @@ namespace NodeCanvas
                     s_runningGraphs.Remove(graph);
                     continue;
                 }
-                if (graph._local != local || !graph.m_isRunning || Time.time < graph.m_nextUpdateTime)
+                float now = local ? Time.time : PvpTime.time;
+                if (graph._local != local || !graph.m_isRunning || now < graph.m_nextUpdateTime)
                 {
                     continue;
                 }
-                graph.m_nextUpdateTime = Time.time + graph.updateInterval;
+                graph.m_nextUpdateTime = now + graph.updateInterval;
                 graph.OnGraphUpdate();
             }
         }

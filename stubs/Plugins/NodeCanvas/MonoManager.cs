@@ -1,4 +1,4 @@
-// Stand-in for NodeCanvas's MonoManager as the game uses it (a level singleton): MonoManager updates the running graphs of the synchronised simulation, LocalMonoManager the local ones.
+// Stand-in for NodeCanvas's MonoManager as the game uses it (a level singleton): MonoManager updates the running graphs of the synchronised simulation on its logical frames, LocalMonoManager the local ones on Unity frames.
 namespace NodeCanvas
 {
     public class MonoManager : LevelSingleton<MonoManager>
@@ -9,6 +9,7 @@ namespace NodeCanvas
         }
     }
 
+    /// <summary>Local graphs are not part of the synchronised simulation: they update on every Unity frame.</summary>
     public class LocalMonoManager : LevelSingleton<LocalMonoManager>
     {
         private LocalMonoManager()
@@ -16,7 +17,7 @@ namespace NodeCanvas
             NeedSync = false;
         }
 
-        protected override void RealUpdate()
+        private void Update()
         {
             Graph.UpdateGraphs(true);
         }

@@ -74,6 +74,21 @@ namespace NodeCanvas
             }
         }
 
+        /// <summary>
+        /// Seconds of the clock that the task's graph runs on: Unity's for a local graph, the
+        /// synchronised simulation's (PvpTime) otherwise.
+        /// </summary>
+        protected float graphTime
+        {
+            get { return IsLocal ? Time.time : PvpTime.time; }
+        }
+
+        /// <summary>The frame count of the same clock.</summary>
+        protected int graphFrameCount
+        {
+            get { return IsLocal ? Time.frameCount : PvpTime.frameCount; }
+        }
+
         /// <summary>The component type from the AgentType attribute, or null.</summary>
         public Type agentType
         {
@@ -190,7 +205,7 @@ namespace NodeCanvas
         /// <summary>Seconds since the action started.</summary>
         public float elapsedTime
         {
-            get { return m_isRunning ? Time.time - m_startTime : 0; }
+            get { return m_isRunning ? graphTime - m_startTime : 0; }
         }
 
         /// <summary>
@@ -212,7 +227,7 @@ namespace NodeCanvas
                 }
                 m_isRunning = true;
                 m_status = Status.Running;
-                m_startTime = Time.time;
+                m_startTime = graphTime;
                 OnExecute();
             }
             else
@@ -299,7 +314,7 @@ namespace NodeCanvas
                 return false;
             }
             bool result;
-            if (Time.frameCount - m_yieldFrame <= 1)
+            if (graphFrameCount - m_yieldFrame <= 1)
             {
                 m_yieldFrame = -10;
                 result = m_yieldValue;
@@ -319,7 +334,7 @@ namespace NodeCanvas
         protected void YieldReturn(bool value)
         {
             m_yieldValue = value;
-            m_yieldFrame = Time.frameCount;
+            m_yieldFrame = graphFrameCount;
         }
     }
 }

@@ -3,7 +3,6 @@ using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 using NodeCanvas.Variables;
 using valriren;
-using HedgehogTeam.EasyTouch;
 
 namespace NodeCanvas.Conditions {
 	[Name("Check Disposible Trigger")]
