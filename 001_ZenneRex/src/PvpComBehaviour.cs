@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A behaviour whose per-frame calls come from PvpEngine instead of from Unity. PvpEngine keeps
 /// registered behaviours in arrays and calls ComUpdate, then ComLateUpdate, from its LateUpdate
@@ -8,9 +6,12 @@ using UnityEngine;
 /// </summary>
 public class PvpComBehaviour : PvpSyncBehaviour
 {
-    [HideInInspector]
+    /// <summary>
+    /// Not serialized, so a copy made with Instantiate registers itself anew.
+    /// </summary>
+    [System.NonSerialized]
     public int comUpdateIndex = -1;
-    [HideInInspector]
+    [System.NonSerialized]
     public int comLateUpdateIndex = -1;
 
     public virtual void ComUpdate()

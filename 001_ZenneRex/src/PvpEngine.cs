@@ -10,7 +10,8 @@ public class PvpEngine : MonoBehaviour {
     public enum EngineState {
         NOSYNC = 1,
         SYNC
-        , REPLAY };
+        , REPLAY,
+        PAUSE = NOSYNC, RUNNING = SYNC, Replay = REPLAY };
     private static EngineState _engineState = EngineState.NOSYNC;
     public static EngineState State {
         get { return _engineState; }

@@ -22,6 +22,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        [System.NonSerialized]
         private readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
 
         public void Play(string stateName)

@@ -86,14 +86,6 @@ namespace UnityEngine
             PlayerLoop.StopCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.Stop();
-            }
-        }
-
         public void StopCoroutine(string methodName)
         {
             PlayerLoop.StopCoroutines(this, methodName);
@@ -122,11 +114,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             PlayerLoop.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return PlayerLoop.IsInvoking(this, null);
         }
 
         public bool IsInvoking(string methodName)

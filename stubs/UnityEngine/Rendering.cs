@@ -130,6 +130,7 @@ namespace UnityEngine
         public int sortingLayerID;
         public int sortingOrder;
         private Material m_sharedMaterial;
+        [System.NonSerialized]
         private bool m_instanced;
 
         public Material sharedMaterial

@@ -41,11 +41,6 @@ namespace UnityEngine
             m_IsDone = true;
         }
 
-        public string url
-        {
-            get { return m_Url; }
-        }
-
         public bool isDone
         {
             get { return m_IsDone; }
@@ -55,11 +50,6 @@ namespace UnityEngine
         public string error
         {
             get { return m_IsDone ? m_Error : null; }
-        }
-
-        public byte[] bytes
-        {
-            get { return m_IsDone ? m_Bytes : new byte[0]; }
         }
 
         public string text

@@ -114,6 +114,7 @@ namespace valriren.Tests
             {
                 agent.Stop();
                 listener.Stop();
+                Directory.Delete(folder, true);
             }
 
             // A PutRecord of the stream whose record holds the event.

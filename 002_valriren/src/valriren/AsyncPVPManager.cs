@@ -202,7 +202,7 @@ namespace valriren
 		
 		public Rewards rewards;
 		
-		public List<TeamLeader> opponentLeaders;
+		public List<GameServer.Models.TeamLeader> opponentLeaders;
 		
 		public List<UnitInfo> opponentUnits;
 

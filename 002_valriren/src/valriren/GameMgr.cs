@@ -231,7 +231,7 @@ namespace valriren
 
         private static void OnLoginResponse(LoginResponse response)
         {
-            Models.Player player = EasyJson.ToObject<Models.Player>(response.playerData);
+            GameServer.Models.Player player = EasyJson.ToObject<GameServer.Models.Player>(response.playerData);
             Data.LoadData(player);
             GlobalManager.Instance.SetUserLoginResult(true);
             SetLoginState(LoginState.Logined, response.name);

@@ -375,7 +375,7 @@ namespace valriren
                 // The extended serializer must be registered before ToJson so the custom types are
                 // written correctly.
                 EasyJsonExtend.RegisterExtendController();
-                string jsonData = EasyJson.EasyJson.ToJson(data);
+                string jsonData = ZenneRex.EasyJson.EasyJson.ToJson(data);
                 writer.WriteText(jsonData, Encoding.UTF8);
             }
         }

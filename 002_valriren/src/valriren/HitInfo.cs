@@ -51,7 +51,7 @@ namespace valriren
 		/// a null bcFrom every other field also keeps its reset value. Returns this so a call can
 		/// be chained.
 		/// </summary>
-		public HitInfo	InitParam(BattleComponent bcFrom, BattleComponent bcTo)
+		public HitInfo	InitParam(BattleComponent bcFrom, BattleComponent bcTo = null)
 		{
 			Reset();
 			

@@ -27,7 +27,7 @@ namespace valriren
 
             // Squared distances are compared to avoid a square root: with 300, anything under
             // 90000 falls inside.
-            int dis = Util2D.SqrDistance2DLogic(transform.position, go.transform.position, false);
+            float dis = Util2D.SqrDistance2DLogic(transform.position, go.transform.position, false);
             return dis < attackFadeZoneRange * attackFadeZoneRange;
         }
 

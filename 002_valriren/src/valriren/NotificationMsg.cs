@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using valriren.GameServer.Models;
+using Player = valriren.GameServer.Models.Player;
 using valriren;
 
 namespace valriren

@@ -41,6 +41,12 @@ namespace valriren
             base.OnGameOver();
             bool win = GameMgr.isWin;
             MissionController.SaveMission(MissionType.MM, win);
+            // A scene opened directly for testing has no level of the world map to save.
+            if (GameMgr.isTestMode)
+            {
+                LevelManager.Instance.LevelComplete(win);
+                return;
+            }
             LevelManager.Instance.LevelSave(GameMgr.Data.levelData.LevelId, GetStars(win), () =>
             {
                 LevelManager.Instance.LevelComplete(win);

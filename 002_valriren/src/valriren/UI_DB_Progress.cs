@@ -147,7 +147,7 @@ namespace valriren
 			StartUpdate();
 		}
 
-		public void Show( BaseUnit u,  bool isBuild ) {
+		public void Show( BaseUnit u,  bool isBuild = true ) {
 			if (isBuild) {
 				m_iconSprite.spriteName = "icon_build";
 			}else {

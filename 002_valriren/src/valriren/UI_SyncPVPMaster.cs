@@ -3,6 +3,7 @@ using TNet;
 using System.Collections.Generic;
 using valriren;
 using ZenneRex;
+using EasyJson = ZenneRex.EasyJson;
 using Pathfinding.Serialization.JsonFx;
 
 namespace valriren

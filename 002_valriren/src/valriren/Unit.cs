@@ -710,7 +710,7 @@ namespace valriren
             healWeight.agent = this;
             // The heal target changes only when the best candidate is strictly better than the
             // current one. Ties keep the current target.
-            float maxWeight = healWeight.GetHighestWeightUnit(unitsInSight, out healTarget);
+            float maxWeight = healWeight.GetHighestWeightUnit(unitsInSight, ref healTarget);
             float currentTargetWeight = healWeight.GetUnitWeight(currentTarget);
             if (healTarget != null && maxWeight > currentTargetWeight)
             {

@@ -84,7 +84,7 @@ namespace valriren
         /// <summary>
         /// Fills result with the units of the collection that pass every filter, in filter order.
         /// </summary>
-        public void Search(ref List<BaseUnit> result, Blackboard bb)
+        public void Search(ref List<BaseUnit> result, Blackboard bb = null)
         {
             if (result == null)
             {

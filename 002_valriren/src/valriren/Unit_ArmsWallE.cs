@@ -345,7 +345,7 @@ namespace valriren
                                 // ties going to the first one found.
                                 DamageFactorValue factorValue = DamageFactor.GetFactor(unitID, m_inRangeTargets[i].unitID, DamageFactorWeapon.Skill);
 
-                                float tmp = 100.0f * (float)factorValue;
+                                float tmp = 100.0f * factorValue;
 
                                 if (tmp > max)
                                 {
@@ -368,7 +368,7 @@ namespace valriren
                                 {
                                     DamageFactorValue factorValue = DamageFactor.GetFactor(unitID, m_inRangeTargets[i].unitID, DamageFactorWeapon.Skill);
 
-                                    float tmp = 100.0f * (float)factorValue;
+                                    float tmp = 100.0f * factorValue;
 
                                     if (tmp > max && m_inRangeTargets[i].gameObject != m_finalTargets[0])
                                     {

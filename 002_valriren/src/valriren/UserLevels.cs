@@ -4,6 +4,7 @@ using System.IO;
 using System;
 using valriren.GameServer;
 using valriren.GameServer.Models;
+using Player = valriren.GameServer.Models.Player;
 using ZenneRex.GameServerSDK;
 using ZenneRex.EasyJson;
 

@@ -1,8 +1,9 @@
 namespace valriren
 {
     /// <summary>
-    /// Visiting another player's home land from the leaderboard: their base is shown without fog
-    /// under the visit HUD, nothing is fought, and the HUD's back button returns home.
+    /// Visiting another player's home land from the leaderboard: their base (which
+    /// BattleDataContainer reads from the visit parameter) is shown without fog under the visit
+    /// HUD, nothing is fought, and the HUD's back button returns home.
     /// </summary>
     public class VisitHomelandeController : BaseLevelController
     {
@@ -13,12 +14,6 @@ namespace valriren
             base.Init_PreApplyData();
             CreateBattleGameObject();
             LevelSingleton<FOWSystem>.Instance.isActive = false;
-        }
-
-        protected override void Init_ApplyData()
-        {
-            base.Init_ApplyData();
-            GameMgr.Data.battleDataContainer.VisitPara = GameMgr.CurSysPara as VisitHomeLandSysPara;
         }
 
         public override void OnStart()

@@ -202,8 +202,6 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 
     public float borderLeft = 0.2f;
     public float borderRight = 0.2f;
-    public float borderTop = 0.2f;
-    public float borderBottom = 0.2f;
 
     /// <summary>
     /// Size in pixels.

@@ -18,6 +18,10 @@ public static class NGUITools
     {
     }
 
+    public static void PlaySound(AudioClip clip, float volume)
+    {
+    }
+
     public static T AddMissingComponent<T>(GameObject go) where T : Component
     {
         T comp = go.GetComponent<T>();

@@ -12,7 +12,6 @@ public class UIButtonColor : UIWidgetContainer
     public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
     public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
     public Color disabledColor = Color.grey;
-    public float duration = 0.2f;
 
     protected Color mDefaultColor = Color.white;
     protected bool mInitDone = false;
@@ -143,8 +142,4 @@ public class UIButton : UIButtonColor
 
 public class UIButtonScale : MonoBehaviour
 {
-    public Transform tweenTarget;
-    public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f);
-    public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
-    public float duration = 0.2f;
 }

@@ -1,18 +1,15 @@
-// Stand-in for NGUI's UIInput and UIPopupList: keep the text or item chosen; a change calls onChange, a submit onSubmit.
+// Stand-in for NGUI's UIInput and UIPopupList: keep the text or item chosen; a chosen item calls onChange; no keyboard submits the input by itself.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-    public static UIInput current;
-
     /// <summary>
     /// The input that has the keyboard focus.
     /// </summary>
     public static UIInput selection;
 
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
-    public List<EventDelegate> onChange = new List<EventDelegate>();
     public bool selectAllTextOnFocus = true;
 
     string mValue = "";
@@ -20,23 +17,7 @@ public class UIInput : MonoBehaviour
     public string value
     {
         get { return mValue; }
-        set
-        {
-            if (value == null)
-            {
-                value = "";
-            }
-            if (mValue != value)
-            {
-                mValue = value;
-                if (current == null)
-                {
-                    current = this;
-                    EventDelegate.Execute(onChange);
-                    current = null;
-                }
-            }
-        }
+        set { mValue = value ?? ""; }
     }
 
     public bool isSelected
@@ -61,19 +42,6 @@ public class UIInput : MonoBehaviour
     public void RemoveFocus()
     {
         isSelected = false;
-    }
-
-    /// <summary>
-    /// What the Return key does in NGUI: runs onSubmit with current set to this input.
-    /// </summary>
-    public void Submit()
-    {
-        if (current == null)
-        {
-            current = this;
-            EventDelegate.Execute(onSubmit);
-            current = null;
-        }
     }
 }
 
@@ -115,10 +83,5 @@ public class UIPopupList : UIWidgetContainer
     public void AddItem(string text)
     {
         items.Add(text);
-    }
-
-    public void Clear()
-    {
-        items.Clear();
     }
 }

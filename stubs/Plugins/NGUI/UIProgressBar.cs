@@ -1,13 +1,8 @@
-// Stand-in for NGUI's UIProgressBar and UISlider: keep the value; a change calls onChange.
-using System.Collections.Generic;
+// Stand-in for NGUI's UIProgressBar and UISlider: keep the value (0 to 1) and their widgets; draw nothing.
 using UnityEngine;
 
 public class UIProgressBar : UIWidgetContainer
 {
-    public static UIProgressBar current;
-
-    public List<EventDelegate> onChange = new List<EventDelegate>();
-
     public UIWidget foregroundWidget;
     public UIWidget backgroundWidget;
 
@@ -16,20 +11,7 @@ public class UIProgressBar : UIWidgetContainer
     public float value
     {
         get { return mValue; }
-        set
-        {
-            float val = Mathf.Clamp01(value);
-            if (mValue != val)
-            {
-                mValue = val;
-                if (current == null)
-                {
-                    current = this;
-                    EventDelegate.Execute(onChange);
-                    current = null;
-                }
-            }
-        }
+        set { mValue = Mathf.Clamp01(value); }
     }
 }
 

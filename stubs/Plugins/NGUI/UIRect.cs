@@ -11,8 +11,6 @@ public abstract class UIRect : MonoBehaviour
         public int absolute = 0;
     }
 
-    public AnchorPoint leftAnchor = new AnchorPoint();
-    public AnchorPoint rightAnchor = new AnchorPoint();
     public AnchorPoint bottomAnchor = new AnchorPoint();
     public AnchorPoint topAnchor = new AnchorPoint();
 

@@ -48,11 +48,8 @@ public class UIAnchor : MonoBehaviour
         Center,
     }
 
-    public Camera uiCamera;
-    public GameObject container;
     public Side side = Side.Center;
     public Vector2 relativeOffset = Vector2.zero;
-    public Vector2 pixelOffset = Vector2.zero;
 }
 
 public class UICamera : MonoBehaviour

@@ -19,32 +19,24 @@ public class UIScrollView : MonoBehaviour
     public UIProgressBar horizontalScrollBar;
     public UIProgressBar verticalScrollBar;
 
-    public OnDragNotification onDragStarted;
     public OnDragNotification onDragFinished;
     public OnDragNotification onStoppedMoving;
 
-    Vector2 mDragAmount = Vector2.zero;
-
     /// <summary>
-    /// How far the content is scrolled, 0 to 1 on each axis.
+    /// Scrolls to the fraction (0 to 1) of the content on each axis; only the scroll bars show it,
+    /// as nothing is drawn.
     /// </summary>
-    public Vector2 dragAmount
-    {
-        get { return mDragAmount; }
-    }
-
     public void SetDragAmount(float x, float y, bool updateScrollbars)
     {
-        mDragAmount = new Vector2(Mathf.Clamp01(x), Mathf.Clamp01(y));
         if (updateScrollbars)
         {
             if (horizontalScrollBar != null)
             {
-                horizontalScrollBar.value = mDragAmount.x;
+                horizontalScrollBar.value = x;
             }
             if (verticalScrollBar != null)
             {
-                verticalScrollBar.value = mDragAmount.y;
+                verticalScrollBar.value = y;
             }
         }
     }
@@ -54,7 +46,6 @@ public class UIScrollView : MonoBehaviour
     /// </summary>
     public void ResetPosition()
     {
-        SetDragAmount(0f, 0f, false);
         SetDragAmount(0f, 0f, true);
     }
 }

@@ -4,17 +4,11 @@ using UnityEngine;
 
 public class UIToggle : UIWidgetContainer
 {
-    public static BetterList<UIToggle> list = new BetterList<UIToggle>();
-
     /// <summary>
     /// The toggle whose onChange is running.
     /// </summary>
     public static UIToggle current;
 
-    /// <summary>
-    /// Toggles of the same group above 0 are exclusive: turning one on turns the others off.
-    /// </summary>
-    public int group = 0;
     public bool startsActive = false;
     public bool optionCanBeNone = false;
     public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -34,21 +28,11 @@ public class UIToggle : UIWidgetContainer
             {
                 startsActive = value;
             }
-            else if (group == 0 || value || optionCanBeNone)
+            else
             {
                 Set(value);
             }
         }
-    }
-
-    void OnEnable()
-    {
-        list.Add(this);
-    }
-
-    void OnDisable()
-    {
-        list.Remove(this);
     }
 
     void Start()
@@ -82,28 +66,12 @@ public class UIToggle : UIWidgetContainer
         {
             return;
         }
-        if (group != 0 && state)
-        {
-            for (int i = 0; i < list.size; )
-            {
-                UIToggle cb = list[i];
-                if (cb != this && cb.group == group)
-                {
-                    cb.Set(false);
-                }
-                if (list.size != 0 && list[i] == cb)
-                {
-                    ++i;
-                }
-            }
-        }
         mIsActive = state;
         if (current == null)
         {
-            UIToggle tog = current;
             current = this;
             EventDelegate.Execute(onChange);
-            current = tog;
+            current = null;
         }
     }
 }

@@ -22,8 +22,6 @@ public abstract class UITweener : MonoBehaviour
     public float duration = 1f;
     public int tweenGroup = 0;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
-    public GameObject eventReceiver;
-    public string callWhenFinished;
 
     bool mStarted = false;
     float mDelayLeft = 0f;
@@ -37,11 +35,7 @@ public abstract class UITweener : MonoBehaviour
     {
         get
         {
-            if (duration == 0f)
-            {
-                return 1000f;
-            }
-            float amount = 1f / duration;
+            float amount = (duration == 0f) ? 1000f : 1f / duration;
             return (mAmountPerDelta < 0f) ? -amount : amount;
         }
     }
@@ -126,10 +120,6 @@ public abstract class UITweener : MonoBehaviour
                     {
                         EventDelegate.Add(onFinished, finished[i], false);
                     }
-                }
-                if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-                {
-                    eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
                 }
                 current = before;
             }

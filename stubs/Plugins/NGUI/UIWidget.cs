@@ -20,7 +20,6 @@ public class UIWidget : UIRect
     protected Pivot mPivot = Pivot.Center;
     protected int mWidth = 100;
     protected int mHeight = 100;
-    protected int mDepth = 0;
 
     public Color color
     {
@@ -52,12 +51,6 @@ public class UIWidget : UIRect
         set { mHeight = value; }
     }
 
-    public int depth
-    {
-        get { return mDepth; }
-        set { mDepth = value; }
-    }
-
     public void SetDimensions(int w, int h)
     {
         mWidth = w;
@@ -67,7 +60,7 @@ public class UIWidget : UIRect
     /// <summary>
     /// The pivot as a fraction of the size: (0, 0) is the bottom left, (1, 1) the top right.
     /// </summary>
-    public Vector2 pivotOffset
+    Vector2 pivotOffset
     {
         get
         {
@@ -81,7 +74,7 @@ public class UIWidget : UIRect
     /// <summary>
     /// Bottom left, top left, top right and bottom right in local space.
     /// </summary>
-    public Vector3[] localCorners
+    Vector3[] localCorners
     {
         get
         {

@@ -16,13 +16,6 @@ namespace UnityEngine
             }
         }
 
-        public static void InitState(int seed)
-        {
-            Random.seed = seed;
-        }
-
-        public static float value { get { return (float)s_Random.NextDouble(); } }
-
         /// <summary>A float in [min, max], both ends included.</summary>
         public static float Range(float min, float max)
         {
@@ -40,22 +33,8 @@ namespace UnityEngine
             get
             {
                 float angle = Range(0f, 2f * Mathf.PI);
-                float r = Mathf.Sqrt(value);
+                float r = Mathf.Sqrt((float)s_Random.NextDouble());
                 return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r);
-            }
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do
-                {
-                    v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                }
-                while (v.sqrMagnitude > 1f);
-                return v;
             }
         }
     }

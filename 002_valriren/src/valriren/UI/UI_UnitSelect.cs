@@ -22,6 +22,17 @@ namespace valriren.UI
             }
         }
 
+        /// <summary>
+        /// Draws the marker in the sorting layer of the unit's sprite.
+        /// </summary>
+        public void SetSortingLayer(string layerName)
+        {
+            foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
+            {
+                r.sortingLayerName = layerName;
+            }
+        }
+
         public void Hide()
         {
             if (m_unit)

@@ -120,7 +120,7 @@ namespace valriren.UI.Defense
 		public static void Show(Dictionary<ReplayType, List<ReplayInfo>> replays)
 		{
 			UniLog.LogWarning("UI_Defense: " + UI_Defense.Instance.gameObject.name);
-			UI_DB_BattlesLog ui = UtilUI.AddChild<UI_DB_BattlesLog>(UI_Defense.Instance.transform, _UI_DB_BATTLES_LOG_PATH, autoDestroy:false);
+			UI_DB_BattlesLog ui = UtilUI.AddChild<UI_DB_BattlesLog>(UI_Defense.Instance.transform, _UI_DB_BATTLES_LOG_PATH, bUsePool:false);
 			ui.mItems = replays;
 			ui.mType = ReplayType.Defense;
 			ui.m_typeLabel.text = UtilLocalization.GetDisplayName("DefenseNews");
