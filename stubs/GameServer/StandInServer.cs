@@ -78,6 +78,14 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// The player that each login hands back.
+        /// </summary>
+        public Player Player
+        {
+            get { return Login(); }
+        }
+
+        /// <summary>
         /// The player, made at the first login.
         /// </summary>
         private Player Login()
@@ -99,19 +107,39 @@ namespace GameServerStandIn
                 id = Guid.NewGuid().ToString("N"),
                 name = "Player",
                 level = 1,
-                resources = new List<int>(),
+                resources = new List<int> { 0, 0, 0, 0 },
                 nextInvasion = DateTime.UtcNow,
                 teamLeaders = new List<TeamLeader>(),
                 units = new List<UnitInfo>(),
                 opponents = new List<Opponent>(),
                 levels = new Levels { normal = new List<NormalLevel>(), invasions = new List<InvasionLevel>() },
-                bases = new List<Base>(),
+                bases = new List<Base> { NewMainBase() },
                 lands = new List<Land>(),
                 playerSkills = new List<PlayerSkillInfo>(),
                 traps = new List<TrapInfo>(),
                 playerSetting = new PlayerSetting(),
                 attackMessage = new List<AttackMessage>(),
                 defenceMessage = new List<DefenceMessage>(),
+            };
+        }
+
+        /// <summary>
+        /// The main base of a new player: the command center, which stores every resource, and a
+        /// crystal smelter (the game keeps its production per resource from the smelters).
+        /// </summary>
+        private static Base NewMainBase()
+        {
+            DateTime now = DateTime.UtcNow;
+            return new Base
+            {
+                baseId = valriren.SiegeConfig.MainBaseId,
+                buildings = new List<Building>
+                {
+                    new Building { id = (int)UnitIDEnum.US_CommandCenter, x = 20, y = 20, level = 1, buildStartAt = now, lastCollect = now, storages = new List<int> { 0, 0, 0, 0 } },
+                    new Building { id = (int)UnitIDEnum.US_CrystalSmelter, x = 26, y = 20, level = 1, buildStartAt = now, lastCollect = now },
+                },
+                ruins = new List<Ruin>(),
+                teams = new List<OutpostTeam>(),
             };
         }
 

@@ -44,6 +44,11 @@ namespace UnityEngine
             return m_GameObject.GetComponent(type);
         }
 
+        public Component GetComponent(string type)
+        {
+            return m_GameObject.GetComponent(type);
+        }
+
         public T[] GetComponents<T>()
         {
             return m_GameObject.GetComponents<T>();

@@ -181,6 +181,19 @@ namespace UnityEngine
             return default(T);
         }
 
+        /// <summary>The first component whose class has that name.</summary>
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in m_Components)
+            {
+                if (c.GetType().Name == type)
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
         public T[] GetComponents<T>()
         {
             List<T> found = new List<T>();

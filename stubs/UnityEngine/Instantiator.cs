@@ -22,7 +22,7 @@ namespace UnityEngine
         }
 
         /// <summary>The copy of a GameObject or of a component's GameObject (then the matching component); other objects are copied memberwise.</summary>
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             if (Object.IsNull(original))
             {
@@ -48,10 +48,6 @@ namespace UnityEngine
                 {
                     CopyFields(pair.Key, pair.Value, map);
                 }
-            }
-            if (parent != null)
-            {
-                copy.transform.SetParent(parent, false);
             }
             copy.RefreshActive();
             return map[original];
@@ -86,13 +82,12 @@ namespace UnityEngine
             foreach (Transform child in source.transform.m_Children)
             {
                 GameObject childCopy = CopyTree(child.gameObject, map);
-                childCopy.transform.DetachFromParent();
                 childCopy.transform.SetParentQuietly(copy.transform);
             }
             return copy;
         }
 
-        /// <summary>Copies the fields Unity serializes: for scripts the public and [SerializeField] ones, for the engine's own components all of them.</summary>
+        /// <summary>Copies the fields Unity serializes: for scripts the public and [SerializeField] ones, for the engine's own components all but the [NonSerialized] ones.</summary>
         static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {
             bool engineType = from.GetType().Assembly == typeof(Object).Assembly;
@@ -100,8 +95,8 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!engineType && (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))
-                        || !IsSerializable(f.FieldType)))
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false)
+                        || (!engineType && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !IsSerializable(f.FieldType))))
                     {
                         continue;
                     }

@@ -117,12 +117,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Instantiator.Clone(original, null);
+            return Instantiator.Clone(original);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object clone = Instantiator.Clone(original, null);
+            Object clone = Instantiator.Clone(original);
             Transform t = Instantiator.TransformOf(clone);
             if (t != null)
             {
@@ -170,6 +170,7 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T));
         }
 
+        /// <summary>The active objects of that type, in an array of that element type (as Unity's, so callers can cast it).</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
@@ -191,18 +192,14 @@ namespace UnityEngine
                     }
                 }
             }
-            return found.ToArray();
+            Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(result);
+            return result;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            Object[] found = FindObjectsOfType(typeof(T));
-            T[] result = new T[found.Length];
-            for (int i = 0; i < found.Length; i++)
-            {
-                result[i] = (T)found[i];
-            }
-            return result;
+            return (T[])FindObjectsOfType(typeof(T));
         }
 
         /// <summary>A copy of an object that is not in a scene (an asset): memberwise, with its own id.</summary>

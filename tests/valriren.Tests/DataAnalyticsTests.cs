@@ -20,6 +20,7 @@ namespace valriren.Tests
     /// The job "data analytics": an event collected through the event model reaches a Firehose
     /// listener on 127.0.0.1 as a PutRecord signed with signature version 4.
     /// </summary>
+    [Collection("Engine")]
     public class DataAnalyticsTests
     {
         private const string AccessKey = "AKIDTESTVALRIREN";
@@ -155,6 +156,52 @@ namespace valriren.Tests
             key = Hmac(key, "firehose");
             key = Hmac(key, "aws4_request");
             Assert.Equal(Hex(Hmac(key, stringToSign)), auth.Groups[4].Value);
+        }
+            [Fact]
+        public void EventsBelowTheConfiguredLevelAreNotCollected()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "valriren-analytics-" + Guid.NewGuid().ToString("N"));
+            EngineHost.Configure(Path.Combine(folder, "Resources"), Path.Combine(folder, "persistent"));
+            AnalyticsEventLevel level = AnalyticsContext.Instance.EventLevel;
+            try
+            {
+                AnalyticsContext.Instance.EventLevel = AnalyticsEventLevel.Important;
+                Assert.Null(AnalyticsEvent.Get(AnalyticsEventType.ButtonClick));
+                Assert.IsType<PlayerSkillUseEvent>(AnalyticsEvent.Get(AnalyticsEventType.PlayerSkillUse));
+
+                AnalyticsContext.Instance.EventLevel = AnalyticsEventLevel.None;
+                Assert.Null(AnalyticsEvent.Get(AnalyticsEventType.PlayerSkillUse));
+            }
+            finally
+            {
+                AnalyticsContext.Instance.EventLevel = level;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void UnsentRecordsArePackedWithinTheSizeAndKeptAcrossRestarts()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "valriren-analytics-" + Guid.NewGuid().ToString("N"), "cache");
+            var cache = new AnalyticsDataCache(file);
+            cache.InitPackage(24);
+            cache.AddRecord("{\"n\":\"first record\"}");
+            cache.AddRecord("{\"n\":\"second\"}");
+            cache.AddRecord("{\"n\":\"a record too long for one package\"}");
+            List<byte[]> packages = cache.BuildPackage();
+            Assert.Equal(new[] { "{\"n\":\"first record\"}\n", "{\"n\":\"second\"}\n" },
+                packages.ConvertAll(p => Encoding.UTF8.GetString(p)).ToArray());
+
+            packages.RemoveAt(0);
+            cache.AddRecord("{\"n\":\"third\"}");
+            cache.SaveToCacheFile();
+
+            var restarted = new AnalyticsDataCache(file);
+            restarted.InitPackage(64);
+            restarted.LoadFromCacheFile();
+            Assert.Equal("{\"n\":\"second\"}\n{\"n\":\"third\"}\n", Encoding.UTF8.GetString(restarted.BuildPackage()[0]));
+            Assert.False(File.Exists(file));
+            Directory.Delete(Path.GetDirectoryName(file), true);
         }
     }
 }

@@ -3,11 +3,34 @@ using Xunit;
 namespace valriren.Tests
 {
     /// <summary>
-    /// The lock-step rules that PvP rests on, through the brought-in files' own code. PvpTime is not in the
-    /// build yet (it needs PvpEngine), so only PseudoRandom is tested here.
+    /// The lock-step rules that PvP rests on, through the files' own code: the logical clock PvpTime and the
+    /// shared random sequence PseudoRandom.
     /// </summary>
     public class PvpClockTests
     {
+        /// <summary>
+        /// Game time moves only with logical frames, one fixed step of 1/LogicalFrameRate each, whatever the time
+        /// scale, so every peer that plays the same frames reads the same time.
+        /// </summary>
+        [Fact]
+        public void PvpTime_AdvancesOneFixedStepPerLogicalFrame()
+        {
+            PvpTime.ResetTime();
+            PvpTime.timeScale = 0.5f;
+            float expected = 0f;
+            for (int i = 0; i < 90; i++)
+            {
+                PvpTime.UpdateTime();
+                expected += 1.0f / PvpEngine.LogicalFrameRate;
+            }
+            PvpTime.timeScale = 1f;
+
+            Assert.Equal(90, PvpTime.frameCount);
+            Assert.Equal(1.0f / PvpEngine.LogicalFrameRate, PvpTime.deltaTime);
+            Assert.Equal(expected, PvpTime.time);
+            Assert.Equal(3f, PvpTime.time, 3);
+        }
+
         /// <summary>
         /// Both peers of a lock-step battle set the same seed and must then draw the same numbers.
         /// </summary>

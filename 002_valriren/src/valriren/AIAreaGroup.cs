@@ -12,7 +12,8 @@ namespace valriren
 			NeedSpeedUp,
 			NeedSlowDown,
 			insideCurArea,
-			leaveFromGroup
+			leaveFromGroup,
+			Supporting
 		}
 
         readonly public bool m_isInActiveTeam;

@@ -123,8 +123,8 @@ namespace valriren
                 }
             }
 
-            PersistentDataManager pdm = GameMgr.Data as PersistentDataManager;
-            LoginData myLoginData = pdm.leaderData.GetCurData();
+            GlobalData pdm = GameMgr.Data;
+            pdm.leaderData.GetCurData();
 
             // Must stay after mOpponentLeaders is filled.
             this.InitScene(sceneData);

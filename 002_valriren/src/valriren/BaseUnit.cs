@@ -440,7 +440,7 @@ namespace valriren
         /// </summary>
         public BattleState BattleStateType
         {
-            get { return battle != null && battle.isBattleState ? (BattleState)1 : BattleState.Idle; }
+            get { return battle != null && battle.isBattleState ? BattleState.Fighting : BattleState.Idle; }
         }
 
         /// <summary>

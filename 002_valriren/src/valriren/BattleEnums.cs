@@ -41,14 +41,6 @@ namespace valriren
     public enum BattleState
     {
         Idle = 0,
-    }
-
-    /// <summary>
-    /// The role of a unit within its team's AI; Supporting units help the others.
-    /// </summary>
-    public enum UnitMemberState
-    {
-        None = 0,
-        Supporting = 1,
+        Fighting = 1,
     }
 }

@@ -913,7 +913,7 @@ namespace valriren
                     buildingList.Add(building.cacheData);
 
                     // Only outposts with an assigned leader are saved as teams.
-                    if (building.unitID == UnitIDEnum.US_Outpost && building.cacheData.outpost != null && building.cacheData.outpost.teamLeaderId != TeamLeaderID.none)
+                    if (building.unitID == UnitIDEnum.US_Outpost && building.cacheData.outpost != null && building.cacheData.outpost.teamLeaderId != TeamLeaderID.Undefine)
                     {
                         teams.Add(building.cacheData.outpost);
                     }

@@ -163,8 +163,8 @@ namespace valriren
         public void CreateTeam(BaseUnit u, string _tag) {
 			Init();
 
-		    PersistentDataManager dm = GameMgr.Data as PersistentDataManager;
-		    LoginData myLoginData = dm.leaderData.GetCurData();
+		    GlobalData dm = GameMgr.Data;
+		    dm.leaderData.GetCurData();
 
 			OutpostTeam outpostTeam = u.cacheData.outpost;
 			// Teams are keyed by leader id, so outposts that share a leader share one team.
@@ -208,8 +208,8 @@ namespace valriren
 		{
 			Init();
 
-			PersistentDataManager dm = GameMgr.Data as PersistentDataManager;
-			LoginData myLoginData = dm.leaderData.GetCurData();
+			GlobalData dm = GameMgr.Data;
+			dm.leaderData.GetCurData();
 
 			OutpostTeam outpostTeam = u.cacheData.outpost;
 			if (!mTeams.ContainsKey(outpostTeam.teamLeaderId))

@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 using Loginito;
+using ZenneRex.DataAnalytics.Client;
+using ZenneRex.DataAnalytics.EventModel;
 using ZenneRex.EasyJson;
 using ZenneRex.GameServerSDK;
 
@@ -18,6 +20,7 @@ namespace valriren
 
         private SubSysMgr m_subSysMgr;
         private ConsoleMgr m_console;
+        private AnalyticsServiceAgent m_analyticsAgent;
 
         public static GameMgr Instance
         {
@@ -182,6 +185,7 @@ namespace valriren
 
         public void OnLevelWasLoaded()
         {
+            LevelSingleton<ErrorCatch>.CreateInstance();
             isGameOver = false;
             isWin = false;
             levelTime = 0f;
@@ -234,6 +238,7 @@ namespace valriren
             GameServer.Models.Player player = EasyJson.ToObject<GameServer.Models.Player>(response.playerData);
             Data.LoadData(player);
             GlobalManager.Instance.SetUserLoginResult(true);
+            AnalyticsContext.Instance.UserId = GlobalManager.Instance.UserIdentity.Name;
             SetLoginState(LoginState.Logined, response.name);
         }
 
@@ -264,13 +269,24 @@ namespace valriren
             gameObject.DontDestroyOnLoad();
             gameState = GameState.StartScene;
 
-            Data = GlobalData.Load();
+            // The data reads its tables through the assets.
             Assets = new AssetsMgr();
+            Data = GlobalData.Load();
             GameServerAPI.Client.OnDisconnect += OnDisconnect;
             gameObject.AddComponent<PvpEngine>();
             ReconnectManager.CreateInstance();
             ReplayManager.CreateInstance();
             GlobalManager.Instance.GameStart();
+            // With no event level the agent is not started: its send intervals would be zero.
+            GlobalConfig config = GlobalManager.Instance.Config;
+            if (config.AnalyticsEventLevel != AnalyticsEventLevel.None)
+            {
+                m_analyticsAgent = AnalyticsServiceStarter.Start(config.AnalyticsEventLevel,
+                    config.AnalyticsDataMinSendInterval, config.AnalyticsDataMaxSendInterval, config.AnalyticsServiceLingerTime,
+                    AnalyticsServiceStarter.ReadFirehoseConfig(),
+                    CloudDataService.Instance != null ? CloudDataService.Instance.AWSCredentials : null);
+            }
+            LevelSingleton<ErrorCatch>.CreateInstance();
 
             m_console = new ConsoleMgr();
             m_subSysMgr = new SubSysMgr(gameObject);
@@ -304,6 +320,10 @@ namespace valriren
         private void OnApplicationQuit()
         {
             m_subSysMgr.OnApplicationQuit();
+            if (m_analyticsAgent != null)
+            {
+                m_analyticsAgent.Stop();
+            }
         }
 
         private void OnDestroy()

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using valriren.GameServer.Models;
-using Player = valriren.GameServer.Models.Player;
 using valriren;
 
 namespace valriren
@@ -177,7 +176,7 @@ namespace valriren
 	        m_defenseMsg = new List<NotificationMsg>();
 	    }
 
-	    public void LoadByServer(Player playerdata)
+	    public void LoadByServer(GameServer.Models.Player playerdata)
 	    {
 	        m_attackMsg.Clear();
 	        m_defenseMsg.Clear();

@@ -80,7 +80,7 @@ namespace valriren
 
                 foreach (var it in Enum.GetValues(typeof(TeamLeaderID))) {
                     var v = (TeamLeaderID) it;
-                    if (v == TeamLeaderID.NONE)
+                    if (v == TeamLeaderID.Undefine)
                         continue;
                     TeamLeaderLevelData tLD = TeamLeaderLevelData.Get(v);
                     // One slot per level plus slot 0, so arr[i] is the total experience needed to

@@ -194,7 +194,7 @@ namespace valriren
 			return UI_DB_BuildingsItem.Height;
 		}
 
-		public override void UpdateItem(Framework.UIWrapItem item, int realIndex)
+		public override void UpdateItem(UIWrapItem item, int realIndex)
 		{
 			// Items past the end of the data are left untouched.
 			if ( mDataList == null || mDataList.Count <= realIndex)

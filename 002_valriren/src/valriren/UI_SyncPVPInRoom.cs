@@ -65,7 +65,7 @@ namespace valriren
             { commanderGird = m_MasterCommanderGird; }
             else { commanderGird = m_SlaveCommanderGird; }
             NGUITools.DestroyChildren(commanderGird.transform);
-            GameMasterData gameMasterData = GameMgr.Data.leaderData.GetCurData();
+            GameMgr.Data.leaderData.GetCurData();
             List<TeamLeaderID> leaderDataList = playBattleData.selectedLeaders;
             for (int i = 0; i < leaderDataList.Count; ++i)
             {

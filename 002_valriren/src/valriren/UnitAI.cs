@@ -480,7 +480,7 @@ namespace valriren
 					return status;
 			}
             // Supporting members stay where they are instead of walking back to the center.
-            if (unit.MemberState != UnitMemberState.Supporting)
+            if (unit.MemberState != AIAreaGroup.MemberState.Supporting)
             {
                 Vector3 defendPos = areaDefend.defendAreaCenter;
                 status = Move(defendPos);

@@ -102,7 +102,7 @@ namespace valriren
 			{
 				// A fixed leader's team comes first, then the team of the friend that came in
 				// range, then the nearest team.
-				if (m_teamLeaderID != TeamLeaderID.INVALID)
+				if (m_teamLeaderID != TeamLeaderID.Undefine)
 				{
 					TeamLeaderInBattle leaderBattle = player.GetTeamLeaderInBattle(m_teamLeaderID);
 					if (leaderBattle != null)

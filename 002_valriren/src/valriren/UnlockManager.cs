@@ -225,7 +225,7 @@ namespace valriren
             // data.
             foreach (TeamLeaderID id in System.Enum.GetValues(typeof(TeamLeaderID)))
             {
-                if (id == TeamLeaderID.TL_Unknown)
+                if (id == TeamLeaderID.Undefine)
                 {
                     continue;
                 }

@@ -4,7 +4,6 @@ using System.IO;
 using System;
 using valriren.GameServer;
 using valriren.GameServer.Models;
-using Player = valriren.GameServer.Models.Player;
 using ZenneRex.GameServerSDK;
 using ZenneRex.EasyJson;
 
@@ -80,7 +79,7 @@ namespace valriren
     
         private Dictionary<int, SmallStruct> small_dic = new Dictionary<int, SmallStruct>();
         private long refresh_time = -1;
-        public UserLevels(Player playerdata)
+        public UserLevels(GameServer.Models.Player playerdata)
         {
             Load(playerdata);
         }
@@ -88,7 +87,7 @@ namespace valriren
         /// Every collection and the refresh time is reset first, so calling this again never hits
         /// duplicate-key errors from Add.
         /// </summary>
-        private void Load(Player playerdata)
+        private void Load(GameServer.Models.Player playerdata)
         {
             AreaPlayAnimation.Clear();
             main_dic.Clear();

@@ -29,16 +29,31 @@ namespace valriren
         }
 
         /// <summary>
-        /// The enum value with the name (or number) s; the default value for empty text. A name
-        /// that T does not have throws ArgumentException.
+        /// The enum value with the name (or number) s; the default value for empty text and for a
+        /// name that T does not have, so a caller can try one enum after another.
         /// </summary>
-        public static T ToEnum<T>(string s)
+        public static T ToEnum<T>(this string s)
         {
             if (string.IsNullOrEmpty(s))
             {
                 return default(T);
             }
-            return (T)Enum.Parse(typeof(T), s.Trim());
+            try
+            {
+                return (T)Enum.Parse(typeof(T), s.Trim());
+            }
+            catch (ArgumentException)
+            {
+                return default(T);
+            }
+        }
+
+        /// <summary>
+        /// A number of any type as T, e.g. an int read as float.
+        /// </summary>
+        public static T ToValue<T>(this object value)
+        {
+            return (T)Convert.ChangeType(value, typeof(T));
         }
 
         /// <summary>

@@ -36,6 +36,27 @@ namespace valriren
         }
 
         /// <summary>
+        /// Whether the object carries the local player's tag.
+        /// </summary>
+        public static bool IsLocalPlayerObject(this GameObject go)
+        {
+            return PlayerManager.localPlayer != null && go.tag == PlayerManager.localPlayer.playerTagStr;
+        }
+
+        /// <summary>
+        /// A new copy of the prefab at path, as a child of parent.
+        /// </summary>
+        public static GameObject Load(string path, Transform parent)
+        {
+            GameObject go = Load(path);
+            if (go != null)
+            {
+                go.transform.SetParent(parent, false);
+            }
+            return go;
+        }
+
+        /// <summary>
         /// Loads a copy of the prefab and returns its component T.
         /// </summary>
         public static T Load<T>(string path) where T : Component

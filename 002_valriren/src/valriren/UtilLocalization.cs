@@ -23,6 +23,11 @@ namespace valriren
             return Translate(key, key);
         }
 
+        public static string GetDisplayName(int key)
+        {
+            return GetDisplayName(key.ToString());
+        }
+
         public static string GetDisplayName(string key)
         {
             return Translate(NameCategory + key, key);

@@ -27,7 +27,7 @@ namespace ZenneRex.GameServerSDK
                 if (_instance == null)
                 {
                     var gameObject = new GameObject(typeof(T).Name);
-                    DontDestroyOnLoad(gameObject);
+                    ObjectExtend.DontDestroyOnLoad(gameObject);
                     _instance = gameObject.AddComponent<T>();
                     _instance.InitializeOnce();
                 }

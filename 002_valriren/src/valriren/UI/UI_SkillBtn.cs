@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZenneRex.DataAnalytics.EventModel;
 
 namespace valriren.UI
 {
