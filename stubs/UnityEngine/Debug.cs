@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug: writes to the console (errors to stderr) and raises Application.logMessageReceived.
+// Stand-in for UnityEngine.Debug: writes to the console (warnings and errors to stderr, exceptions with their stack trace) and raises Application.logMessageReceived.
 using System;
 
 namespace UnityEngine
@@ -11,6 +11,10 @@ namespace UnityEngine
             if (type == LogType.Log)
             {
                 Console.Out.WriteLine(text);
+            }
+            else if (type == LogType.Exception)
+            {
+                Console.Error.WriteLine(type + ": " + text + Environment.NewLine + stackTrace);
             }
             else
             {

@@ -414,11 +414,15 @@ namespace UnityEngine
         /// <summary>Destroys every object at once and forgets all scheduled work.</summary>
         internal static void Reset()
         {
-            foreach (GameObject go in s_Objects.ToArray())
+            // OnDestroy may make new objects (a singleton read while its owner goes); they go too.
+            for (int pass = 0; pass < 10 && s_Objects.Exists(go => !go.m_Destroyed); pass++)
             {
-                if (!go.m_Destroyed && go.transform.parent == null)
+                foreach (GameObject go in s_Objects.ToArray())
                 {
-                    go.DestroyNow();
+                    if (!go.m_Destroyed && go.transform.parent == null)
+                    {
+                        go.DestroyNow();
+                    }
                 }
             }
             s_Objects.Clear();

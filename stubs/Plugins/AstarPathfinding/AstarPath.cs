@@ -193,6 +193,9 @@ namespace Pathfinding
     /// <summary>A path post-processor that sits on the seeker's object.</summary>
     public abstract class MonoModifier : MonoBehaviour
     {
+        /// <summary>Modifiers with a higher priority run first.</summary>
+        public int Priority;
+
         public abstract ModifierData input { get; }
 
         public abstract ModifierData output { get; }
@@ -451,6 +454,7 @@ public class Seeker : MonoBehaviour
         {
             startEndModifier.Apply(p);
             MonoModifier[] modifiers = GetComponents<MonoModifier>();
+            System.Array.Sort(modifiers, (a, b) => b.Priority.CompareTo(a.Priority));
             for (int i = 0; i < modifiers.Length; i++)
             {
                 if (modifiers[i].enabled)

@@ -1,4 +1,4 @@
-// Stand-in for A* Pathfinding's graphs (NavGraph, RecastGraph, BBTree, AstarData): a recast graph's scan turns the triangles of the meshes on its layer mask into linked triangle nodes (no voxelisation); nearest-node queries run over a box list.
+// Stand-in for A* Pathfinding's graphs (NavGraph, RecastGraph, BBTree, AstarData): a recast graph's scan turns the cells of a grid that the meshes on its layer mask cover into linked triangle nodes; nearest-node queries run over a box list.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -116,16 +116,28 @@ namespace Pathfinding
         }
     }
 
-    /// <summary>A flat list of node boxes; queries test them all.</summary>
+    /// <summary>
+    /// The node boxes (in XZ), indexed by a uniform grid of buckets about twice the average box
+    /// size; queries look at the buckets around the point.
+    /// </summary>
     public class BBTree
     {
         private List<MeshNode> m_nodes = new List<MeshNode>();
         private List<Rect> m_boxes = new List<Rect>();
+        private Dictionary<long, List<int>> m_buckets;
+        private float m_bucketSize;
+        private int m_minBX;
+        private int m_maxBX;
+        private int m_minBZ;
+        private int m_maxBZ;
+        private int[] m_visited;
+        private int m_visitStamp;
 
         public void Clear()
         {
             m_nodes.Clear();
             m_boxes.Clear();
+            m_buckets = null;
         }
 
         public void EnsureCapacity(int count)
@@ -137,7 +149,7 @@ namespace Pathfinding
             }
         }
 
-        /// <summary>Adds the node's box (in XZ) and returns its index.</summary>
+        /// <summary>Adds the node's box (in XZ, Int3 units) and returns its index.</summary>
         protected int GetBox(MeshNode node)
         {
             Int3 first = node.GetVertex(0);
@@ -155,6 +167,7 @@ namespace Pathfinding
             }
             m_nodes.Add(node);
             m_boxes.Add(new Rect(xMin, zMin, xMax - xMin, zMax - zMin));
+            m_buckets = null;
             return m_nodes.Count - 1;
         }
 
@@ -177,49 +190,161 @@ namespace Pathfinding
         /// <summary>A suitable node that contains p (seen from above), or null.</summary>
         public GraphNode QueryInside(Vector3 p, NNConstraint constraint)
         {
+            EnsureIndex();
             Int3 ip = (Int3)p;
-            Vector2 q = new Vector2(ip.x, ip.z);
-            for (int i = 0; i < m_nodes.Count; i++)
+            List<int> bucket;
+            if (m_nodes.Count == 0 || !m_buckets.TryGetValue(Key(BucketOf(ip.x), BucketOf(ip.z)), out bucket))
             {
-                if (m_boxes[i].Contains(q) && m_nodes[i].ContainsPoint(ip) && (constraint == null || constraint.Suitable(m_nodes[i])))
+                return null;
+            }
+            Vector2 q = new Vector2(ip.x, ip.z);
+            for (int i = 0; i < bucket.Count; i++)
+            {
+                int n = bucket[i];
+                if (m_boxes[n].Contains(q) && m_nodes[n].ContainsPoint(ip) && (constraint == null || constraint.Suitable(m_nodes[n])))
                 {
-                    return m_nodes[i];
+                    return m_nodes[n];
                 }
             }
             return null;
         }
 
-        /// <summary>The suitable node whose closest point is nearest to p.</summary>
+        /// <summary>
+        /// The suitable node whose closest point is nearest to p (distance seen from above),
+        /// searching rings of buckets outward from p until no nearer node can follow.
+        /// </summary>
         public NNInfo QueryClosest(Vector3 p, NNConstraint constraint, out float distance)
         {
+            EnsureIndex();
             NNInfo best = new NNInfo(null);
             float bestSqr = float.PositiveInfinity;
-            for (int i = 0; i < m_nodes.Count; i++)
+            distance = float.PositiveInfinity;
+            if (m_nodes.Count == 0)
             {
-                if (constraint != null && !constraint.Suitable(m_nodes[i]))
+                return best;
+            }
+            Int3 ip = (Int3)p;
+            int cx = BucketOf(ip.x);
+            int cz = BucketOf(ip.z);
+            int maxRing = Math.Max(Math.Max(Math.Abs(cx - m_minBX), Math.Abs(cx - m_maxBX)), Math.Max(Math.Abs(cz - m_minBZ), Math.Abs(cz - m_maxBZ)));
+            float ringWorld = m_bucketSize * Int3.PrecisionFactor;
+            m_visitStamp++;
+            for (int r = 0; r <= maxRing; r++)
+            {
+                float reach = (r - 1) * ringWorld;
+                if (r > 1 && bestSqr <= reach * reach)
                 {
-                    continue;
+                    break;
                 }
-                Vector3 closest = m_nodes[i].ClosestPointOnNode(p);
-                Vector3 d = closest - p;
-                d.y = 0f;
-                float sqr = d.sqrMagnitude;
-                if (sqr < bestSqr)
+                for (int bz = cz - r; bz <= cz + r; bz++)
                 {
-                    bestSqr = sqr;
-                    best.node = m_nodes[i];
-                    best.clampedPosition = closest;
+                    for (int bx = cx - r; bx <= cx + r; bx++)
+                    {
+                        if (Math.Max(Math.Abs(bx - cx), Math.Abs(bz - cz)) != r)
+                        {
+                            continue;
+                        }
+                        List<int> bucket;
+                        if (!m_buckets.TryGetValue(Key(bx, bz), out bucket))
+                        {
+                            continue;
+                        }
+                        for (int i = 0; i < bucket.Count; i++)
+                        {
+                            int n = bucket[i];
+                            if (m_visited[n] == m_visitStamp)
+                            {
+                                continue;
+                            }
+                            m_visited[n] = m_visitStamp;
+                            if (constraint != null && !constraint.Suitable(m_nodes[n]))
+                            {
+                                continue;
+                            }
+                            Vector3 closest = m_nodes[n].ClosestPointOnNode(p);
+                            Vector3 d = closest - p;
+                            d.y = 0f;
+                            float sqr = d.sqrMagnitude;
+                            if (sqr < bestSqr)
+                            {
+                                bestSqr = sqr;
+                                best.node = m_nodes[n];
+                                best.clampedPosition = closest;
+                            }
+                        }
+                    }
                 }
             }
             distance = Mathf.Sqrt(bestSqr);
             return best;
         }
+
+        private int BucketOf(float v)
+        {
+            return (int)Math.Floor(v / m_bucketSize);
+        }
+
+        private static long Key(int x, int z)
+        {
+            return ((long)x << 32) ^ (uint)z;
+        }
+
+        private void EnsureIndex()
+        {
+            if (m_buckets != null)
+            {
+                return;
+            }
+            m_buckets = new Dictionary<long, List<int>>();
+            m_visited = new int[m_nodes.Count];
+            m_visitStamp = 0;
+            if (m_nodes.Count == 0)
+            {
+                return;
+            }
+            double extent = 0;
+            for (int i = 0; i < m_boxes.Count; i++)
+            {
+                extent += Math.Max(m_boxes[i].width, m_boxes[i].height);
+            }
+            m_bucketSize = (float)Math.Max(1.0, 2 * extent / m_boxes.Count);
+            m_minBX = int.MaxValue;
+            m_minBZ = int.MaxValue;
+            m_maxBX = int.MinValue;
+            m_maxBZ = int.MinValue;
+            for (int i = 0; i < m_boxes.Count; i++)
+            {
+                Rect box = m_boxes[i];
+                int x0 = BucketOf(box.xMin);
+                int x1 = BucketOf(box.xMax);
+                int z0 = BucketOf(box.yMin);
+                int z1 = BucketOf(box.yMax);
+                m_minBX = Math.Min(m_minBX, x0);
+                m_maxBX = Math.Max(m_maxBX, x1);
+                m_minBZ = Math.Min(m_minBZ, z0);
+                m_maxBZ = Math.Max(m_maxBZ, z1);
+                for (int z = z0; z <= z1; z++)
+                {
+                    for (int x = x0; x <= x1; x++)
+                    {
+                        List<int> bucket;
+                        if (!m_buckets.TryGetValue(Key(x, z), out bucket))
+                        {
+                            bucket = new List<int>();
+                            m_buckets.Add(Key(x, z), bucket);
+                        }
+                        bucket.Add(i);
+                    }
+                }
+            }
+        }
     }
 
     /// <summary>
-    /// A navmesh graph. The scan takes the triangles of the meshes on the layers in mask as the
-    /// navmesh as they are: vertices at the same position are joined, triangles that share an
-    /// edge are linked, and linked triangles get the same area.
+    /// A navmesh graph. The scan lays a grid of cellSize cells over the triangles of the meshes on
+    /// the layers in mask (no voxel heights, erosion or region merging): covered cells become
+    /// pairs of triangles, triangles that share an edge are linked, and linked triangles get the
+    /// same area.
     /// </summary>
     public class RecastGraph : NavGraph, INavmesh, INavmeshHolder, IRaycastableGraph
     {
@@ -429,9 +554,115 @@ namespace Pathfinding
                     }
                 }
             }
-            yield return new Progress(0.5f, "Building nodes");
-            BuildNodes(points, tris);
+            yield return new Progress(0.3f, "Rasterizing");
+            List<Vector3> cellPoints = new List<Vector3>();
+            List<int> cellTris = new List<int>();
+            Rasterize(points, tris, cellPoints, cellTris);
+            yield return new Progress(0.6f, "Building nodes");
+            BuildNodes(cellPoints, cellTris);
             yield return new Progress(1f, "Done");
+        }
+
+        /// <summary>
+        /// Lays a grid of cellSize cells (seen from above) over the triangles; a cell whose
+        /// centre lies in a triangle is walkable at that triangle's height and becomes two
+        /// triangles whose corners are shared with the neighbouring cells, so overlapping or
+        /// touching meshes become one connected navmesh.
+        /// </summary>
+        private void Rasterize(List<Vector3> points, List<int> tris, List<Vector3> outPoints, List<int> outTris)
+        {
+            if (tris.Count < 3 || cellSize <= 0f)
+            {
+                return;
+            }
+            float minX = float.PositiveInfinity;
+            float minZ = float.PositiveInfinity;
+            float maxX = float.NegativeInfinity;
+            float maxZ = float.NegativeInfinity;
+            for (int i = 0; i < tris.Count; i++)
+            {
+                Vector3 p = points[tris[i]];
+                minX = Math.Min(minX, p.x);
+                minZ = Math.Min(minZ, p.z);
+                maxX = Math.Max(maxX, p.x);
+                maxZ = Math.Max(maxZ, p.z);
+            }
+            int width = Math.Max(1, (int)Math.Ceiling((maxX - minX) / cellSize));
+            int depth = Math.Max(1, (int)Math.Ceiling((maxZ - minZ) / cellSize));
+            float[] heights = new float[width * depth];
+            bool[] walkable = new bool[width * depth];
+
+            for (int t = 0; t + 2 < tris.Count; t += 3)
+            {
+                Vector3 a = points[tris[t]];
+                Vector3 b = points[tris[t + 1]];
+                Vector3 c = points[tris[t + 2]];
+                int x0 = Math.Max(0, (int)Math.Floor((Math.Min(a.x, Math.Min(b.x, c.x)) - minX) / cellSize));
+                int x1 = Math.Min(width - 1, (int)Math.Floor((Math.Max(a.x, Math.Max(b.x, c.x)) - minX) / cellSize));
+                int z0 = Math.Max(0, (int)Math.Floor((Math.Min(a.z, Math.Min(b.z, c.z)) - minZ) / cellSize));
+                int z1 = Math.Min(depth - 1, (int)Math.Floor((Math.Max(a.z, Math.Max(b.z, c.z)) - minZ) / cellSize));
+                float area = (b.x - a.x) * (c.z - a.z) - (c.x - a.x) * (b.z - a.z);
+                if (Mathf.Abs(area) < 1e-9f)
+                {
+                    continue;
+                }
+                for (int z = z0; z <= z1; z++)
+                {
+                    for (int x = x0; x <= x1; x++)
+                    {
+                        float px = minX + (x + 0.5f) * cellSize;
+                        float pz = minZ + (z + 0.5f) * cellSize;
+                        float u = ((b.x - px) * (c.z - pz) - (c.x - px) * (b.z - pz)) / area;
+                        float v = ((c.x - px) * (a.z - pz) - (a.x - px) * (c.z - pz)) / area;
+                        float w = 1f - u - v;
+                        if (u < 0f || v < 0f || w < 0f)
+                        {
+                            continue;
+                        }
+                        int cell = z * width + x;
+                        float y = a.y * u + b.y * v + c.y * w;
+                        heights[cell] = walkable[cell] ? Math.Max(heights[cell], y) : y;
+                        walkable[cell] = true;
+                    }
+                }
+            }
+
+            Dictionary<int, int> corners = new Dictionary<int, int>();
+            for (int z = 0; z < depth; z++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    int cell = z * width + x;
+                    if (!walkable[cell])
+                    {
+                        continue;
+                    }
+                    int c0 = Corner(corners, outPoints, x, z, width, minX, minZ, heights[cell]);
+                    int c1 = Corner(corners, outPoints, x + 1, z, width, minX, minZ, heights[cell]);
+                    int c2 = Corner(corners, outPoints, x, z + 1, width, minX, minZ, heights[cell]);
+                    int c3 = Corner(corners, outPoints, x + 1, z + 1, width, minX, minZ, heights[cell]);
+                    outTris.Add(c2);
+                    outTris.Add(c1);
+                    outTris.Add(c0);
+                    outTris.Add(c2);
+                    outTris.Add(c3);
+                    outTris.Add(c1);
+                }
+            }
+        }
+
+        /// <summary>The index of the grid corner (x, z), added at the first cell that uses it.</summary>
+        private int Corner(Dictionary<int, int> corners, List<Vector3> outPoints, int x, int z, int width, float minX, float minZ, float y)
+        {
+            int key = z * (width + 1) + x;
+            int index;
+            if (!corners.TryGetValue(key, out index))
+            {
+                index = outPoints.Count;
+                outPoints.Add(new Vector3(minX + x * cellSize, y, minZ + z * cellSize));
+                corners.Add(key, index);
+            }
+            return index;
         }
 
         private void BuildNodes(List<Vector3> points, List<int> tris)
