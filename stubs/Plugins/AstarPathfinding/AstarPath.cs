@@ -410,11 +410,6 @@ public class Seeker : MonoBehaviour
     protected Path path;
     private OnPathDelegate m_callback;
 
-    public Path GetCurrentPath()
-    {
-        return path;
-    }
-
     /// <summary>True when no path is being searched.</summary>
     public bool IsDone()
     {

@@ -52,11 +52,6 @@ namespace Pathfinding
             return new Int3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public static Int3 operator *(Int3 a, float f)
-        {
-            return new Int3((int)System.Math.Round(a.x * f), (int)System.Math.Round(a.y * f), (int)System.Math.Round(a.z * f));
-        }
-
         public static bool operator ==(Int3 a, Int3 b)
         {
             return a.x == b.x && a.y == b.y && a.z == b.z;
@@ -77,11 +72,6 @@ namespace Pathfinding
         public int costMagnitude
         {
             get { return (int)System.Math.Round(magnitude); }
-        }
-
-        public long sqrMagnitudeLong
-        {
-            get { return (long)x * x + (long)y * y + (long)z * z; }
         }
 
         public override bool Equals(object obj)

@@ -476,7 +476,6 @@ namespace Pathfinding
         public int area = -1;
         public bool constrainWalkability = true;
         public bool walkable = true;
-        public bool distanceXZ;
         public bool constrainTags = true;
         public int tags = -1;
         /// <summary>Limit the distance to AstarPath.maxNearestNodeDistance.</summary>
@@ -527,8 +526,6 @@ namespace Pathfinding
     /// <summary>A path's constraint: after SetStart it can keep the end in the start's area.</summary>
     public class PathNNConstraint : NNConstraint
     {
-        public bool constrainToStartArea;
-
         public static new PathNNConstraint Default
         {
             get

@@ -46,14 +46,9 @@ namespace Pathfinding.RVO
     {
     }
 
-    /// <summary>A vertex of an obstacle outline.</summary>
+    /// <summary>A vertex of an obstacle outline; the tree names this type only in an alias.</summary>
     public class ObstacleVertex
     {
-        public Vector3 position;
-        public ObstacleVertex next;
-        public ObstacleVertex prev;
-        public RVOLayer layer = RVOLayer.DefaultObstacle;
-        public float height;
     }
 
     public class Simulator
@@ -61,11 +56,6 @@ namespace Pathfinding.RVO
         private List<Agent> m_agents = new List<Agent>();
         private Dictionary<int, Vector3[]> m_activeObstacles = new Dictionary<int, Vector3[]>();
         private int m_nextObstacleID;
-
-        public List<Agent> GetAgents()
-        {
-            return m_agents;
-        }
 
         public Agent AddAgent(Vector3 position)
         {
@@ -202,7 +192,6 @@ namespace Pathfinding.RVO
     public class RVOController : MonoBehaviour
     {
         public float radius = 5;
-        public float height = 1;
         public float maxSpeed = 10;
         public RVOLayer layer = RVOLayer.DefaultAgent;
         public RVOLayer collidesWith = (RVOLayer)(-1);
@@ -276,7 +265,6 @@ namespace Pathfinding.RVO
                 return;
             }
             rvoAgent.radius = radius;
-            rvoAgent.height = height;
             rvoAgent.maxSpeed = maxSpeed;
             rvoAgent.Layer = layer;
             rvoAgent.CollidesWith = collidesWith;
@@ -291,7 +279,6 @@ namespace Pathfinding.RVO.Sampled
     public class Agent
     {
         public float radius = 5;
-        public float height = 1;
         public float maxSpeed = 10;
         /// <summary>Extra distance within which other agents count as neighbours.</summary>
         public float neighbourDist = 10;

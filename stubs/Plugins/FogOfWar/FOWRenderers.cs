@@ -8,11 +8,6 @@ public class FOWRenderers : MonoBehaviour
 
     private bool m_isVisible = true;
 
-    public bool isVisible
-    {
-        get { return m_isVisible; }
-    }
-
     private void Update()
     {
         bool visible = !FOWSystem.IsInstanceExist || FOWSystem.Instance.IsVisible(transform.position);

@@ -47,11 +47,6 @@ namespace NodeCanvas
             get { return m_isPaused; }
         }
 
-        public List<Node> allNodes
-        {
-            get { return m_allNodes; }
-        }
-
         protected virtual void Awake()
         {
         }
@@ -360,11 +355,6 @@ namespace NodeCanvas
         {
             this.sourceNode = sourceNode;
             this.targetNode = targetNode;
-        }
-
-        public Status status
-        {
-            get { return m_status; }
         }
 
         /// <summary>Runs the child; an inactive connection rests.</summary>

@@ -210,7 +210,8 @@ namespace NodeCanvas
 
         /// <summary>
         /// Starts the action (OnExecute) or, when it runs already, updates it (OnUpdate); returns
-        /// Running until EndAction gives the result.
+        /// Running until EndAction gives the result, which is returned once (also when the action
+        /// ended between two executions).
         /// </summary>
         public Status ExecuteAction(Component agent, Blackboard blackboard, ITaskSystem owner)
         {
@@ -221,6 +222,11 @@ namespace NodeCanvas
 
             if (!m_isRunning)
             {
+                if (m_status == Status.Success || m_status == Status.Failure)
+                {
+                    // Ended since the last tick (by an event or a coroutine): that is the result.
+                    return CollectResult();
+                }
                 if (!Set(agent, blackboard, owner))
                 {
                     return Status.Error;
@@ -235,7 +241,15 @@ namespace NodeCanvas
                 OnUpdate();
             }
 
-            return m_isRunning ? Status.Running : m_status;
+            return m_isRunning ? Status.Running : CollectResult();
+        }
+
+        /// <summary>The result of the ended action; the next execution starts it again.</summary>
+        private Status CollectResult()
+        {
+            Status result = m_status;
+            m_status = Status.Resting;
+            return result;
         }
 
         public void EndAction()
@@ -260,6 +274,7 @@ namespace NodeCanvas
         {
             if (!m_isRunning)
             {
+                m_status = Status.Resting;
                 return;
             }
             m_isRunning = false;
