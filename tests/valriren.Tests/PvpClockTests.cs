@@ -6,6 +6,7 @@ namespace valriren.Tests
     /// The lock-step rules that PvP rests on, through the files' own code: the logical clock PvpTime and the
     /// shared random sequence PseudoRandom.
     /// </summary>
+    [Collection("Engine")]
     public class PvpClockTests
     {
         /// <summary>

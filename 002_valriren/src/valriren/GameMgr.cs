@@ -277,6 +277,8 @@ namespace valriren
             ReconnectManager.CreateInstance();
             ReplayManager.CreateInstance();
             GlobalManager.Instance.GameStart();
+            // The saved settings (sound, music, language) are applied at the start.
+            _ = GlobalManager.Instance.UserPreference;
             // With no event level the agent is not started: its send intervals would be zero.
             GlobalConfig config = GlobalManager.Instance.Config;
             if (config.AnalyticsEventLevel != AnalyticsEventLevel.None)

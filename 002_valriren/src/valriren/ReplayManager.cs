@@ -323,7 +323,7 @@ namespace valriren
         {
             DownloadRecord(recordId, (req, resp) =>
             {
-                if (resp.IsSuccess)
+                if (resp != null && resp.IsSuccess)
                 {
                     GameRecord gr = ParseGameRecord(resp.Data);
 

@@ -8,13 +8,6 @@ namespace NodeCanvas.BehaviourTrees
         /// <summary>When off, the tree stops (and calls back) once the root finishes.</summary>
         public bool runForever = true;
 
-        private Status m_rootStatus = Status.Resting;
-
-        public Status rootStatus
-        {
-            get { return m_rootStatus; }
-        }
-
         protected override void OnGraphUpdate()
         {
             Tick(agent, blackboard);
@@ -32,8 +25,8 @@ namespace NodeCanvas.BehaviourTrees
                 return Status.Resting;
             }
 
-            m_rootStatus = primeNode.Execute(agent, blackboard);
-            if (m_rootStatus != Status.Running)
+            Status rootStatus = primeNode.Execute(agent, blackboard);
+            if (rootStatus != Status.Running)
             {
                 if (runForever)
                 {
@@ -44,7 +37,7 @@ namespace NodeCanvas.BehaviourTrees
                     StopGraph();
                 }
             }
-            return m_rootStatus;
+            return rootStatus;
         }
     }
 

@@ -188,15 +188,6 @@ internal class WebSocketGameClient : IGameClient {
         // until BatchRequest runs.
         if (_config.WebSocket.BatchRequestIntervalSeconds <= 0) {
             GameImmediate(command, onResponse, onError);
-
-            // The commands balance-check and sync-time never raise OnRequestEvent.
-            if (command.GetCommandName() != "balance-check" && command.GetCommandName() != "sync-time") {
-                var onRequestHandler = _onRequest;
-                if (onRequestHandler != null) {
-                    onRequestHandler(command.GetCommandName());
-                }
-            }
-
             return;
         }
 

@@ -1,0 +1,208 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace valriren.Tests
+{
+    /// <summary>
+    /// The rules that battles rest on, through the game's own classes as a battle joins them: the
+    /// engine object that GameMgr carries (PvpEngine), the level singletons that
+    /// BaseLevelController creates for the units (PlayerManager, PoolToolManager, UnitManager,
+    /// QueueUpdator), and units made by UnitManager.CreateUnit from a prefab (Unit with
+    /// BattleComponent) that read their stats from Config/UnitConfig and Config/UnitLevelConfig,
+    /// written here with one row each (Config/DamageFactorConfig empty: every attacker deals its
+    /// plain damage).
+    /// </summary>
+    [Collection("Engine")]
+    public class BattleTests : IDisposable
+    {
+        private const UnitIDEnum UnitID = UnitIDEnum.AU_Stalker;
+        private const int Hp = 50;
+        private const int Atk = 31;
+
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "battle-test-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// Stands for the assets: the prefabs hang under an inactive root, so they do not wake, as
+        /// a prefab that is not in the scene does not.
+        /// </summary>
+        private readonly GameObject m_assets;
+
+        public BattleTests()
+        {
+            string config = Path.Combine(m_folder, "Resources", "Config");
+            Directory.CreateDirectory(config);
+            File.WriteAllText(Path.Combine(config, "UnitConfig.json"),
+                "{\"" + UnitID + "#\":{\"ID\":\"" + UnitID + "\",\"Population\":1,\"Scale\":1,\"View\":300}}");
+            File.WriteAllText(Path.Combine(config, "UnitLevelConfig.json"),
+                "{\"" + UnitID + "#1#\":{\"ID\":\"" + UnitID + "\",\"MaxLevel\":1,\"Level\":1,\"Hp\":" + Hp + ",\"Atk\":" + Atk + "}}");
+            File.WriteAllText(Path.Combine(config, "DamageFactorConfig.json"), "{}");
+            EngineHost.Reset();
+            EngineHost.Configure(Path.Combine(m_folder, "Resources"), Path.Combine(m_folder, "persistent"));
+            EngineHost.LoadScene("Battle");
+            // The tables are read through the assets that GameMgr holds, and kept for the process:
+            // they are read again from this folder.
+            GameMgr.Assets = new AssetsMgr();
+            UnitData.GetAll(true);
+            UnitLevelData.GetAll(true);
+
+            // What GameMgr and BaseLevelController do before a battle's units are created.
+            new GameObject("GameMgr").AddComponent<PvpEngine>();
+            PvpEngine.ResetPvpEngine();
+            PvpSyncBehaviour.ResetMono();
+            LevelSingleton<PlayerManager>.CreateInstance();
+            LevelSingleton<PoolToolManager>.CreateInstance();
+            LevelSingleton<UnitManager>.CreateInstance();
+            LevelSingleton<QueueUpdator>.CreateInstance();
+            PvpEngine.Paused = false;
+
+            m_assets = new GameObject("Assets");
+            m_assets.SetActive(false);
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            PvpEngine.ResetPvpEngine();
+            Directory.Delete(m_folder, true);
+        }
+
+        private T CreatePrefab<T>(string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.parent = m_assets.transform;
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>
+        /// A unit of the configured type, created and started as a spawner creates it.
+        /// </summary>
+        private Unit CreateUnit(string tag, bool destroyOnDead = true)
+        {
+            var prefab = CreatePrefab<Unit>(UnitID.ToString());
+            prefab.m_unitID = UnitID;
+            prefab.gameObject.AddComponent<BattleComponent>().destroyOnDead = destroyOnDead;
+            var unit = (Unit)UnitManager.CreateUnit(Vector3.zero, prefab, tag);
+            EngineHost.RunFrames(1);
+            return unit;
+        }
+
+        /// <summary>
+        /// Lets the attacker strike the target once, as its melee release does (HitEnemy).
+        /// </summary>
+        private static void Strike(Unit attacker, Unit target)
+        {
+            target.battle.GetHit(new HitInfo(attacker.battle, target.battle));
+        }
+
+        private static Func<int> CountEvents(BaseUnit unit, UnitEvent e)
+        {
+            int count = 0;
+            unit.UnitEventCallback += info =>
+            {
+                if (info.unitEvent == e)
+                {
+                    count++;
+                }
+            };
+            return () => count;
+        }
+
+        [Fact]
+        public void AUnitHitUntilItDiesRaisesItsDeathAndLeavesTheUnitManager()
+        {
+            Unit attacker = CreateUnit(PlayerTag.Player0.ToString());
+            Unit target = CreateUnit(PlayerTag.Player1.ToString());
+            Func<int> deaths = CountEvents(target, UnitEvent.UnitDead);
+            int networkID = target.networkID;
+            Assert.Equal(Hp, target.battle.hp);
+            Assert.Contains(target, UnitManager.allUnits);
+
+            Strike(attacker, target);
+            EngineHost.RunFrames(1);
+            Assert.Equal(Hp - (Atk - target.battle.finalArmor), target.battle.hp);
+            Assert.Equal(0, deaths());
+
+            Strike(attacker, target);
+            EngineHost.RunFrames(2);
+
+            Assert.Equal(1, deaths());
+            Assert.True(target == null);
+            Assert.DoesNotContain(target, UnitManager.allUnits);
+            Assert.Null(UnitManager.GetUnit(networkID));
+            Assert.Contains(attacker, UnitManager.allUnits);
+        }
+
+        [Fact]
+        public void AUnitKeptAfterDeathRaisesItsDeathOnceAndStaysRegistered()
+        {
+            Unit attacker = CreateUnit(PlayerTag.Player0.ToString());
+            Unit target = CreateUnit(PlayerTag.Player1.ToString(), false);
+            Func<int> deaths = CountEvents(target, UnitEvent.UnitDead);
+
+            // Hit below zero; the battle component checks for death on every frame that follows.
+            Strike(attacker, target);
+            Strike(attacker, target);
+            EngineHost.RunFrames(5);
+
+            Assert.True(target.isDead);
+            Assert.Equal(1, deaths());
+            Assert.Contains(target, UnitManager.allUnits);
+        }
+
+        [Fact]
+        public void ABuffAddedAndRemovedChangesAndRestoresWhatItBuffs()
+        {
+            Unit unit = CreateUnit(PlayerTag.Player0.ToString());
+            var buff = CreatePrefab<Buff_CommonValue>("Buff_Armor");
+            buff.buffID = BuffIdEnum.UU_Crab_Armor;
+            buff.lastTime = -1;
+            buff.buffValue.armor = 5;
+            buff.buffValue.hp = 20;
+            buff.buffValue.damagePercent = 0.5f;
+            float armor = unit.battle.finalArmor;
+            float damage = unit.battle.finalDamage;
+
+            // Added again, the same buff only restarts; it does not stack.
+            Buff added = unit.AddBuff(buff);
+            Assert.Same(added, unit.AddBuff(buff));
+            EngineHost.RunFrames(1);
+
+            Assert.Same(added, unit.GetBuff(BuffIdEnum.UU_Crab_Armor));
+            Assert.Equal(armor + 5, unit.battle.finalArmor);
+            Assert.Equal(Hp + 20, unit.battle.fullHp);
+            Assert.Equal(Hp + 20, unit.battle.hp);
+            Assert.Equal(damage * 1.5f, unit.battle.finalDamage);
+
+            unit.RemoveBuff(added);
+            EngineHost.RunFrames(1);
+
+            Assert.Null(unit.GetBuff(BuffIdEnum.UU_Crab_Armor));
+            Assert.True(added == null);
+            Assert.Equal(armor, unit.battle.finalArmor);
+            Assert.Equal(Hp, unit.battle.fullHp);
+            Assert.Equal(Hp, unit.battle.hp);
+            Assert.Equal(damage, unit.battle.finalDamage);
+        }
+
+        [Fact]
+        public void ABuffRemovesItselfWhenItsTimeIsOver()
+        {
+            Unit unit = CreateUnit(PlayerTag.Player0.ToString());
+            var buff = CreatePrefab<Buff_CommonValue>("Buff_Armor");
+            buff.buffID = BuffIdEnum.UU_Crab_Armor;
+            buff.lastTime = 0.5f;
+            buff.buffValue.armor = 5;
+            float armor = unit.battle.finalArmor;
+
+            unit.AddBuff(buff);
+            EngineHost.RunFrames(10);
+            Assert.Equal(armor + 5, unit.battle.finalArmor);
+
+            EngineHost.RunFrames(40);
+            Assert.Null(unit.GetBuff(BuffIdEnum.UU_Crab_Armor));
+            Assert.Equal(armor, unit.battle.finalArmor);
+        }
+    }
+}

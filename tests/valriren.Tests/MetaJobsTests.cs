@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using GameServerStandIn;
+using UnityEngine;
+using valriren.GameServer.Models;
+using valriren.Guide;
+using Xunit;
+using ZenneRex.EasyJson;
+using ZenneRex.GameServerSDK;
+
+namespace valriren.Tests
+{
+    /// <summary>
+    /// The jobs battle messages (J16), guide (J17), leaderboard visiting (J20), GM console (J25)
+    /// and random mini-PvE levels (J27): GameMgr from the start scene with the repository's
+    /// Resources, logged in to the game-server stand-in on a free 127.0.0.1 port, frames run by
+    /// EngineHost.
+    /// </summary>
+    [Collection("Engine")]
+    public class MetaJobsTests : IDisposable
+    {
+        /// <summary>
+        /// One folder for the whole run: the game keeps its persistent paths in statics.
+        /// </summary>
+        private static readonly string s_folder = Path.Combine(Path.GetTempPath(), "metajobs-test-" + Guid.NewGuid().ToString("N"));
+
+        private readonly StandInServer m_server;
+        private readonly List<string> m_sent = new List<string>();
+        private bool m_loggedIn;
+
+        public MetaJobsTests()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            m_server = new StandInServer(port);
+            m_server.Start();
+
+            string resources = Path.Combine(s_folder, "Resources");
+            CopyFolder(Path.Combine(RepositoryFolder(), "Resources"), resources);
+            File.WriteAllText(Path.Combine(resources, "gameserver.json"),
+                "{\"EnableDebugLog\":false,\"UseWebSocket\":true," +
+                "\"Http\":{\"Host\":\"127.0.0.1\",\"Port\":" + port + ",\"UseHttps\":false,\"ReportErrorAsSuccess\":false}," +
+                "\"WebSocket\":{\"URL\":\"ws://127.0.0.1:" + port + "/ws\",\"HeartbeatIntervalSeconds\":30,\"BatchRequestIntervalSeconds\":0}}");
+            // Two strength bands of the random levels; the band of 150 offers four maps.
+            File.WriteAllText(Path.Combine(resources, "Config", "RandomPVEMapConfig.json"),
+                "{\"50#\":{\"Mighty\":50,\"Maps\":[\"M1\"]},\"150#\":{\"Mighty\":150,\"Maps\":[\"M2\",\"M3\",\"M4\",\"M5\"]}}");
+            File.WriteAllText(Path.Combine(resources, "Config", "RandomPVELevelConfig.json"),
+                "{\"M1#\":{\"MapID\":\"M1\",\"MapName\":\"Mini_1\"},\"M2#\":{\"MapID\":\"M2\",\"MapName\":\"Mini_2\"}," +
+                "\"M3#\":{\"MapID\":\"M3\",\"MapName\":\"Mini_3\"},\"M4#\":{\"MapID\":\"M4\",\"MapName\":\"Mini_4\"}," +
+                "\"M5#\":{\"MapID\":\"M5\",\"MapName\":\"Mini_5\"}}");
+            EngineHost.Reset();
+            EngineHost.Configure(resources, Path.Combine(s_folder, "persistent"));
+            EngineHost.LoadScene(SiegeConfig.StartScene);
+        }
+
+        public void Dispose()
+        {
+            if (m_loggedIn)
+            {
+                // The close is waited for, so that no socket thread reaches the engine after the reset.
+                bool disconnected = false;
+                GameServerAPI.Client.OnDisconnect += (sender, e) => disconnected = true;
+                GameServerAPI.Client.Logout();
+                RunFramesUntil(() => disconnected);
+            }
+            m_server.Stop();
+            EngineHost.Reset();
+        }
+
+        /// <summary>
+        /// Two folders above this source file (the build output may lie anywhere).
+        /// </summary>
+        private static string RepositoryFolder([CallerFilePath] string source = null)
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
+        }
+
+        private static void CopyFolder(string from, string to)
+        {
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(to, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds (at most 10 s).
+        /// </summary>
+        private static void RunFramesUntil(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                EngineHost.RunFrames(1);
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>
+        /// The game's start and login, with the server's player; the names of the commands sent
+        /// afterwards are kept in m_sent.
+        /// </summary>
+        private void LogIn()
+        {
+            GameMgr.Init();
+            GameMgr.Login();
+            m_loggedIn = true;
+            RunFramesUntil(() => GameMgr.loginState == LoginState.Logined);
+            GameServerAPI.Client.OnRequestEvent += name => m_sent.Add(name);
+        }
+
+        [Fact]
+        public void ReadingADefenceReportCreditsItsDiamondsOnceAndTellsTheServer()
+        {
+            m_server.Player.defenceMessage.Add(new DefenceMessage
+            {
+                id = 7,
+                isRead = false,
+                attackerName = "Raider",
+                reward = new Rewards { diamond = 5 },
+            });
+            LogIn();
+            int diamonds = GameMgr.Data.userAsset.Diamond;
+            int unread = -1;
+            NotificationMgr notifications = NotificationMgr.GetInstance();
+            notifications.SetUnreadMsgChangedCallBack(count => unread = count);
+            notifications.RefreshData();
+            Assert.Equal(1, notifications.UnReadCount);
+
+            ((INotificationCallBack)notifications).ReadDefendReplay(0);
+
+            Assert.Equal(diamonds + 5, GameMgr.Data.userAsset.Diamond);
+            Assert.Equal(0, unread);
+            Assert.Contains("Message.ReadBattleMessage", m_sent);
+
+            // Read again (also after a refresh from the player's data): nothing more.
+            int sent = m_sent.Count;
+            notifications.RefreshData();
+            ((INotificationCallBack)notifications).ReadDefendReplay(0);
+            Assert.Equal(diamonds + 5, GameMgr.Data.userAsset.Diamond);
+            Assert.Equal(sent, m_sent.Count);
+        }
+
+        [Fact]
+        public void AnAttackReportMergesTheLossesOfItsTeamLeadersByUnit()
+        {
+            int unit = (int)UnitIDEnum.UU_Mitrailleur;
+            m_server.Player.attackMessage.Add(new AttackMessage
+            {
+                id = 3,
+                defencerName = "Target",
+                lostTeamUnits = new List<BattledTeamLeader>
+                {
+                    new BattledTeamLeader { id = 1, diedUnits = new List<TeamLeaderDiedUnit> { new TeamLeaderDiedUnit { id = unit, count = 3, level = 2 } } },
+                    new BattledTeamLeader { id = 2, diedUnits = new List<TeamLeaderDiedUnit> { new TeamLeaderDiedUnit { id = unit, count = 4, level = 5 } } },
+                },
+            });
+            LogIn();
+
+            NotificationMsg report = Assert.Single(GameMgr.Data.notificationMsg.m_attackMsg);
+            TeamLeaderDiedUnit lost = Assert.Single(report.m_killedUnits);
+            Assert.Equal(unit, lost.id);
+            Assert.Equal(7, lost.count);
+            Assert.Equal(2, lost.level);
+        }
+
+        [Fact]
+        public void GuideStatesComeFromThePlayerSettingAndADoneStepIsSaved()
+        {
+            var tutorial = new TutorialData();
+            tutorial.guides.Add(GuideIDEnum.ForceMove, GuideState.Running);
+            tutorial.guides.Add(GuideIDEnum.US_Schoolfield_Build, GuideState.Active);
+            m_server.Player.playerSetting = new valriren.GameServer.Models.PlayerSetting { tutorial = EasyJson.ToJson(tutorial) };
+            LogIn();
+
+            // A step left running when the game stopped is offered again.
+            Assert.Equal(GuideState.Active, GuideController.Instance.GetGuideState(GuideIDEnum.ForceMove));
+            Assert.True(GuideController.Instance.NeedGuide(GuideIDEnum.US_Schoolfield_Build));
+
+            GuideController.DoneAndSave(GuideIDEnum.ForceMove);
+
+            Assert.True(GuideController.IsDone(GuideIDEnum.ForceMove));
+            Assert.Contains("Player.SaveSetting", m_sent);
+        }
+
+        [Fact]
+        public void VisitingAPlayerSwitchesToTheVisitedHomeland()
+        {
+            LogIn();
+            var info = new PlayerInfo { playerId = "other", name = "Other", level = 3 };
+            // The leaderboard's row (its prefab does not load here): its Awake hooks the visit
+            // button, the one field that it reads.
+            var row = new GameObject("row");
+            row.SetActive(false);
+            UI_Leaderboard_PlayerItem item = row.AddComponent<UI_Leaderboard_PlayerItem>();
+            item.m_visitButtom = new GameObject("visit").AddComponent<UIButton>();
+            row.SetActive(true);
+
+            item.VisitHomeland(info);
+            RunFramesUntil(() => LeaderboardManager.IsVisitHomelandBack);
+
+            Assert.Contains("Invasion.VisitPlayer", m_sent);
+            Assert.Same(info, GameMgr.Data.asyncPvpData.playerInfo);
+            Assert.Equal(SubSysType.VisitHomeland, GameMgr.CurSysPara.m_targetSubSysType);
+        }
+
+        [Fact]
+        public void ConsoleDiamondCheatAddsTheDiamondsOnceTheServerAccepts()
+        {
+            LogIn();
+            int diamonds = GameMgr.Data.userAsset.Diamond;
+            MethodInfo execute = typeof(ConsoleMgr).GetMethod("ExecuteCommand", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            // The line as typed in the console (the grid's buttons draw nothing here): case and
+            // spaces do not matter.
+            execute.Invoke(new ConsoleMgr(), new object[] { "Diamond, 10" });
+            Assert.Equal(diamonds, GameMgr.Data.userAsset.Diamond);
+            RunFramesUntil(() => GameMgr.Data.userAsset.Diamond != diamonds);
+
+            Assert.Contains("cheat", m_sent);
+            Assert.Equal(diamonds + 10, GameMgr.Data.userAsset.Diamond);
+        }
+
+        [Fact]
+        public void AMiniLevelIsTheSameForTheSameSeed()
+        {
+            GameMgr.Init();
+            MiniLVResultConfig first = MiniLevelGenerator.CreateMiniLevel(100, 12345, 4);
+            var maps = new HashSet<string>();
+            for (int seed = 1; seed <= 20; seed++)
+            {
+                maps.Add(MiniLevelGenerator.CreateMiniLevel(100, seed, 4).MapID);
+            }
+            MiniLVResultConfig again = MiniLevelGenerator.CreateMiniLevel(100, 12345, 4);
+
+            // Strength 100 takes the band of 150, whose maps the seeds pick among.
+            Assert.Subset(new HashSet<string> { "M2", "M3", "M4", "M5" }, maps);
+            Assert.True(maps.Count > 1);
+            Assert.Equal(first.MapID, again.MapID);
+            Assert.Equal(first.MapName, again.MapName);
+            Assert.Equal(12345, again.Seed);
+            Assert.Equal(4, again.Lv);
+        }
+    }
+}
