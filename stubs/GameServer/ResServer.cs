@@ -101,7 +101,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The path /k9/&lt;platform&gt;/&lt;name&gt;: the server config, whose res is that same folder;
-        /// the index of the files; or one of the files. Null for anything else.
+        /// the index of the files (the folder's own resindex.zennerex when it has one, which may list
+        /// compressed files); or one of the files. Null for anything else.
         /// </summary>
         private byte[] Answer(string[] path)
         {
@@ -123,7 +124,7 @@ namespace GameServerStandIn
                 };
                 return Encoding.UTF8.GetBytes(EasyJson.ToJson(config));
             }
-            if (name == "resindex.zennerex")
+            if (name == "resindex.zennerex" && (_folder == null || !File.Exists(Path.Combine(_folder, name))))
             {
                 return Encoding.UTF8.GetBytes(Index());
             }

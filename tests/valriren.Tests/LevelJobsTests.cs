@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using GameServerStandIn;
+using UnityEngine;
+using valriren.GameServer.Models;
+using Xunit;
+using ZenneRex.GameServerSDK;
+
+namespace valriren.Tests
+{
+    /// <summary>
+    /// The level jobs: main menu start (J3), opening (J4), world map level start (J5), async PvP
+    /// scout and raid (J8) and the sandbox (J26), through GameMgr from the start scene with the
+    /// repository's Resources and one main level (101, map "Level_101"), logged in to the
+    /// game-server stand-in on a free 127.0.0.1 port. The modes that load a scene stop at the
+    /// missing loading-screen prefab (no prefab is written), so the tests check what the mode
+    /// switch sets up to that point.
+    /// </summary>
+    [Collection("Engine")]
+    public class LevelJobsTests : IDisposable
+    {
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "leveljobs-test-" + Guid.NewGuid().ToString("N"));
+        private readonly StandInServer m_server;
+        private readonly List<string> m_sent = new List<string>();
+        private bool m_loggedIn;
+
+        public LevelJobsTests()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            m_server = new StandInServer(port);
+            m_server.Start();
+
+            string resources = Path.Combine(m_folder, "Resources");
+            CopyFolder(Path.Combine(RepositoryFolder(), "Resources"), resources);
+            File.WriteAllText(Path.Combine(resources, "gameserver.json"),
+                "{\"EnableDebugLog\":false,\"UseWebSocket\":true," +
+                "\"Http\":{\"Host\":\"127.0.0.1\",\"Port\":" + port + ",\"UseHttps\":false,\"ReportErrorAsSuccess\":false}," +
+                "\"WebSocket\":{\"URL\":\"ws://127.0.0.1:" + port + "/ws\",\"HeartbeatIntervalSeconds\":30,\"BatchRequestIntervalSeconds\":0}}");
+            File.WriteAllText(Path.Combine(resources, "Config", "MapLevelConfig.json"),
+                "{\"101#\":{\"ID\":101,\"Area\":1,\"Type\":0,\"MapName\":\"Level_101\",\"Animation\":[]}}");
+            EngineHost.Reset();
+            EngineHost.Configure(resources, Path.Combine(m_folder, "persistent"));
+            EngineHost.LoadScene(SiegeConfig.StartScene);
+        }
+
+        public void Dispose()
+        {
+            if (m_loggedIn)
+            {
+                bool disconnected = false;
+                GameServerAPI.Client.OnDisconnect += (sender, e) => disconnected = true;
+                GameServerAPI.Client.Logout();
+                RunFramesUntil(() => disconnected);
+            }
+            m_server.Stop();
+            if (GameMgr.Assets != null)
+            {
+                // The table is kept for the process: the other tests get the repository's rows.
+                File.Copy(Path.Combine(RepositoryFolder(), "Resources", "Config", "MapLevelConfig.json"),
+                    Path.Combine(m_folder, "Resources", "Config", "MapLevelConfig.json"), true);
+                MapLevelData.GetAll(true);
+            }
+            EngineHost.Reset();
+            Directory.Delete(m_folder, true);
+        }
+
+        private static string RepositoryFolder([CallerFilePath] string source = null)
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
+        }
+
+        private static void CopyFolder(string from, string to)
+        {
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(to, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds (at most 10 s).
+        /// </summary>
+        private static void RunFramesUntil(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                EngineHost.RunFrames(1);
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>
+        /// The game's start and login with the server's player; the names of the commands sent
+        /// afterwards are kept in m_sent.
+        /// </summary>
+        private void LogIn()
+        {
+            GameMgr.Init();
+            // The table is kept for the process: read again from this test's Resources.
+            MapLevelData.GetAll(true);
+            GameMgr.Login();
+            m_loggedIn = true;
+            RunFramesUntil(() => GameMgr.loginState == LoginState.Logined);
+            GameServerAPI.Client.OnRequestEvent += name => m_sent.Add(name);
+        }
+
+        [Fact]
+        public void AReturningPlayerWithTheMainLevelsDoneStartsInTheHomeland()
+        {
+            UserIdentity.SaveSecret(UserIdentity.DeviceId, "secret");
+            m_server.Player.levels.normal.Add(new NormalLevel { id = 101, stars = 3 });
+            LogIn();
+
+            new GameObject("Start").AddComponent<UI_BtnStartScene>().OnBtnStart();
+
+            Assert.IsType<HomelandSysPara>(GameMgr.CurSysPara);
+            Assert.Equal(SiegeConfig.MainBaseId, GameMgr.Data.currentBaseId);
+        }
+
+        [Fact]
+        public void ANewPlayerStartsWithTheOpeningOfTheFirstMainLevel()
+        {
+            LogIn();
+
+            new GameObject("Start").AddComponent<UI_BtnStartScene>().OnBtnStart();
+
+            Assert.IsType<OpeningSysPara>(GameMgr.CurSysPara);
+            Assert.Equal(GameType.Opening, GameMgr.gameType);
+            Assert.Equal(101, GameMgr.Data.levelData.LevelId);
+        }
+
+        [Fact]
+        public void AMainLevelStartedFromTheMapEntersItsPveBattle()
+        {
+            LogIn();
+
+            LevelManager.Instance.PVELevelStart(101);
+
+            var para = Assert.IsType<PveBattlePara>(GameMgr.CurSysPara);
+            Assert.Equal("Level_101", para.m_levelName);
+            Assert.Equal(GameType.PVE, GameMgr.gameType);
+            Assert.Equal(101, GameMgr.Data.levelData.LevelId);
+            Assert.True(LevelManager.Instance.IsFirstCompletePVELevel());
+        }
+
+        [Fact]
+        public void AScoutedOpponentIsRaidedOnTheDefenceMapWithItsBase()
+        {
+            m_server.Player.lands.Add(new Land { id = 501, invader = new Invader() });
+            LogIn();
+            LevelSingleton<AsyncPVPManager>.CreateInstance();
+            AsyncPVPManager manager = LevelSingleton<AsyncPVPManager>.Instance;
+            int changes = 0;
+            AsyncPVPManager.OpponentsChangeCallback = list => changes++;
+
+            manager.UpdateAsyncOpponents();
+            RunFramesUntil(() => m_sent.Contains("MatchMaking.GetInvasions") && m_sent.Contains("MatchMaking.GetOpponents"));
+            var opponent = new PlayerInfo { playerId = "p2", name = "Raider" };
+            manager.ScoutPlayer(opponent, 501);
+            RunFramesUntil(() => GameMgr.CurSysPara is ScoutSysPara);
+
+            // The server's lists are empty: no opponent was added.
+            Assert.Equal(0, changes);
+            Assert.Contains("Invasion.ScoutPlayer", m_sent);
+            Assert.True(GameMgr.Data.userLevels.GetLand(501).isScouted);
+            AsyncPvpData scouted = GameMgr.Data.asyncPvpData;
+            Assert.Same(opponent, scouted.playerInfo);
+            Assert.Equal(501, scouted.opponentLandId);
+
+            // The army pick's Go (UI_GroupList.OnGo) enters the raid with the scouted data.
+            PlayerBattleData army = GameMgr.Data.playerBattleData;
+            GameMgr.EnterAsyncPvp(SiegeConfig.MainBaseDefenseMap, army, scouted);
+
+            var para = Assert.IsType<ASyncPvPBattlePara>(GameMgr.CurSysPara);
+            Assert.Equal(SiegeConfig.MainBaseDefenseMap, para.m_levelName);
+            Assert.Same(scouted, para.pvpData);
+            Assert.Same(army, para.playerData);
+            Assert.Equal(GameType.ASyncPVP, GameMgr.gameType);
+        }
+
+        [Fact]
+        public void TheSandboxIsABattleOnTheSandboxScene()
+        {
+            LogIn();
+
+            GameMgr.EnterSandBox();
+
+            var para = Assert.IsType<SandBoxBattlePara>(GameMgr.CurSysPara);
+            Assert.Equal(SiegeConfig.SandBoxScene, para.m_levelName);
+            Assert.Equal(GameType.SandBox, GameMgr.gameType);
+        }
+    }
+}
