@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static valriren.Tests.GameHarness;
 
 namespace valriren.Tests
 {
@@ -21,7 +22,7 @@ namespace valriren.Tests
         private const int Hp = 50;
         private const int Atk = 31;
 
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "battle-test-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_folder = NewFolder("battle");
 
         /// <summary>
         /// Stands for the assets: the prefabs hang under an inactive root, so they do not wake, as
@@ -38,9 +39,7 @@ namespace valriren.Tests
             File.WriteAllText(Path.Combine(config, "UnitLevelConfig.json"),
                 "{\"" + UnitID + "#1#\":{\"ID\":\"" + UnitID + "\",\"MaxLevel\":1,\"Level\":1,\"Hp\":" + Hp + ",\"Atk\":" + Atk + "}}");
             File.WriteAllText(Path.Combine(config, "DamageFactorConfig.json"), "{}");
-            EngineHost.Reset();
-            EngineHost.Configure(Path.Combine(m_folder, "Resources"), Path.Combine(m_folder, "persistent"));
-            EngineHost.LoadScene("Battle");
+            StartEngine(m_folder, "Battle");
             // The tables are read through the assets that GameMgr holds, and kept for the process:
             // they are read again from this folder.
             GameMgr.Assets = new AssetsMgr();

@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Text;
 using Loginito;
 using PathologicalGames;
@@ -9,6 +7,7 @@ using UnityEngine;
 using Xunit;
 using ZenneRex.DataManager;
 using ZenneRex.EasyJson;
+using static valriren.Tests.GameHarness;
 
 namespace valriren.Tests
 {
@@ -23,15 +22,12 @@ namespace valriren.Tests
     [Collection("Engine")]
     public class DataJobsTests : IDisposable
     {
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "datajobs-test-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_folder = NewFolder("datajobs");
         private readonly string m_resources;
-        private readonly string m_persistent;
 
         public DataJobsTests()
         {
-            m_resources = Path.Combine(m_folder, "Resources");
-            m_persistent = Path.Combine(m_folder, "persistent");
-            CopyFolder(Path.Combine(RepositoryFolder(), "Resources"), m_resources);
+            m_resources = CopyResources(m_folder);
             Start();
             Directory.CreateDirectory(DataManager.LocalDataPath);
             Directory.CreateDirectory(DataManager.TemporaryDataPath);
@@ -48,39 +44,8 @@ namespace valriren.Tests
         /// </summary>
         private void Start()
         {
-            EngineHost.Reset();
-            EngineHost.Configure(m_resources, m_persistent);
-            EngineHost.LoadScene(SiegeConfig.StartScene);
+            StartEngine(m_folder);
             GameMgr.Init();
-        }
-
-        private static string RepositoryFolder([CallerFilePath] string source = null)
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds (at most 10 s).
-        /// </summary>
-        private static void RunFramesUntil(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                EngineHost.RunFrames(1);
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done());
         }
 
         /// <summary>

@@ -1,14 +1,12 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using GameServerStandIn;
 using UnityEngine;
 using valriren.GameServer;
 using Xunit;
 using ZenneRex.EasyJson;
 using ZenneRex.GameServerSDK;
+using static valriren.Tests.GameHarness;
 
 namespace valriren.Tests
 {
@@ -29,51 +27,22 @@ namespace valriren.Tests
         }
 
         private readonly StandInServer m_server;
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "gameserver-test-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_folder = NewFolder("gameserver");
 
         public GameServerClientTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            m_server = new StandInServer(port);
-            m_server.Start();
-
             string resources = Path.Combine(m_folder, "Resources");
             Directory.CreateDirectory(resources);
-            File.WriteAllText(Path.Combine(resources, "gameserver.json"),
-                "{\"EnableDebugLog\":false,\"UseWebSocket\":true," +
-                "\"Http\":{\"Host\":\"127.0.0.1\",\"Port\":" + port + ",\"UseHttps\":false,\"ReportErrorAsSuccess\":false}," +
-                "\"WebSocket\":{\"URL\":\"ws://127.0.0.1:" + port + "/ws\",\"HeartbeatIntervalSeconds\":30,\"BatchRequestIntervalSeconds\":0}}");
+            m_server = StartServer(resources);
             EngineHost.Reset();
             EngineHost.Configure(resources, Path.Combine(m_folder, "persistent"));
         }
 
         public void Dispose()
         {
-            // The close is waited for, so that no socket thread reaches the engine after the reset.
-            bool disconnected = false;
-            GameServerAPI.Client.OnDisconnect += (sender, e) => disconnected = true;
-            GameServerAPI.Client.Logout();
-            RunFramesUntil(() => disconnected);
-            m_server.Stop();
+            StopServer(m_server, true);
             EngineHost.Reset();
             Directory.Delete(m_folder, true);
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds (at most 10 s).
-        /// </summary>
-        private static void RunFramesUntil(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                EngineHost.RunFrames(1);
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done());
         }
 
         private static LoginResponse LogIn()

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 using ZenneRex.GameServerSDK;
+using static valriren.Tests.GameHarness;
 
 namespace valriren.Tests
 {
@@ -21,7 +19,7 @@ namespace valriren.Tests
     public class HomelandJobsTests : IDisposable
     {
         private readonly StandInServer m_server;
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "homeland-test-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_folder = NewFolder("homeland");
         private readonly string m_resources;
         private bool m_loggedIn;
         /// <summary>
@@ -32,24 +30,8 @@ namespace valriren.Tests
 
         public HomelandJobsTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            m_server = new StandInServer(port);
-            m_server.Start();
-
-            m_resources = Path.Combine(m_folder, "Resources");
-            foreach (string file in Directory.GetFiles(Path.Combine(RepositoryFolder(), "Resources"), "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(m_resources, Path.GetRelativePath(Path.Combine(RepositoryFolder(), "Resources"), file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
-            File.WriteAllText(Path.Combine(m_resources, "gameserver.json"),
-                "{\"EnableDebugLog\":false,\"UseWebSocket\":true," +
-                "\"Http\":{\"Host\":\"127.0.0.1\",\"Port\":" + port + ",\"UseHttps\":false,\"ReportErrorAsSuccess\":false}," +
-                "\"WebSocket\":{\"URL\":\"ws://127.0.0.1:" + port + "/ws\",\"HeartbeatIntervalSeconds\":30,\"BatchRequestIntervalSeconds\":0}}");
+            m_resources = CopyResources(m_folder);
+            m_server = StartServer(m_resources);
             // The homeland tables that EnterHomeland reads again; the tests write the rows they need.
             foreach (string table in s_tables)
             {
@@ -68,30 +50,10 @@ namespace valriren.Tests
             {
                 GameServerAPI.Client.OnRequestEvent -= m_sent.Add;
                 GameServerAPI.Client.OnGameErrorEvent -= m_errors.Add;
-                bool disconnected = false;
-                GameServerAPI.Client.OnDisconnect += (sender, e) => disconnected = true;
-                GameServerAPI.Client.Logout();
-                RunFramesUntil(() => disconnected);
             }
-            m_server.Stop();
+            StopServer(m_server, m_loggedIn);
             EngineHost.Reset();
             Directory.Delete(m_folder, true);
-        }
-
-        private static string RepositoryFolder([CallerFilePath] string source = null)
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
-        }
-
-        private static void RunFramesUntil(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                EngineHost.RunFrames(1);
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done());
         }
 
         private string ConfigPath(string table)
@@ -118,9 +80,7 @@ namespace valriren.Tests
         /// </summary>
         private void EnterHomeland()
         {
-            EngineHost.Reset();
-            EngineHost.Configure(m_resources, Path.Combine(m_folder, "persistent"));
-            EngineHost.LoadScene(SiegeConfig.StartScene);
+            StartEngine(m_folder);
             GameMgr.Init();
             BuildingData.GetAll(true);
             BuildingResLevelData.GetAll(true);
@@ -129,9 +89,8 @@ namespace valriren.Tests
             UserLevelData.GetAll(true);
             GameServerAPI.Client.OnRequestEvent += m_sent.Add;
             GameServerAPI.Client.OnGameErrorEvent += m_errors.Add;
-            GameMgr.Login();
             m_loggedIn = true;
-            RunFramesUntil(() => GameMgr.loginState == LoginState.Logined);
+            LoginAndWait();
             GameMgr.EnterHomeLand(SiegeConfig.MainBaseId);
             EngineHost.RunFrames(1);
         }

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using GameServerStandIn;
 using UnityEngine;
 using valriren.GameServer.Models;
 using Xunit;
 using ZenneRex.GameServerSDK;
+using static valriren.Tests.GameHarness;
 
 namespace valriren.Tests
 {
@@ -24,43 +21,23 @@ namespace valriren.Tests
     [Collection("Engine")]
     public class LevelJobsTests : IDisposable
     {
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "leveljobs-test-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_folder = NewFolder("leveljobs");
         private readonly StandInServer m_server;
         private readonly List<string> m_sent = new List<string>();
         private bool m_loggedIn;
 
         public LevelJobsTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            m_server = new StandInServer(port);
-            m_server.Start();
-
-            string resources = Path.Combine(m_folder, "Resources");
-            CopyFolder(Path.Combine(RepositoryFolder(), "Resources"), resources);
-            File.WriteAllText(Path.Combine(resources, "gameserver.json"),
-                "{\"EnableDebugLog\":false,\"UseWebSocket\":true," +
-                "\"Http\":{\"Host\":\"127.0.0.1\",\"Port\":" + port + ",\"UseHttps\":false,\"ReportErrorAsSuccess\":false}," +
-                "\"WebSocket\":{\"URL\":\"ws://127.0.0.1:" + port + "/ws\",\"HeartbeatIntervalSeconds\":30,\"BatchRequestIntervalSeconds\":0}}");
+            string resources = CopyResources(m_folder);
+            m_server = StartServer(resources);
             File.WriteAllText(Path.Combine(resources, "Config", "MapLevelConfig.json"),
                 "{\"101#\":{\"ID\":101,\"Area\":1,\"Type\":0,\"MapName\":\"Level_101\",\"Animation\":[]}}");
-            EngineHost.Reset();
-            EngineHost.Configure(resources, Path.Combine(m_folder, "persistent"));
-            EngineHost.LoadScene(SiegeConfig.StartScene);
+            StartEngine(m_folder);
         }
 
         public void Dispose()
         {
-            if (m_loggedIn)
-            {
-                bool disconnected = false;
-                GameServerAPI.Client.OnDisconnect += (sender, e) => disconnected = true;
-                GameServerAPI.Client.Logout();
-                RunFramesUntil(() => disconnected);
-            }
-            m_server.Stop();
+            StopServer(m_server, m_loggedIn);
             if (GameMgr.Assets != null)
             {
                 // The table is kept for the process: the other tests get the repository's rows.
@@ -72,35 +49,6 @@ namespace valriren.Tests
             Directory.Delete(m_folder, true);
         }
 
-        private static string RepositoryFolder([CallerFilePath] string source = null)
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds (at most 10 s).
-        /// </summary>
-        private static void RunFramesUntil(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                EngineHost.RunFrames(1);
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done());
-        }
-
         /// <summary>
         /// The game's start and login with the server's player; the names of the commands sent
         /// afterwards are kept in m_sent.
@@ -110,10 +58,9 @@ namespace valriren.Tests
             GameMgr.Init();
             // The table is kept for the process: read again from this test's Resources.
             MapLevelData.GetAll(true);
-            GameMgr.Login();
             m_loggedIn = true;
-            RunFramesUntil(() => GameMgr.loginState == LoginState.Logined);
-            GameServerAPI.Client.OnRequestEvent += name => m_sent.Add(name);
+            LoginAndWait();
+            GameServerAPI.Client.OnRequestEvent += m_sent.Add;
         }
 
         [Fact]

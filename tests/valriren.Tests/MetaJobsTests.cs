@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using GameServerStandIn;
 using UnityEngine;
 using valriren.GameServer.Models;
@@ -13,6 +9,7 @@ using valriren.Guide;
 using Xunit;
 using ZenneRex.EasyJson;
 using ZenneRex.GameServerSDK;
+using static valriren.Tests.GameHarness;
 
 namespace valriren.Tests
 {
@@ -28,7 +25,7 @@ namespace valriren.Tests
         /// <summary>
         /// One folder for the whole run: the game keeps its persistent paths in statics.
         /// </summary>
-        private static readonly string s_folder = Path.Combine(Path.GetTempPath(), "metajobs-test-" + Guid.NewGuid().ToString("N"));
+        private static readonly string s_folder = NewFolder("metajobs");
 
         private readonly StandInServer m_server;
         private readonly List<string> m_sent = new List<string>();
@@ -36,19 +33,8 @@ namespace valriren.Tests
 
         public MetaJobsTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            m_server = new StandInServer(port);
-            m_server.Start();
-
-            string resources = Path.Combine(s_folder, "Resources");
-            CopyFolder(Path.Combine(RepositoryFolder(), "Resources"), resources);
-            File.WriteAllText(Path.Combine(resources, "gameserver.json"),
-                "{\"EnableDebugLog\":false,\"UseWebSocket\":true," +
-                "\"Http\":{\"Host\":\"127.0.0.1\",\"Port\":" + port + ",\"UseHttps\":false,\"ReportErrorAsSuccess\":false}," +
-                "\"WebSocket\":{\"URL\":\"ws://127.0.0.1:" + port + "/ws\",\"HeartbeatIntervalSeconds\":30,\"BatchRequestIntervalSeconds\":0}}");
+            string resources = CopyResources(s_folder);
+            m_server = StartServer(resources);
             // Two strength bands of the random levels; the band of 150 offers four maps.
             File.WriteAllText(Path.Combine(resources, "Config", "RandomPVEMapConfig.json"),
                 "{\"50#\":{\"Mighty\":50,\"Maps\":[\"M1\"]},\"150#\":{\"Mighty\":150,\"Maps\":[\"M2\",\"M3\",\"M4\",\"M5\"]}}");
@@ -56,55 +42,13 @@ namespace valriren.Tests
                 "{\"M1#\":{\"MapID\":\"M1\",\"MapName\":\"Mini_1\"},\"M2#\":{\"MapID\":\"M2\",\"MapName\":\"Mini_2\"}," +
                 "\"M3#\":{\"MapID\":\"M3\",\"MapName\":\"Mini_3\"},\"M4#\":{\"MapID\":\"M4\",\"MapName\":\"Mini_4\"}," +
                 "\"M5#\":{\"MapID\":\"M5\",\"MapName\":\"Mini_5\"}}");
-            EngineHost.Reset();
-            EngineHost.Configure(resources, Path.Combine(s_folder, "persistent"));
-            EngineHost.LoadScene(SiegeConfig.StartScene);
+            StartEngine(s_folder);
         }
 
         public void Dispose()
         {
-            if (m_loggedIn)
-            {
-                // The close is waited for, so that no socket thread reaches the engine after the reset.
-                bool disconnected = false;
-                GameServerAPI.Client.OnDisconnect += (sender, e) => disconnected = true;
-                GameServerAPI.Client.Logout();
-                RunFramesUntil(() => disconnected);
-            }
-            m_server.Stop();
+            StopServer(m_server, m_loggedIn);
             EngineHost.Reset();
-        }
-
-        /// <summary>
-        /// Two folders above this source file (the build output may lie anywhere).
-        /// </summary>
-        private static string RepositoryFolder([CallerFilePath] string source = null)
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds (at most 10 s).
-        /// </summary>
-        private static void RunFramesUntil(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                EngineHost.RunFrames(1);
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done());
         }
 
         /// <summary>
@@ -114,10 +58,9 @@ namespace valriren.Tests
         private void LogIn()
         {
             GameMgr.Init();
-            GameMgr.Login();
             m_loggedIn = true;
-            RunFramesUntil(() => GameMgr.loginState == LoginState.Logined);
-            GameServerAPI.Client.OnRequestEvent += name => m_sent.Add(name);
+            LoginAndWait();
+            GameServerAPI.Client.OnRequestEvent += m_sent.Add;
         }
 
         [Fact]

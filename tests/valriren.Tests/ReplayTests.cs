@@ -1,16 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using ZenneRex.EasyJson;
+using static valriren.Tests.GameHarness;
 
 namespace valriren.Tests
 {
@@ -23,20 +21,17 @@ namespace valriren.Tests
     [Collection("Engine")]
     public class ReplayTests : IDisposable
     {
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "replay-test-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_folder = NewFolder("replay");
         private readonly ReplayServer m_server;
 
         public ReplayTests()
         {
             m_server = new ReplayServer(FreePort());
 
-            string resources = Path.Combine(m_folder, "Resources");
-            CopyFolder(Path.Combine(RepositoryFolder(), "Resources"), resources);
+            string resources = CopyResources(m_folder);
             File.WriteAllText(Path.Combine(resources, "Config", "ReplayConfig.json"),
                 "{\"url\":\"" + m_server.Url + "\",\"username\":\"replay\",\"password\":\"secret\"}");
-            EngineHost.Reset();
-            EngineHost.Configure(resources, Path.Combine(m_folder, "persistent"));
-            EngineHost.LoadScene(SiegeConfig.StartScene);
+            StartEngine(m_folder);
         }
 
         public void Dispose()
@@ -49,44 +44,6 @@ namespace valriren.Tests
             m_server.Stop();
             EngineHost.Reset();
             Directory.Delete(m_folder, true);
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        private static string RepositoryFolder([CallerFilePath] string source = null)
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds (at most 10 s).
-        /// </summary>
-        private static void RunFramesUntil(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                EngineHost.RunFrames(1);
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done());
         }
 
         [Fact]

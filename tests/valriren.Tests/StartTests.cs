@@ -1,14 +1,11 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 using ZenneRex.GameServerSDK;
+using static valriren.Tests.GameHarness;
 
 namespace valriren.Tests
 {
@@ -24,7 +21,7 @@ namespace valriren.Tests
         /// One folder for the whole run: the game keeps its persistent paths in statics
         /// (VerConfig), as Unity's persistentDataPath never changes while the game runs.
         /// </summary>
-        private static readonly string s_folder = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
+        private static readonly string s_folder = NewFolder("start");
 
         /// <summary>
         /// The port of the update server's stand-in. The engine's WWW keeps one HttpClient for the
@@ -38,42 +35,14 @@ namespace valriren.Tests
 
         public StartTests()
         {
-            int port = FreePort();
-            m_server = new StandInServer(port);
-            m_server.Start();
-
-            string resources = Path.Combine(s_folder, "Resources");
-            CopyFolder(Path.Combine(RepositoryFolder(), "Resources"), resources);
-            File.WriteAllText(Path.Combine(resources, "gameserver.json"),
-                "{\"EnableDebugLog\":false,\"UseWebSocket\":true," +
-                "\"Http\":{\"Host\":\"127.0.0.1\",\"Port\":" + port + ",\"UseHttps\":false,\"ReportErrorAsSuccess\":false}," +
-                "\"WebSocket\":{\"URL\":\"ws://127.0.0.1:" + port + "/ws\",\"HeartbeatIntervalSeconds\":30,\"BatchRequestIntervalSeconds\":0}}");
-            EngineHost.Reset();
-            EngineHost.Configure(resources, Path.Combine(s_folder, "persistent"));
-            EngineHost.LoadScene(SiegeConfig.StartScene);
+            m_server = StartServer(CopyResources(s_folder));
+            StartEngine(s_folder);
         }
 
         public void Dispose()
         {
-            if (m_loggedIn)
-            {
-                // The close is waited for, so that no socket thread reaches the engine after the reset.
-                bool disconnected = false;
-                GameServerAPI.Client.OnDisconnect += (sender, e) => disconnected = true;
-                GameServerAPI.Client.Logout();
-                RunFramesUntil(() => disconnected);
-            }
-            m_server.Stop();
+            StopServer(m_server, m_loggedIn);
             EngineHost.Reset();
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private static int SetProxy()
@@ -81,38 +50,6 @@ namespace valriren.Tests
             int port = FreePort();
             HttpClient.DefaultProxy = new WebProxy("127.0.0.1", port) { BypassProxyOnLocal = true };
             return port;
-        }
-
-        /// <summary>
-        /// Two folders above this source file (the build output may lie anywhere).
-        /// </summary>
-        private static string RepositoryFolder([CallerFilePath] string source = null)
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds (at most 10 s).
-        /// </summary>
-        private static void RunFramesUntil(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                EngineHost.RunFrames(1);
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done());
         }
 
         [Fact]

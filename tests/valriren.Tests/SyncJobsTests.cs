@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -11,6 +10,7 @@ using System.Text;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static valriren.Tests.GameHarness;
 
 namespace valriren.Tests
 {
@@ -28,15 +28,12 @@ namespace valriren.Tests
         /// </summary>
         private static readonly int s_resPort = ResPort();
 
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "syncjobs-test-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_folder = NewFolder("syncjobs");
 
         public SyncJobsTests()
         {
-            string resources = Path.Combine(m_folder, "Resources");
-            CopyFolder(Path.Combine(RepositoryFolder(), "Resources"), resources);
-            EngineHost.Reset();
-            EngineHost.Configure(resources, Path.Combine(m_folder, "persistent"));
-            EngineHost.LoadScene(SiegeConfig.StartScene);
+            CopyResources(m_folder);
+            StartEngine(m_folder);
             GameMgr.Init();
         }
 
@@ -59,35 +56,6 @@ namespace valriren.Tests
         {
             RuntimeHelpers.RunClassConstructor(typeof(StartTests).TypeHandle);
             return ((WebProxy)HttpClient.DefaultProxy).Address.Port;
-        }
-
-        private static string RepositoryFolder([CallerFilePath] string source = null)
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds (at most 10 s).
-        /// </summary>
-        private static void RunFramesUntil(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                EngineHost.RunFrames(1);
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done());
         }
 
         /// <summary>
