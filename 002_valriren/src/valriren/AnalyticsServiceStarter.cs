@@ -1,6 +1,8 @@
+using System.Text;
 using Amazon.CognitoIdentity;
 using ZenneRex.DataAnalytics.Client;
 using ZenneRex.DataAnalytics.EventModel;
+using ZenneRex.DataManager;
 
 namespace valriren
 {
@@ -10,7 +12,7 @@ namespace valriren
     /// with its global managers, from GlobalConfig's analytics settings and the Firehose config
     /// file (ReadFirehoseConfig), and stops the returned agent when it quits.
     /// </summary>
-    public static partial class AnalyticsServiceStarter
+    public static class AnalyticsServiceStarter
     {
         /// <param name="minSendInterval">GlobalConfig.AnalyticsDataMinSendInterval, in milliseconds</param>
         /// <param name="maxSendInterval">GlobalConfig.AnalyticsDataMaxSendInterval, in milliseconds</param>
@@ -28,6 +30,20 @@ namespace valriren
             AnalyticsServiceAgent agent = new AnalyticsServiceAgent(new AmazonKinesisFirehose(firehoseConfig, credentials), agentConfig);
             agent.Start();
             return agent;
+        }
+
+        /// <summary>
+        /// {"Credential":{"ServiceName","Region"},"ServiceUri","ServiceVersion","StreamName","MaxDataSize"}.
+        /// </summary>
+        public static readonly string FIREHOSE_CONFIG_FILE_NAME = "Config/AmazonKinesisFirehoseConfig";
+
+        /// <summary>
+        /// The Firehose service address, stream and package size, read from the resources as
+        /// GlobalManager reads GlobalConfig; a missing or unreadable file throws ZenneRexDataException.
+        /// </summary>
+        public static AmazonKinesisFirehoseConfig ReadFirehoseConfig()
+        {
+            return ResourceDataReader.ReadJson<AmazonKinesisFirehoseConfig>(FIREHOSE_CONFIG_FILE_NAME, Encoding.UTF8);
         }
     }
 }

@@ -4,10 +4,10 @@ using UnityEngine;
 namespace valriren
 {
     /// <summary>
-    /// Helpers for transforms and components: finding children by name, copying transforms and
-    /// sorting by depth; the game lookups are in UtilExtern.Game.cs.
+    /// Helpers for transforms and components (finding children by name, copying transforms,
+    /// sorting by depth) and the game's grid, production and chunk lookups.
     /// </summary>
-    public static partial class UtilExtern
+    public static class UtilExtern
     {
         /// <summary>
         /// The component T on the first object named name among go and its children (at any depth);
@@ -65,6 +65,59 @@ namespace valriren
         public static int CalculateSortingOrder(Transform t)
         {
             return CalculateSortingOrder(t.position);
+        }
+
+        /// <summary>
+        /// Makes the trigger cover every cell within range cells of its centre (a filled circle).
+        /// </summary>
+        public static void FillCircle(GridsTrigger gt, int range)
+        {
+            var xs = new System.Collections.Generic.List<int>();
+            var ys = new System.Collections.Generic.List<int>();
+            for (int x = -range; x <= range; ++x)
+            {
+                for (int y = -range; y <= range; ++y)
+                {
+                    if (x * x + y * y <= range * range)
+                    {
+                        xs.Add(x);
+                        ys.Add(y);
+                    }
+                }
+            }
+
+            gt.range = range;
+            gt.cellsx = xs.ToArray();
+            gt.cellsy = ys.ToArray();
+        }
+
+        /// <summary>
+        /// True while the leader has units in production.
+        /// </summary>
+        public static bool isCreatingUnit(AllTeamLeaderLevelData leaderData, TeamLeaderID teamLeaderId)
+        {
+            TeamLeader leader = leaderData.GetTeamLeader(teamLeaderId);
+            return leader != null && leader.m_creatingUnits != null && leader.m_creatingUnits.Count > 0;
+        }
+
+        /// <summary>
+        /// The unit tag (a PlayerTag name) of the side whose chunk lies at position: the player of
+        /// that race, or Neutral when no player has it.
+        /// </summary>
+        public static string ChunkTag2UnitTag(WarOfChunkSys wcs, Vector3 position)
+        {
+            Race race = WarOfChunkSys.convertRace(wcs.checkChunkTag(position));
+            if (race != Race.Neutral)
+            {
+                foreach (Player p in PlayerManager.playerList)
+                {
+                    if (p.race == race)
+                    {
+                        return p.playerTagStr;
+                    }
+                }
+            }
+            return PlayerTag.Neutral.ToString();
         }
     }
 }
