@@ -315,6 +315,8 @@ namespace valriren.Tests
             int exp = GameMgr.Data.userAsset.Exp;
             Assert.True(skill.LevelUping);
             Assert.Equal(1, skill.CurLevel);
+            // Finishing the last seconds now costs one diamond (DiamondConfig: 60 s a diamond).
+            Assert.Equal(1, skill.CostDiamond);
 
             RunFramesUntil(() => finishedLevel != 0);
             EngineHost.RunFrames(20);

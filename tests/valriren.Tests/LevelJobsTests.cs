@@ -13,7 +13,7 @@ namespace valriren.Tests
     /// <summary>
     /// The level jobs: main menu start (J3), opening (J4), world map level start (J5), async PvP
     /// scout and raid (J8) and the sandbox (J26), through GameMgr from the start scene with the
-    /// repository's Resources and one main level (101, map "Level_101"), logged in to the
+    /// repository's Resources (one main level: 101, map "Level_101"), logged in to the
     /// game-server stand-in on a free 127.0.0.1 port. The modes that load a scene stop at the
     /// missing loading-screen prefab (no prefab is written), so the tests check what the mode
     /// switch sets up to that point.
@@ -30,21 +30,12 @@ namespace valriren.Tests
         {
             string resources = CopyResources(m_folder);
             m_server = StartServer(resources);
-            File.WriteAllText(Path.Combine(resources, "Config", "MapLevelConfig.json"),
-                "{\"101#\":{\"ID\":101,\"Area\":1,\"Type\":0,\"MapName\":\"Level_101\",\"Animation\":[]}}");
             StartEngine(m_folder);
         }
 
         public void Dispose()
         {
             StopServer(m_server, m_loggedIn);
-            if (GameMgr.Assets != null)
-            {
-                // The table is kept for the process: the other tests get the repository's rows.
-                File.Copy(Path.Combine(RepositoryFolder(), "Resources", "Config", "MapLevelConfig.json"),
-                    Path.Combine(m_folder, "Resources", "Config", "MapLevelConfig.json"), true);
-                MapLevelData.GetAll(true);
-            }
             EngineHost.Reset();
             Directory.Delete(m_folder, true);
         }
@@ -56,8 +47,6 @@ namespace valriren.Tests
         private void LogIn()
         {
             GameMgr.Init();
-            // The table is kept for the process: read again from this test's Resources.
-            MapLevelData.GetAll(true);
             m_loggedIn = true;
             LoginAndWait();
             GameServerAPI.Client.OnRequestEvent += m_sent.Add;
@@ -89,7 +78,7 @@ namespace valriren.Tests
         }
 
         [Fact]
-        public void AMainLevelStartedFromTheMapEntersItsPveBattle()
+        public void AMainLevelStartedFromTheMapEntersItsPveBattleAndStarts()
         {
             LogIn();
 
@@ -100,6 +89,16 @@ namespace valriren.Tests
             Assert.Equal(GameType.PVE, GameMgr.gameType);
             Assert.Equal(101, GameMgr.Data.levelData.LevelId);
             Assert.True(LevelManager.Instance.IsFirstCompletePVELevel());
+
+            // The level scene's local side and level controller: the PvE setup starts the level and
+            // hooks its game over.
+            var side = new GameObject("Player");
+            side.tag = PlayerTag.Player.ToString();
+            side.AddComponent<Player>();
+            new GameObject("Level").AddComponent<LevelController>();
+
+            Assert.Equal(LevelStatus.NotComplete, LevelManager.Instance.Status);
+            Assert.Equal(GameState.Playing, GameMgr.gameState);
         }
 
         [Fact]

@@ -35,13 +35,6 @@ namespace valriren.Tests
         {
             string resources = CopyResources(s_folder);
             m_server = StartServer(resources);
-            // Two strength bands of the random levels; the band of 150 offers four maps.
-            File.WriteAllText(Path.Combine(resources, "Config", "RandomPVEMapConfig.json"),
-                "{\"50#\":{\"Mighty\":50,\"Maps\":[\"M1\"]},\"150#\":{\"Mighty\":150,\"Maps\":[\"M2\",\"M3\",\"M4\",\"M5\"]}}");
-            File.WriteAllText(Path.Combine(resources, "Config", "RandomPVELevelConfig.json"),
-                "{\"M1#\":{\"MapID\":\"M1\",\"MapName\":\"Mini_1\"},\"M2#\":{\"MapID\":\"M2\",\"MapName\":\"Mini_2\"}," +
-                "\"M3#\":{\"MapID\":\"M3\",\"MapName\":\"Mini_3\"},\"M4#\":{\"MapID\":\"M4\",\"MapName\":\"Mini_4\"}," +
-                "\"M5#\":{\"MapID\":\"M5\",\"MapName\":\"Mini_5\"}}");
             StartEngine(s_folder);
         }
 
@@ -187,7 +180,7 @@ namespace valriren.Tests
             }
             MiniLVResultConfig again = MiniLevelGenerator.CreateMiniLevel(100, 12345, 4);
 
-            // Strength 100 takes the band of 150, whose maps the seeds pick among.
+            // Strength 100 takes the shipped band of 150, whose four maps the seeds pick among.
             Assert.Subset(new HashSet<string> { "M2", "M3", "M4", "M5" }, maps);
             Assert.True(maps.Count > 1);
             Assert.Equal(first.MapID, again.MapID);
