@@ -109,15 +109,18 @@ namespace valriren.Tests
         }
 
         /// <summary>
-        /// The cloud-save object as the scene holds it, with its inspector fields, after the
-        /// account sign-in that GameMgr.Login makes first.
+        /// The cloud-save object as the start scene holds it, with its inspector fields, made
+        /// before GameMgr, whose LoginSys then clears the scene to load the main menu, and after
+        /// the account sign-in that GameMgr.Login makes first.
         /// </summary>
-        private static CloudDataService SignedInCloud()
+        private CloudDataService SignedInCloud()
         {
+            StartEngine(m_folder);
             var cloud = new GameObject("CloudDataService").AddComponent<CloudDataService>();
             cloud.cognitoIdentityPoolId = "us-east-1:pool";
             cloud.s3Bucket = "valriren-saves";
             cloud.s3Prefix = "users";
+            GameMgr.Init();
             LoginitoAPI.LoginWithDevice(LoginWithDeviceRequest.Default, response => { }, error => { });
             return cloud;
         }

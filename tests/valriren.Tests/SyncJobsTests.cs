@@ -104,7 +104,10 @@ namespace valriren.Tests
             RunFramesUntil(() => TNManager.isInChannel);
 
             PvpEngine.State = PvpEngine.EngineState.RUNNING;
-            PvpEngine.ResetPvpEngine();
+            // The game's battle load clears the scene first; it then stops at the loading screen,
+            // a prefab that Resources does not hold, so the host's LoadLevel that follows is made
+            // here.
+            Assert.Throws<NullReferenceException>(() => GameMgr.Instance.GetComponent<LoadLevelMgr>().LoadSyncPvpBattleLevel("PVPDemoBattle"));
             TNManager.LoadLevel("PVPDemoBattle", PvpEngine.LogicalFrameRate);
             RunFramesUntil(() => TNManager.client.IsSyncStarted);
             Assert.True(PvpEngine.Paused);

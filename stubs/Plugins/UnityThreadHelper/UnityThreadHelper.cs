@@ -1,4 +1,4 @@
-// Stand-in for the Unity thread helper's UnityThreadHelper: threads really run, and work dispatched to the main thread runs in the next frame's Update.
+// Stand-in for the Unity thread helper's UnityThreadHelper: threads really run, and work dispatched to the main thread runs in the next frame's Update; the helper object carries the game's DontDestroyOnLoad component, so it outlives the game's scene changes (LoadLevelMgr.DestroyScene) as the game's own persistent objects do.
 using System;
 using System.Threading;
 using UnityEngine;
@@ -33,7 +33,7 @@ public class UnityThreadHelper : MonoBehaviour
                 GameObject go = new GameObject("[UnityThreadHelper]");
                 if (dontDestroyOnLoad)
                 {
-                    DontDestroyOnLoad(go);
+                    go.DontDestroyOnLoad();
                 }
                 s_Instance = go.AddComponent<UnityThreadHelper>();
             }
