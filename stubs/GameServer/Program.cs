@@ -1,5 +1,7 @@
-// Stand-in for the game server (ZenneRex.GameServerSDK's other end): a plain console program on
-// 127.0.0.1 that takes the logins and answers the game commands; see StandInServer.
+// Stand-in for the game server (ZenneRex.GameServerSDK's other end) and the replay server: a plain
+// console program on 127.0.0.1 that takes the logins, answers the game commands and keeps the replay
+// records (credentials from Resources/Config/ReplayConfig.json under the working directory); see
+// StandInServer and RecordStore.
 using System;
 using System.Threading;
 
@@ -28,9 +30,9 @@ namespace GameServerStandIn
                 stopped.Set();
             };
 
-            var server = new StandInServer(port);
+            var server = new StandInServer(port, "Resources");
             server.Start();
-            Console.WriteLine("Game server stand-in on 127.0.0.1:{0} (WebSocket {1}, HTTP /api)", port, StandInServer.WebSocketPath);
+            Console.WriteLine("Game server stand-in on 127.0.0.1:{0} (WebSocket {1}, HTTP /api, replays /record)", port, StandInServer.WebSocketPath);
             ResServer resServer = null;
             if (args.Length >= 2)
             {

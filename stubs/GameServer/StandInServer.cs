@@ -1,6 +1,10 @@
 // Stand-in for the game server: takes the WebSocket login (the token as Basic credentials) and the
-// HTTP POST /api/login, answers every game command with ret 0 and the fields of its response
-// class, and keeps one player in memory, made at the first login and handed back at each login.
+// HTTP POST /api/login, and keeps one player in memory per login token, made at the token's first
+// login and handed back at each login. Answers every game command with ret 0 and the fields of its
+// response class; the commands that ask for another player (opponent lists, a new opponent for a
+// land, scouting, raiding, visiting, a defence) are answered from the other players kept, or with
+// an error where there is no such player; the leaderboard lists the players kept; Player.SaveSetting
+// keeps the setting in the player. The replay records (/record/*) are served by RecordStore.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,9 +15,11 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using valriren.GameServer;
 using valriren.GameServer.Models;
 using ZenneRex.EasyJson;
 using ZenneRex.GameServerSDK;
+using Opponent = valriren.GameServer.Models.Opponent;
 
 namespace GameServerStandIn
 {
@@ -24,11 +30,19 @@ namespace GameServerStandIn
         private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<string, Type> _responseTypes = FindResponseTypes();
         private readonly object _lock = new object();
-        private Player _player;
+        private readonly Dictionary<string, Player> _players = new Dictionary<string, Player>();
+        private readonly Dictionary<string, Player> _sessions = new Dictionary<string, Player>();
+        private readonly RecordStore _records;
+        private Player _first;
 
-        public StandInServer(int port)
+        /// <summary>
+        /// resources: the game's Resources folder, whose Config/ReplayConfig.json gives the Basic
+        /// credentials of the replay records.
+        /// </summary>
+        public StandInServer(int port, string resources)
         {
             _listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+            _records = new RecordStore(Path.Combine(resources, "Config", "ReplayConfig.json"));
         }
 
         public void Start()
@@ -66,6 +80,10 @@ namespace GameServerStandIn
             {
                 await ServeWebSocket(context);
             }
+            else if (context.Request.Url.AbsolutePath.StartsWith("/record/"))
+            {
+                _records.Serve(context);
+            }
             else if (context.Request.HttpMethod == "POST")
             {
                 OnPost(context);
@@ -78,34 +96,43 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The player that each login hands back.
+        /// The player of the first token that logs in (made now if none has yet; that token then
+        /// takes it).
         /// </summary>
         public Player Player
         {
-            get { return Login(); }
-        }
-
-        /// <summary>
-        /// The player, made at the first login.
-        /// </summary>
-        private Player Login()
-        {
-            lock (_lock)
+            get
             {
-                if (_player == null)
+                lock (_lock)
                 {
-                    _player = NewPlayer();
+                    return _first ?? (_first = NewPlayer(1));
                 }
-                return _player;
             }
         }
 
-        private static Player NewPlayer()
+        /// <summary>
+        /// The token's player, made at the token's first login.
+        /// </summary>
+        private Player Login(string token)
+        {
+            lock (_lock)
+            {
+                Player player;
+                if (!_players.TryGetValue(token, out player))
+                {
+                    player = _players.Count == 0 ? Player : NewPlayer(_players.Count + 1);
+                    _players[token] = player;
+                }
+                return player;
+            }
+        }
+
+        private static Player NewPlayer(int number)
         {
             return new Player
             {
                 id = Guid.NewGuid().ToString("N"),
-                name = "Player",
+                name = number == 1 ? "Player" : "Player" + number,
                 level = 1,
                 resources = new List<int> { 0, 0, 0, 0 },
                 nextInvasion = DateTime.UtcNow,
@@ -182,15 +209,16 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// ret 0 and the response's fields: lists empty, times now, the player where a Player is
-        /// asked for, the rest left at their defaults. Null for a command the game does not have.
+        /// ret 0 and the response's fields: lists empty, times now, the asking player where a
+        /// Player is asked for, the rest left at their defaults, then what the command asks for
+        /// (Fill). An error for a command the game does not have.
         /// </summary>
-        private object Answer(string command)
+        private object Answer(string command, Player player, EasyJsonData data)
         {
             Type responseType;
             if (!_responseTypes.TryGetValue(command, out responseType))
             {
-                return null;
+                return Error("Unknown command: " + command);
             }
             object response = Activator.CreateInstance(responseType);
             foreach (PropertyInfo property in responseType.GetProperties())
@@ -202,7 +230,7 @@ namespace GameServerStandIn
                 }
                 if (type == typeof(Player))
                 {
-                    property.SetValue(response, Login());
+                    property.SetValue(response, player);
                 }
                 else if (type == typeof(DateTime))
                 {
@@ -217,12 +245,137 @@ namespace GameServerStandIn
                     property.SetValue(response, Activator.CreateInstance(type));
                 }
             }
+            lock (_lock)
+            {
+                return Fill(command, player, EasyJson.ToObject<Request>(data) ?? new Request(), response);
+            }
+        }
+
+        /// <summary>
+        /// The request fields that Fill reads.
+        /// </summary>
+        private class Request
+        {
+            public int landId { get; set; }
+            public string playerId { get; set; }
+            public PlayerSetting setting { get; set; }
+        }
+
+        /// <summary>
+        /// The other players for the opponent lists, a land's new opponent, scouting (the player
+        /// on the asking player's land), raiding and visiting (by player id) and the asking
+        /// player's own defence; all players for the leaderboard; the setting kept. An error where
+        /// there is no such player.
+        /// </summary>
+        private object Fill(string command, Player player, Request request, object response)
+        {
+            Land land = player.lands.Find(l => l.id == request.landId);
+            // The player that the command names: by id, else the one on the asking player's land.
+            Player other = Kept(request.playerId)
+                ?? (land != null && land.invader != null && land.invader.player != null ? Kept(land.invader.player.playerId) : null);
+            if (other == null && (command == "Invasion.ScoutPlayer" || command == "Invasion.VisitPlayer" || command == "09-16.RaidPlayer"))
+            {
+                return Error("No such player");
+            }
+            switch (command)
+            {
+                case "MatchMaking.GetOpponents":
+                    ((GetOpponentsResponse)response).opponents = Opponents(player);
+                    break;
+                case "MatchMaking.GetInvasions":
+                    ((GetInvasionsResponse)response).opponents = Opponents(player);
+                    break;
+                case "Invasion.FindNewOpponent":
+                    // Another player than the one on the land, where there is one.
+                    List<Player> others = Others(player);
+                    others.Remove(other);
+                    others.AddRange(Others(player));
+                    if (others.Count == 0)
+                    {
+                        return Error("No other player");
+                    }
+                    player.lands.Remove(land);
+                    land = new Land { id = request.landId, invader = new Invader { type = (int)InvaderType.Player, invasionTime = DateTime.UtcNow, player = Info(others[0]) } };
+                    player.lands.Add(land);
+                    ((FindNewOpponentResponse)response).opponent = land;
+                    break;
+                case "Invasion.ScoutPlayer":
+                    var scout = (ScoutPlayerResponse)response;
+                    scout.playerBase = MainBase(other);
+                    scout.teamLeaders = other.teamLeaders;
+                    scout.units = other.units;
+                    scout.traps = other.traps;
+                    scout.invaderInfo = Info(other);
+                    break;
+                case "Invasion.VisitPlayer":
+                    var visit = (VisitPlayerResponse)response;
+                    visit.playerBase = MainBase(other);
+                    visit.teamLeaders = other.teamLeaders;
+                    visit.units = other.units;
+                    break;
+                case "09-16.RaidPlayer":
+                    ((RaidPlayerResponse<object>)response).defense = new valriren.CachedSceneData(MainBase(other));
+                    break;
+                case "09-16.GetDefense":
+                    ((GetDefenseResponse<object>)response).defense = new valriren.CachedSceneData(MainBase(player));
+                    break;
+                case "Invasion.GetLeaderboard":
+                    var players = new List<Player>(_players.Values);
+                    players.Sort((a, b) => b.medal.CompareTo(a.medal));
+                    ((GetLeaderboardResponse)response).players = players.ConvertAll(Info);
+                    break;
+                case "Player.SaveSetting":
+                    player.playerSetting = request.setting;
+                    break;
+            }
             return response;
         }
 
-        private static GameServerError UnknownCommand(string command)
+        private List<Player> Others(Player player)
         {
-            return new GameServerError { ret = 2, type = "BadRequest", message = "Unknown command: " + command };
+            var others = new List<Player>(_players.Values);
+            others.Remove(player);
+            return others;
+        }
+
+        /// <summary>
+        /// The other players, each at its index as position.
+        /// </summary>
+        private List<Opponent> Opponents(Player player)
+        {
+            var opponents = new List<Opponent>();
+            foreach (Player other in Others(player))
+            {
+                opponents.Add(new Opponent { position = new PositionInfo { positionId = opponents.Count.ToString() }, type = (int)InvaderType.Player, player = Info(other) });
+            }
+            return opponents;
+        }
+
+        private Player Kept(string id)
+        {
+            foreach (Player player in _players.Values)
+            {
+                if (player.id == id)
+                {
+                    return player;
+                }
+            }
+            return null;
+        }
+
+        private static Base MainBase(Player player)
+        {
+            return player.bases.Find(b => b.baseId == valriren.SiegeConfig.MainBaseId);
+        }
+
+        private static PlayerInfo Info(Player player)
+        {
+            return new PlayerInfo { playerId = player.id, name = player.name, level = player.level, medal = player.medal };
+        }
+
+        private static GameServerError Error(string message)
+        {
+            return new GameServerError { ret = 2, type = "BadRequest", message = message };
         }
 
         /// <summary>
@@ -232,24 +385,35 @@ namespace GameServerStandIn
         private void OnPost(HttpListenerContext context)
         {
             string path = context.Request.Url.AbsolutePath;
+            EasyJsonData body = EasyJsonData.Load(new StreamReader(context.Request.InputStream).ReadToEnd());
             object reply;
             if (path == "/api/login")
             {
-                Player player = Login();
+                Player player = Login(body["token"].Data);
+                string session = Guid.NewGuid().ToString("N");
+                lock (_lock)
+                {
+                    _sessions[session] = player;
+                }
                 reply = new
                 {
                     code = 200,
                     error = (object)null,
-                    data = new { session = Guid.NewGuid().ToString("N"), name = player.name, playerState = (int)PlayerState.Online, playerData = player },
+                    data = new { session = session, name = player.name, playerState = (int)PlayerState.Online, playerData = player },
                 };
             }
             else if (path.StartsWith("/api/game/"))
             {
                 string command = path.Substring("/api/game/".Length);
-                object response = Answer(command);
-                reply = response != null
-                    ? (object)new { code = 200, error = (object)null, data = response }
-                    : new { code = 400, error = UnknownCommand(command), data = (object)null };
+                Player player;
+                lock (_lock)
+                {
+                    _sessions.TryGetValue(context.Request.Headers["X-SessionId"] ?? "", out player);
+                }
+                object response = player == null ? Error("Unknown session") : Answer(command, player, body);
+                reply = response is GameServerError
+                    ? new { code = 400, error = response, data = (object)null }
+                    : (object)new { code = 200, error = (object)null, data = response };
             }
             else
             {
@@ -280,7 +444,7 @@ namespace GameServerStandIn
                 return;
             }
 
-            Player player = Login();
+            Player player = Login(token);
             await Send(socket, new
             {
                 type = (int)ServerMessageTypes.Login,
@@ -315,11 +479,12 @@ namespace GameServerStandIn
                 message.SetLength(0);
                 string command = frame["command"].Data;
                 int requestId = int.Parse(frame["requestId"].Data);
-                object response = Answer(command);
+                object response = Answer(command, player, frame["data"]);
+                var error = response as GameServerError;
                 await Send(socket, new
                 {
                     type = (int)ServerMessageTypes.Response,
-                    data = new { requestId = requestId, error = response == null ? UnknownCommand(command) : null, data = response },
+                    data = new { requestId = requestId, error = error, data = error == null ? response : null },
                 });
             }
         }

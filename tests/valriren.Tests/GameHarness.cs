@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using ZenneRex.EasyJson;
 using ZenneRex.GameServerSDK;
 
 namespace valriren.Tests
@@ -61,17 +62,23 @@ namespace valriren.Tests
 
         /// <summary>
         /// Starts the game-server stand-in on a free port and writes the game's gameserver.json
-        /// for it into the Resources folder.
+        /// for it into the Resources folder; Config/ReplayConfig.json, where there is one, is
+        /// pointed at it too.
         /// </summary>
         public static StandInServer StartServer(string resources)
         {
             int port = FreePort();
-            var server = new StandInServer(port);
+            var server = new StandInServer(port, resources);
             server.Start();
             File.WriteAllText(Path.Combine(resources, "gameserver.json"),
                 "{\"EnableDebugLog\":false,\"UseWebSocket\":true," +
                 "\"Http\":{\"Host\":\"127.0.0.1\",\"Port\":" + port + ",\"UseHttps\":false,\"ReportErrorAsSuccess\":false}," +
                 "\"WebSocket\":{\"URL\":\"ws://127.0.0.1:" + port + "/ws\",\"HeartbeatIntervalSeconds\":30,\"BatchRequestIntervalSeconds\":0}}");
+            string replayConfig = Path.Combine(resources, "Config", "ReplayConfig.json");
+            if (File.Exists(replayConfig))
+            {
+                File.WriteAllText(replayConfig, File.ReadAllText(replayConfig).Replace("127.0.0.1:47100", "127.0.0.1:" + port));
+            }
             return server;
         }
 
@@ -110,6 +117,20 @@ namespace valriren.Tests
         }
 
         /// <summary>
+        /// A login with another token through the game-server client, and its logout, so that the
+        /// stand-in keeps a second player (the first login of the server takes Player); hands
+        /// back that player's id.
+        /// </summary>
+        public static string LoginAnotherPlayer(string token)
+        {
+            LoginResponse login = null;
+            GameServerAPI.Client.Login(new LoginRequest { token = token }, response => login = response, null);
+            RunFramesUntil(() => login != null);
+            Logout();
+            return EasyJson.ToObject<valriren.GameServer.Models.Player>(login.playerData).id;
+        }
+
+        /// <summary>
         /// Stops the server; a client that logged in logs out first and the close is waited for,
         /// so that no socket thread reaches the engine after the reset.
         /// </summary>
@@ -117,12 +138,20 @@ namespace valriren.Tests
         {
             if (loggedIn)
             {
-                bool disconnected = false;
-                GameServerAPI.Client.OnDisconnect += (sender, e) => disconnected = true;
-                GameServerAPI.Client.Logout();
-                RunFramesUntil(() => disconnected);
+                Logout();
             }
             server.Stop();
+        }
+
+        /// <summary>
+        /// The client's logout, with frames run until the close is done.
+        /// </summary>
+        public static void Logout()
+        {
+            bool disconnected = false;
+            GameServerAPI.Client.OnDisconnect += (sender, e) => disconnected = true;
+            GameServerAPI.Client.Logout();
+            RunFramesUntil(() => disconnected);
         }
     }
 }

@@ -102,28 +102,35 @@ namespace valriren.Tests
         }
 
         [Fact]
-        public void AScoutedOpponentIsRaidedOnTheDefenceMapWithItsBase()
+        public void AnotherPlayerIsListedPutOnALandScoutedAndRaidedOnTheDefenceMapWithItsBase()
         {
-            m_server.Player.lands.Add(new Land { id = 501, invader = new Invader() });
+            GameMgr.Init();
+            string rival = LoginAnotherPlayer("rival-token");
+            // The rival took the server's first player: its smelter is marked.
+            m_server.Player.bases[0].buildings[1].level = 3;
             LogIn();
             LevelSingleton<AsyncPVPManager>.CreateInstance();
             AsyncPVPManager manager = LevelSingleton<AsyncPVPManager>.Instance;
-            int changes = 0;
-            AsyncPVPManager.OpponentsChangeCallback = list => changes++;
+            List<Opponent> listed = null;
+            AsyncPVPManager.OpponentsChangeCallback = list => listed = list;
 
             manager.UpdateAsyncOpponents();
-            RunFramesUntil(() => m_sent.Contains("MatchMaking.GetInvasions") && m_sent.Contains("MatchMaking.GetOpponents"));
-            var opponent = new PlayerInfo { playerId = "p2", name = "Raider" };
+            RunFramesUntil(() => listed != null);
+            Assert.Equal(rival, Assert.Single(listed).player.playerId);
+
+            // The world map's "change opponent" on a land, then its "scout" on the land's invader.
+            LevelManager.Instance.ChangeInvasionPlayer(501);
+            RunFramesUntil(() => GameMgr.Data.userLevels.LandsContains(501));
+            PlayerInfo opponent = GameMgr.Data.userLevels.GetLand(501).invader.player;
+            Assert.Equal(rival, opponent.playerId);
             manager.ScoutPlayer(opponent, 501);
             RunFramesUntil(() => GameMgr.CurSysPara is ScoutSysPara);
 
-            // The server's lists are empty: no opponent was added.
-            Assert.Equal(0, changes);
-            Assert.Contains("Invasion.ScoutPlayer", m_sent);
             Assert.True(GameMgr.Data.userLevels.GetLand(501).isScouted);
             AsyncPvpData scouted = GameMgr.Data.asyncPvpData;
             Assert.Same(opponent, scouted.playerInfo);
             Assert.Equal(501, scouted.opponentLandId);
+            Assert.Equal(3, scouted.playerBase.buildings[1].level);
 
             // The army pick's Go (UI_GroupList.OnGo) enters the raid with the scouted data.
             PlayerBattleData army = GameMgr.Data.playerBattleData;
@@ -134,6 +141,8 @@ namespace valriren.Tests
             Assert.Same(scouted, para.pvpData);
             Assert.Same(army, para.playerData);
             Assert.Equal(GameType.ASyncPVP, GameMgr.gameType);
+            // What the attack's end (UserLevels.FinishAsyncPvpLevel) reports as the attacked base.
+            Assert.Equal(SiegeConfig.MainBaseId, para.pvpData.playerBase.baseId);
         }
 
         [Fact]

@@ -112,7 +112,7 @@ namespace valriren.Tests
         }
 
         [Fact]
-        public void GuideStatesComeFromThePlayerSettingAndADoneStepIsSaved()
+        public void GuideStatesComeFromThePlayerSettingAndADoneStepComesBackAtTheNextLogin()
         {
             var tutorial = new TutorialData();
             tutorial.guides.Add(GuideIDEnum.ForceMove, GuideState.Running);
@@ -128,13 +128,21 @@ namespace valriren.Tests
 
             Assert.True(GuideController.IsDone(GuideIDEnum.ForceMove));
             Assert.Contains("Player.SaveSetting", m_sent);
+            // The next login, once the server has the setting (a logout drops what is not yet sent).
+            RunFramesUntil(() => m_server.Player.playerSetting.tutorial.Contains("\"ForceMove\":" + (int)GuideState.Done));
+            Logout();
+            LoginAndWait();
+            Assert.True(GuideController.IsDone(GuideIDEnum.ForceMove));
         }
 
         [Fact]
         public void VisitingAPlayerSwitchesToTheVisitedHomeland()
         {
+            GameMgr.Init();
+            var info = new PlayerInfo { playerId = LoginAnotherPlayer("other-token"), name = "Other", level = 3 };
+            // The other player took the server's first player: its smelter is marked.
+            m_server.Player.bases[0].buildings[1].level = 3;
             LogIn();
-            var info = new PlayerInfo { playerId = "other", name = "Other", level = 3 };
             // The leaderboard's row (its prefab does not load here): its Awake hooks the visit
             // button, the one field that it reads.
             var row = new GameObject("row");
@@ -148,6 +156,7 @@ namespace valriren.Tests
 
             Assert.Contains("Invasion.VisitPlayer", m_sent);
             Assert.Same(info, GameMgr.Data.asyncPvpData.playerInfo);
+            Assert.Equal(3, GameMgr.Data.asyncPvpData.playerBase.buildings[1].level);
             Assert.Equal(SubSysType.VisitHomeland, GameMgr.CurSysPara.m_targetSubSysType);
         }
 
