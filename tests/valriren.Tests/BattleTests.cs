@@ -35,7 +35,7 @@ namespace valriren.Tests
             string config = Path.Combine(m_folder, "Resources", "Config");
             Directory.CreateDirectory(config);
             File.WriteAllText(Path.Combine(config, "UnitConfig.json"),
-                "{\"" + UnitID + "#\":{\"ID\":\"" + UnitID + "\",\"Population\":1,\"Scale\":1,\"View\":300}}");
+                "{\"" + UnitID + "#\":{\"ID\":\"" + UnitID + "\",\"Population\":1,\"Scale\":1,\"View\":300,\"MoveSpeed\":100}}");
             File.WriteAllText(Path.Combine(config, "UnitLevelConfig.json"),
                 "{\"" + UnitID + "#1#\":{\"ID\":\"" + UnitID + "\",\"MaxLevel\":1,\"Level\":1,\"Hp\":" + Hp + ",\"Atk\":" + Atk + "}}");
             File.WriteAllText(Path.Combine(config, "DamageFactorConfig.json"), "{}");
@@ -202,6 +202,61 @@ namespace valriren.Tests
             EngineHost.RunFrames(40);
             Assert.Null(unit.GetBuff(BuffIdEnum.UU_Crab_Armor));
             Assert.Equal(armor, unit.battle.finalArmor);
+        }
+
+        /// <summary>
+        /// Whether the position lies on the tile as the path graph lays it (RhombusGridGraph): a
+        /// square of 48 in logic space round the tile's position.
+        /// </summary>
+        private static bool OnTile(tk2dTileMap map, Vector3 position, int x, int y)
+        {
+            Vector3 d = AstarUtil.GameToLogicPos(position) - AstarUtil.GameToLogicPos(map.GetTilePosition(x, y));
+            return Mathf.Abs(d.x) < 24 && Mathf.Abs(d.z) < 24;
+        }
+
+        /// <summary>
+        /// A 16 by 16 isometric tile map with a wall on column 8, rows 4 to 11, the path-finding
+        /// object whose graph scans it in its Awake, and a unit with its movement made by
+        /// UnitManager on tile (4, 8), ordered to tile (12, 8): it walks round the wall.
+        /// </summary>
+        [Fact]
+        public void AUnitOrderedToMoveWalksRoundAWallToItsGoal()
+        {
+            var map = new GameObject("TileMap").AddComponent<tk2dTileMap>();
+            map.width = map.height = 16;
+            map.data.tileType = tk2dTileMapData.TileType.Isometric;
+            // Diamonds that are the graph's squares of 48 in logic space.
+            map.data.tileSize = new Vector3(48 * Mathf.Sqrt(2), 12 * Mathf.Sqrt(2), 0);
+            map.tileStates = new tk2dTileMap.TileState[256];
+            for (int y = 4; y <= 11; y++)
+            {
+                map.tileStates[y * 16 + 8] = tk2dTileMap.TileState.OM_Obstacle;
+            }
+            new GameObject("MovePathTileManager").AddComponent<MovePathTileManager>();
+            var astar = new GameObject("AStar");
+            astar.AddComponent<MovePathAstar>();
+            astar.AddComponent<Pathfinding.RVO.RVOSimulator>();
+            astar.AddComponent<AstarPathManager>();
+            AstarPath.active.astarData.AddGraph(typeof(RhombusGridGraph));
+            var prefab = CreatePrefab<Unit>(UnitID.ToString());
+            prefab.m_unitID = UnitID;
+            prefab.gameObject.AddComponent<BattleComponent>();
+            prefab.gameObject.AddComponent<MovePath>();
+            prefab.gameObject.AddComponent<MovePathFsmOwner>();
+            prefab.gameObject.AddComponent<UnitAIOwner>();
+            var unit = (Unit)UnitManager.CreateUnit(map.GetTilePosition(4, 8), prefab, PlayerTag.Player0.ToString());
+            EngineHost.RunFrames(1);
+
+            unit.Command(new UnitCommand_ForceMove(map.GetTilePosition(12, 8)));
+            for (int frame = 0; frame < 600 && !OnTile(map, unit.transform.position, 12, 8); frame++)
+            {
+                EngineHost.RunFrames(1);
+                for (int y = 4; y <= 11; y++)
+                {
+                    Assert.False(OnTile(map, unit.transform.position, 8, y));
+                }
+            }
+            Assert.True(OnTile(map, unit.transform.position, 12, 8));
         }
     }
 }

@@ -45,6 +45,23 @@ namespace valriren
         }
 
         /// <summary>
+        /// The agent walks the graph's logic space, as MovePath.rvoCenter reads it; the unit
+        /// stands in game space.
+        /// </summary>
+        protected override Vector3 ToAgentSpace(Vector3 pos)
+        {
+            return AstarUtil.GameToLogicPos(pos);
+        }
+
+        /// <summary>
+        /// Where the unit stands for the agent's position.
+        /// </summary>
+        protected override Vector3 ToTransformSpace(Vector3 pos)
+        {
+            return AstarUtil.LogicToGamePos(pos);
+        }
+
+        /// <summary>
         /// The velocity the agent should move at; kept to tell whether the agent is blocked.
         /// </summary>
         public new void Move(Vector3 vel)

@@ -1,4 +1,4 @@
-// Stand-in for A* Pathfinding's graphs (NavGraph, RecastGraph, BBTree, AstarData): a recast graph's scan turns the cells of a grid that the meshes on its layer mask cover into linked triangle nodes; nearest-node queries run over a box list.
+// Stand-in for A* Pathfinding's graphs (NavGraph, RecastGraph, BBTree, AstarData): a recast graph's scan turns the cells of a grid that the meshes on its layer mask cover, less a border of characterRadius, into linked triangle nodes; nearest-node queries run over a box list.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -567,7 +567,8 @@ namespace Pathfinding
         /// Lays a grid of cellSize cells (seen from above) over the triangles; a cell whose
         /// centre lies in a triangle is walkable at that triangle's height and becomes two
         /// triangles whose corners are shared with the neighbouring cells, so overlapping or
-        /// touching meshes become one connected navmesh.
+        /// touching meshes become one connected navmesh. A cell nearer than characterRadius (in
+        /// whole cells) to a cell that is not walkable is left out, as recast erodes its navmesh.
         /// </summary>
         private void Rasterize(List<Vector3> points, List<int> tris, List<Vector3> outPoints, List<int> outTris)
         {
@@ -623,6 +624,24 @@ namespace Pathfinding
                         float y = a.y * u + b.y * v + c.y * w;
                         heights[cell] = walkable[cell] ? Math.Max(heights[cell], y) : y;
                         walkable[cell] = true;
+                    }
+                }
+            }
+            int radius = (int)Math.Ceiling(characterRadius / cellSize);
+            bool[] covered = (bool[])walkable.Clone();
+            for (int cell = 0; cell < walkable.Length; cell++)
+            {
+                for (int dz = -radius; dz <= radius && walkable[cell]; dz++)
+                {
+                    for (int dx = -radius; dx <= radius; dx++)
+                    {
+                        int x = cell % width + dx;
+                        int z = cell / width + dz;
+                        if (x < 0 || z < 0 || x >= width || z >= depth || !covered[z * width + x])
+                        {
+                            walkable[cell] = false;
+                            break;
+                        }
                     }
                 }
             }

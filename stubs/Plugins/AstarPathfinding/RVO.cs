@@ -1,4 +1,4 @@
-// Stand-in for A* Pathfinding's local avoidance (Pathfinding.RVO): on each logical frame the simulator moves its agents in the XZ plane at their desired velocities, capped at their speed, and pushes apart agents that overlap on layers they collide with; obstacles are kept but not avoided.
+// Stand-in for A* Pathfinding's local avoidance (Pathfinding.RVO): on each logical frame the simulator moves its agents in the XZ plane at their desired velocities, capped at their speed, and pushes apart agents that overlap on layers they collide with; obstacles are kept but not avoided. A controller's transform follows its agent, and a transform moved elsewhere moves the agent (a subclass may map between the two spaces).
 using System.Collections.Generic;
 using Pathfinding.RVO.Sampled;
 using UnityEngine;
@@ -182,12 +182,16 @@ namespace Pathfinding.RVO
                 m_controllers[i].CopyToAgent();
             }
             GetSimulator().Update(PvpTime.deltaTime);
+            for (int i = 0; i < m_controllers.Count; i++)
+            {
+                m_controllers[i].CopyFromAgent();
+            }
         }
     }
 
     /// <summary>
-    /// An agent of the scene's simulator. It keeps its own position (Teleport sets it); it does
-    /// not move its transform.
+    /// An agent of the scene's simulator. Its transform follows the agent after each step, and a
+    /// transform moved by other code takes the agent with it (Teleport).
     /// </summary>
     public class RVOController : MonoBehaviour
     {
@@ -203,6 +207,7 @@ namespace Pathfinding.RVO
         protected Simulator simulator;
         private RVOSimulator m_rvoSimulator;
         private Vector3 m_desiredVelocity;
+        private Vector3 m_lastPosition;
 
         public Vector3 velocity
         {
@@ -211,7 +216,7 @@ namespace Pathfinding.RVO
 
         public Vector3 position
         {
-            get { return rvoAgent != null ? rvoAgent.InterpolatedPosition : transform.position; }
+            get { return rvoAgent != null ? rvoAgent.InterpolatedPosition : ToAgentSpace(transform.position); }
         }
 
         public List<Agent> neighbours
@@ -225,13 +230,28 @@ namespace Pathfinding.RVO
             m_desiredVelocity = vel;
         }
 
+        /// <summary>Puts the transform at pos and the agent where that stands.</summary>
         public void Teleport(Vector3 pos)
         {
+            transform.position = pos;
+            m_lastPosition = transform.position;
             if (rvoAgent != null)
             {
-                rvoAgent.Position = pos;
-                rvoAgent.InterpolatedPosition = pos;
+                rvoAgent.Position = ToAgentSpace(pos);
+                rvoAgent.InterpolatedPosition = rvoAgent.Position;
             }
+        }
+
+        /// <summary>The agent's position for a position of the transform: the same here.</summary>
+        protected virtual Vector3 ToAgentSpace(Vector3 pos)
+        {
+            return pos;
+        }
+
+        /// <summary>The transform's position for a position of the agent: the same here.</summary>
+        protected virtual Vector3 ToTransformSpace(Vector3 pos)
+        {
+            return pos;
         }
 
         protected virtual void OnEnable()
@@ -243,7 +263,8 @@ namespace Pathfinding.RVO
                 return;
             }
             simulator = m_rvoSimulator.GetSimulator();
-            rvoAgent = simulator.AddAgent(transform.position);
+            rvoAgent = simulator.AddAgent(ToAgentSpace(transform.position));
+            m_lastPosition = transform.position;
             m_rvoSimulator.AddController(this);
         }
 
@@ -270,6 +291,20 @@ namespace Pathfinding.RVO
             rvoAgent.CollidesWith = collidesWith;
             rvoAgent.locked = locked || (lockWhenNotMoving && m_desiredVelocity.sqrMagnitude < 0.0001f);
             rvoAgent.DesiredVelocity = m_desiredVelocity;
+            if (transform.position != m_lastPosition)
+            {
+                Teleport(transform.position);
+            }
+        }
+
+        /// <summary>Runs after each simulation step: the transform goes where the agent went.</summary>
+        internal void CopyFromAgent()
+        {
+            if (rvoAgent != null)
+            {
+                transform.position = ToTransformSpace(rvoAgent.Position);
+                m_lastPosition = transform.position;
+            }
         }
     }
 }
