@@ -1,5 +1,6 @@
 // EngineHost: the one entry of the engine stand-in that is not Unity API. The host program and the tests use it to do
-// Unity's part: point the stand-in at the Resources and persistent-data folders, load a scene by name, and run frames.
+// Unity's part: point the stand-in at the Resources and persistent-data folders, place prefabs made in code, load a scene by name,
+// and run frames.
 using System.IO;
 
 namespace UnityEngine
@@ -23,6 +24,18 @@ namespace UnityEngine
             Application.s_PersistentDataPath = Path.GetFullPath(persistentDataPath);
             Directory.CreateDirectory(Application.s_PersistentDataPath);
             PlayerPrefs.Reload();
+        }
+
+        /// <summary>
+        /// Places an object made in code at a Resources path, as a prefab of the Resources folder: Resources.Load(path) gives it
+        /// and Instantiate copies it. Made inactive before its scripts were added, so that none woke, it leaves the scene (no
+        /// Find, frame or level load reaches it) and counts as active again, so that its copies wake. Reset forgets it.
+        /// </summary>
+        public static void AddResource(string path, GameObject prefab)
+        {
+            PlayerLoop.TakeOut(prefab);
+            prefab.m_ActiveSelf = true;
+            Resources.s_Placed[path] = prefab;
         }
 
         public static void LoadScene(string name)
@@ -56,6 +69,7 @@ namespace UnityEngine
         public static void Reset()
         {
             PlayerLoop.Reset();
+            Resources.s_Placed.Clear();
             Time.Reset();
             Application.s_LoadedLevelName = "";
             Application.s_LoadedLevel = 0;

@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_Components = new List<Component>();
         Transform m_Transform;
-        bool m_ActiveSelf = true;
+        internal bool m_ActiveSelf = true;
         internal bool m_ActiveCached;
         internal bool m_DontDestroyOnLoad;
         string m_Tag = "Untagged";

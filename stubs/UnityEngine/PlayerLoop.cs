@@ -46,6 +46,16 @@ namespace UnityEngine
             s_Behaviours.Add(mb);
         }
 
+        /// <summary>Takes the object, its children and their scripts out of the scene (a prefab: see EngineHost.AddResource).</summary>
+        internal static void TakeOut(GameObject go)
+        {
+            foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
+            {
+                s_Objects.Remove(t.m_GameObject);
+                s_Behaviours.RemoveAll(mb => mb.m_GameObject == t.m_GameObject);
+            }
+        }
+
         /// <summary>A copy of the live objects, in the order they were made.</summary>
         internal static GameObject[] LiveObjects()
         {

@@ -1,5 +1,7 @@
-// Stand-in for UnityEngine.Resources: loads the files of the Resources folder (set by EngineHost) as TextAssets, by path without extension; there are no prefabs or other assets.
+// Stand-in for UnityEngine.Resources: loads the files of the Resources folder (set by EngineHost) as TextAssets, by path without extension,
+// and the objects that a test made in code and placed at a path with EngineHost.AddResource, as prefabs; there are no other assets.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -7,10 +9,16 @@ namespace UnityEngine
     public static class Resources
     {
         internal static string s_Root = Path.Combine(Directory.GetCurrentDirectory(), "Resources");
+        internal static readonly Dictionary<string, Object> s_Placed = new Dictionary<string, Object>();
 
-        /// <summary>The file at that path (without extension) as a TextAsset, or null.</summary>
+        /// <summary>The object placed at that path, else the file at that path (without extension) as a TextAsset, or null.</summary>
         public static Object Load(string path)
         {
+            Object placed;
+            if (s_Placed.TryGetValue(path, out placed))
+            {
+                return placed;
+            }
             string dir = Path.Combine(s_Root, Path.GetDirectoryName(path) ?? "");
             string name = Path.GetFileName(path);
             if (!Directory.Exists(dir))

@@ -4,6 +4,8 @@ using System.IO;
 using GameServerStandIn;
 using UnityEngine;
 using valriren.GameServer.Models;
+using valriren.UI;
+using valriren.UI.Framework;
 using Xunit;
 using ZenneRex.GameServerSDK;
 using static valriren.Tests.GameHarness;
@@ -12,11 +14,12 @@ namespace valriren.Tests
 {
     /// <summary>
     /// The level jobs: main menu start (J3), opening (J4), world map level start (J5), async PvP
-    /// scout and raid (J8) and the sandbox (J26), through GameMgr from the start scene with the
-    /// repository's Resources (one main level: 101, map "Level_101"), logged in to the
+    /// scout, raid and its end (J8) and the sandbox (J26), through GameMgr from the start scene
+    /// with the repository's Resources (one main level: 101, map "Level_101"), logged in to the
     /// game-server stand-in on a free 127.0.0.1 port. The modes that load a scene stop at the
     /// missing loading-screen prefab (no prefab is written), so the tests check what the mode
-    /// switch sets up to that point.
+    /// switch sets up to that point, and make in code the scene objects and prefabs that a
+    /// level's end needs.
     /// </summary>
     [Collection("Engine")]
     public class LevelJobsTests : IDisposable
@@ -102,7 +105,7 @@ namespace valriren.Tests
         }
 
         [Fact]
-        public void AnotherPlayerIsListedPutOnALandScoutedAndRaidedOnTheDefenceMapWithItsBase()
+        public void AnotherPlayerIsListedPutOnALandScoutedAndRaidedOnTheDefenceMapWithItsBaseAndTheRaidsEndReported()
         {
             GameMgr.Init();
             string rival = LoginAnotherPlayer("rival-token");
@@ -143,6 +146,60 @@ namespace valriren.Tests
             Assert.Equal(GameType.ASyncPVP, GameMgr.gameType);
             // What the attack's end (UserLevels.FinishAsyncPvpLevel) reports as the attacked base.
             Assert.Equal(SiegeConfig.MainBaseId, para.pvpData.playerBase.baseId);
+
+            // The raid scene's local side, level controller and UI root, and the waiting alert's
+            // prefabs: the won game's end sends the result behind that alert, and its answer
+            // frees the land.
+            var side = new GameObject("Player");
+            side.tag = PlayerTag.Player.ToString();
+            side.AddComponent<Player>();
+            new GameObject("Level").AddComponent<LevelController>();
+            MakeUIRootAndAlertPrefabs();
+            GameMgr.GameOver(true);
+            RunFramesUntil(() => GameMgr.Data.userLevels.GetLand(501).invader == null);
+            Assert.Contains("Invasion.AttackPlayerFinished", m_sent);
+        }
+
+        /// <summary>
+        /// What the scenes and prefabs hold for UI_AlertNetwork: a UI root with the UI camera, and
+        /// the prefabs UI/Framework/UIAlertNetwork (content label, alert prefab) and
+        /// UI/Framework/UIAlert1 (panel, backdrop, content, close button, title), built inactive
+        /// so that none of their scripts wakes.
+        /// </summary>
+        private static void MakeUIRootAndAlertPrefabs()
+        {
+            var root = new GameObject("UI Root");
+            root.AddComponent<UIRoot>();
+            var camera = new GameObject("Camera");
+            camera.transform.parent = root.transform;
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UICamera>();
+
+            var alert = new GameObject("UIAlert1");
+            alert.SetActive(false);
+            UIAlert ui = alert.AddComponent<UIAlert>();
+            ui.m_panel = alert.AddComponent<UIPanel>();
+            ui.m_content = Child(alert, "Content");
+            GameObject background = Child(alert, "ModalBg");
+            background.AddComponent<UISprite>();
+            ui.m_modalBg = background.AddComponent<UI_ModalBg>();
+            ui.m_closeButton = Child(alert, "Close").AddComponent<UIButton>();
+            ui.m_titleLabel = Child(alert, "Title").AddComponent<UILabel>();
+            EngineHost.AddResource("UI/Framework/UIAlert1", alert);
+
+            var network = new GameObject("UIAlertNetwork");
+            network.SetActive(false);
+            UI_AlertNetwork content = network.AddComponent<UI_AlertNetwork>();
+            content.m_contentLabel = Child(network, "Content").AddComponent<UILabel>();
+            content.m_alertPrefab = alert;
+            EngineHost.AddResource("UI/Framework/UIAlertNetwork", network);
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.parent = parent.transform;
+            return child;
         }
 
         [Fact]
