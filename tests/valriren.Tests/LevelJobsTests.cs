@@ -135,6 +135,12 @@ namespace valriren.Tests
             Assert.Equal(501, scouted.opponentLandId);
             Assert.Equal(3, scouted.playerBase.buildings[1].level);
 
+            // The raid button (AsyncPVPUIManager.OnClickBtnEnter) asks for the selected opponent's
+            // defense.
+            manager.SelectOpponent(new Opponent { player = opponent });
+            manager.RaidSelectedOpponent();
+            RunFramesUntil(() => m_sent.Contains("09-16.RaidPlayer"));
+
             // The army pick's Go (UI_GroupList.OnGo) enters the raid with the scouted data.
             PlayerBattleData army = GameMgr.Data.playerBattleData;
             GameMgr.EnterAsyncPvp(SiegeConfig.MainBaseDefenseMap, army, scouted);

@@ -182,6 +182,7 @@ namespace valriren
 			RaidPlayer<CachedSceneData> request = new RaidPlayer<CachedSceneData>();
 			GameMgr.Data.asyncPvpData.playerInfo = m_currentOpponent.player;
 			request.playerId = m_currentOpponent.player.playerId;
+			GameServerAPI.Client.Game<RaidPlayerResponse<CachedSceneData>>( request, RaidPlayerResponseCallback );
 		}
 
 		public Opponent GetCurrentOpponent()
