@@ -48,6 +48,7 @@ namespace valriren.Tests
             PvpEngine.Paused = false;
             PvpEngine.ResetPvpEngine();
             PvpEngine.gameRecord = null;
+            GameMgr.gameType = GameType.None;
             EngineHost.Reset();
             Directory.Delete(m_folder, true);
         }
@@ -126,6 +127,27 @@ namespace valriren.Tests
             Assert.Equal(new[] { 3, 4 }, merge.teamFromIDs);
             Assert.Equal(new Vector3(1, 2, 3), merge.targetPosition);
             Assert.False(PvpEngine._commandsIn.ContainsKey(pair.Key));
+        }
+
+        /// <summary>
+        /// A real-time battle's record as SyncPvpBaseLevelController writes it (the network ids and
+        /// battle data in side order), played as a downloaded record is.
+        /// </summary>
+        [Fact]
+        public void ARecordedSyncBattleIsReplayedWithEachSidesData()
+        {
+            var data = new PlayerBattleData();
+            data.SetTeamLeaderData(new List<TeamLeader>());
+            string json = ZenneRex.EasyJson.EasyJson.ToJson(data);
+            var record = new ReplayManager.GameRecord("SyncPVP", GameMgr.GameVersion, "PVPDemoBattle",
+                new[] { "3", "8" }, new[] { json, json });
+
+            ReplayManager.PlayRecord(record);
+
+            var para = Assert.IsType<SyncPvPReplayBattlePara>(GameMgr.CurSysPara);
+            Assert.Equal("PVPDemoBattle", para.m_levelName);
+            Assert.Same(record, para.gameRecord);
+            Assert.Equal(new[] { 3, 8 }, para.playersData.Keys);
         }
 
         private static string Md5(byte[] bytes)

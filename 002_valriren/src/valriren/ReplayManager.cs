@@ -369,6 +369,16 @@ namespace valriren
                 MiniPveReplayBattlePara param = new MiniPveReplayBattlePara(gameRecord.levelName, EnemyData, PlayerData,gameRecord);
                 GameMgr.SwitchSys(param);
             }
+            else if (gameRecord.gameType == "SyncPVP")
+            {
+                Dictionary<int, PlayerBattleData> PlayersData = new Dictionary<int, PlayerBattleData>();
+                for (int i = 0; i < gameRecord.PlayerIds.Length; i++)
+                {
+                    PlayersData[int.Parse(gameRecord.PlayerIds[i])] = gameRecord.PlayerDatas[i].ToObject<PlayerBattleData>();
+                }
+                SyncPvPReplayBattlePara param = new SyncPvPReplayBattlePara(gameRecord.levelName, PlayersData, gameRecord);
+                GameMgr.SwitchSys(param);
+            }
         }
 
 
