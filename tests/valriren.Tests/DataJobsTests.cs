@@ -281,14 +281,19 @@ namespace valriren.Tests
         [Fact]
         public void AnUnpaidDiamondPurchaseGrantsNothing()
         {
-            // The store is unpaid (SelvaNex.PurchasesPaid stays false): the press must not add
-            // diamonds. IAPinstance.buyProduct is empty in the first commit.
+            // The store is unpaid (SelvaNex.PurchasesPaid stays false): the billing answers unpaid
+            // and the press must not add diamonds.
             int diamonds = GameMgr.Data.userAsset.Diamond;
             var button = new GameObject("BuyDiamonds").AddComponent<UI_BuyDiamonds>();
+            string answer = null;
+            Application.LogCallback log = (message, stack, type) => answer = message.StartsWith("buyProduct") ? message : answer;
+            Application.logMessageReceived += log;
 
             button.OnBuyDiamonds();
-            EngineHost.RunFrames(3);
+            RunFramesUntil(() => answer != null);
+            Application.logMessageReceived -= log;
 
+            Assert.Equal("buyProduct not paid: The payment was not made", answer);
             Assert.Equal(diamonds, GameMgr.Data.userAsset.Diamond);
         }
     }

@@ -27,7 +27,11 @@ namespace valriren
 
         public static void buyProduct(string ID,int quantity)
         {
-           
+            SelvaNexBillingItem item = new SelvaNexBillingItem();
+            item.ProductId = ID;
+            item.ProductQuantity = quantity;
+            SelvaNex.KNPurchaseItem(item, (error, transactionId) =>
+                Debug.Log(error == null ? "buyProduct paid " + transactionId : "buyProduct not paid: " + error.Description));
         }
 
         public static void hideMarket()
