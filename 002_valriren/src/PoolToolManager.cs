@@ -356,7 +356,7 @@ public static class PoolUtil
         if (PoolToolManager.Instance == null || PoolToolManager.Instance.spawnPool == null ||
             !PoolToolManager.Instance.spawnPool.IsSpawned(go.transform))
         {
-            if (go.transform.parent != null && go.transform.parent.name == "Pool_Common(Clone)")
+            if (go.transform.parent != null && go.transform.parent.name == "Pool_Common")
             {
                 UniLog.Log("Multi Despawn Obj = " + go.name);
                 go.SetActive(false);

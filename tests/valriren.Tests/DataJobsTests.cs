@@ -262,15 +262,20 @@ namespace valriren.Tests
         [Fact]
         public void APooledInstanceIsReusedAfterItsDespawn()
         {
-            // A "Common" pool in the scene, which PoolToolManager takes before it would load the
-            // Game/Pool_Common prefab (nothing loads prefabs here), then the level's pool manager
-            // as BaseLevelController creates it.
-            new GameObject("Common").AddComponent<SpawnPool>();
+            // The start's frames first (its level change would destroy the pool). A "Common" pool
+            // in the scene, which PoolToolManager takes before it would load the Game/Pool_Common
+            // prefab (nothing loads prefabs here), its object named as PoolToolManager names the
+            // prefab's copy; then the level's pool manager as BaseLevelController creates it.
+            EngineHost.RunFrames(3);
+            new GameObject("Common").AddComponent<SpawnPool>().name = "Pool_Common";
             LevelSingleton<PoolToolManager>.CreateInstance();
             var prefab = new GameObject("Bullet");
 
             GameObject first = prefab.InstantiateWithPool();
             first.DestroyWithPool();
+            // A second despawn of the same object only hides it.
+            first.DestroyWithPool();
+            EngineHost.RunFrames(1);
             Assert.False(first.activeSelf);
             GameObject second = prefab.InstantiateWithPool();
 
