@@ -148,6 +148,30 @@ namespace valriren.Tests
             }
         }
 
+        /// <summary>
+        /// The listener takes the connections and never answers. Each request times out at once,
+        /// so its connection is disposed while the send thread still runs; that thread then meets
+        /// the closed connection (an exception on it would end the test process). The thread
+        /// races the disposal: three requests are sent.
+        /// </summary>
+        [Fact]
+        public void AnUnansweredRequestTimesOutAndTheProcessLivesOn()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            IHttpClient client = HttpClientFactory.CreateClient();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+
+            for (int i = 0; i < 3; i++)
+            {
+                IHttpRequest request = client.CreateRequest(HttpMethod.GET, url);
+                request.SendTimeout = TimeSpan.Zero;
+                Assert.Equal(ErrorType.Timeout, client.SendRequest(request).Exception.Type);
+            }
+            listener.Stop();
+            Thread.Sleep(500);
+        }
+
         [Fact]
         public void NonHttpUrlIsRefused()
         {

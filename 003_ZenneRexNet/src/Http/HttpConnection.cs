@@ -195,13 +195,11 @@ namespace ZenneRex.Net.Http
                     _response = HttpResponse.FromException(_request, e);
                     if (e.Type == ErrorType.BadResponseFormat)
                     {
-                        _tcpClient.Dispose();
-                        retry = true;
+                        retry = _unlessClosed(() => _tcpClient.Dispose());
                     }
                 } catch (System.IO.IOException e) {
                     _response = HttpResponse.FromException(_request, new HttpException(ErrorType.NetworkError, e.Message, e));
-                    _tcpClient.Dispose();
-                    retry = true;
+                    retry = _unlessClosed(() => _tcpClient.Dispose());
                 } catch (Exception e) {
                     _response = HttpResponse.FromException(_request, new HttpException(ErrorType.Exception, e.Message, e));
                 }
@@ -209,7 +207,22 @@ namespace ZenneRex.Net.Http
                     break;
                 }
             } while (--retryCount > 0);
-            _finishEvt.Set();
+            _unlessClosed(() => _finishEvt.Set());
+        }
+
+        /// <summary>
+        /// Runs the send thread's action on the members unless the connection was disposed
+        /// meanwhile (a timed-out request disposes it while the thread still runs)
+        /// </summary>
+        /// <returns>Whether the action ran</returns>
+        private bool _unlessClosed(Action action) {
+            lock (this) {
+                if (_state == HttpConnectionState.Closed) {
+                    return false;
+                }
+                action();
+                return true;
+            }
         }
         
         private void _sendAsyncThread(object param) {
