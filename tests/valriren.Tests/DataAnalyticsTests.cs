@@ -118,7 +118,8 @@ namespace valriren.Tests
                 Directory.Delete(folder, true);
             }
 
-            // A PutRecord of the stream whose record holds the event.
+            // A PutRecord (POST) of the stream whose record holds the event.
+            Assert.Equal("POST", request.Method);
             Assert.Equal("Firehose_20150804.PutRecord", request.Headers["x-amz-target"]);
             using (JsonDocument body = JsonDocument.Parse(request.Body))
             {

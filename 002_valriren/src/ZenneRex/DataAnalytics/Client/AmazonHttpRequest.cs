@@ -21,15 +21,15 @@ namespace ZenneRex.DataAnalytics.Client
         protected static IHttpClient __HttpClient { get; private set; }
 
         /// <summary>
-        /// Every request starts as a GET with a 30-second send timeout, and certificate errors are
-        /// not ignored.
+        /// Every request is a POST (the only method the Kinesis and Firehose APIs take) with a
+        /// 30-second send timeout, and certificate errors are not ignored.
         /// </summary>
         public AmazonHttpRequest(string url)
         {
-            _httpRequest = __HttpClient.CreateRequest(HttpMethod.GET, url);
+            _httpRequest = __HttpClient.CreateRequest(HttpMethod.POST, url);
             _httpRequest.SendTimeout = TimeSpan.FromSeconds(30);
             _httpRequest.IgnoreCertificateError = false;
-            Method = HttpMethod.GET.ToString();
+            Method = HttpMethod.POST.ToString();
             // Captured once; Method and RequestUri never change after construction.
             RequestUri = _httpRequest.RequestUri;
         }
