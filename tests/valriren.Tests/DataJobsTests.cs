@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using Loginito;
 using PathologicalGames;
@@ -193,6 +194,44 @@ namespace valriren.Tests
             Start();
 
             Assert.Equal(SiegeConfig.LanguageName_CHS, UtilLocalization.GetCurrentLanguage());
+        }
+
+        private static UIToggle Toggle(string name, Transform parent)
+        {
+            var toggle = new GameObject(name).AddComponent<UIToggle>();
+            toggle.transform.parent = parent;
+            new GameObject("sharp").transform.parent = toggle.transform;
+            return toggle;
+        }
+
+        [Fact]
+        public void TheSettingsPanelReopenedAfterACloseShowsTheSavedValues()
+        {
+            // The start's frames first (its level change would destroy the panel). The panel's
+            // prefab (UI/SettingUI35) with the parts that its fields and Init name; nothing loads
+            // prefabs here, so it is made the kept instance that Show reuses.
+            EngineHost.RunFrames(3);
+            var panel = new GameObject("SettingUI35").AddComponent<UI_Settings>();
+            panel.m_soundToggle = Toggle("sound", panel.transform);
+            panel.m_musicToggle = Toggle("music", panel.transform);
+            panel.m_hpToggle = Toggle("hp", panel.transform);
+            panel.m_MainView = new GameObject("main");
+            panel.m_LanguageView = new GameObject("language");
+            Toggle("zh", panel.m_LanguageView.transform);
+            Toggle("en", panel.m_LanguageView.transform);
+            panel.languageNames = new[] { new GameObject("zh").AddComponent<UILabel>(), new GameObject("en").AddComponent<UILabel>() };
+            typeof(UI_Settings).GetField("mInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, panel);
+            bool sound = SiegePrefs.IsSoundOn;
+            UI_Settings.Show(null);
+            EngineHost.RunFrames(1);
+
+            // The player flips the sound toggle, then closes the panel, which reverts the change.
+            panel.m_soundToggle.value = !sound;
+            panel.OnClose();
+            UI_Settings.Show(null);
+
+            Assert.Equal(sound, SiegePrefs.IsSoundOn);
+            Assert.Equal(sound, panel.m_soundToggle.value);
         }
 
         [Fact]

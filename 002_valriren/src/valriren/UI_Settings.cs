@@ -54,9 +54,9 @@ public class UI_Settings : MonoBehaviour
 
     private void Init()
     {
-        m_soundToggle.startsActive = SiegePrefs.IsSoundOn ;
-        m_musicToggle.startsActive =  SiegePrefs.IsMusicOn;
-        m_hpToggle.startsActive = SiegePrefs.IsShowHp;
+        m_soundToggle.value = SiegePrefs.IsSoundOn ;
+        m_musicToggle.value =  SiegePrefs.IsMusicOn;
+        m_hpToggle.value = SiegePrefs.IsShowHp;
         
         // Snapshot of the preferences at opening time. OnClose restores these values, while
         // OnConfirm keeps the changes.
@@ -99,8 +99,8 @@ public class UI_Settings : MonoBehaviour
 
     private void Start()
     {
-        // The handlers are bound in Start, so the startsActive values set in Init on the first
-        // Show do not fire change events.
+        // The handlers are bound in Start, so the values set in Init on the first Show do not
+        // fire change events.
         EventDelegate.Add(m_soundToggle.onChange, OnSoundValueChanged);
         EventDelegate.Add(m_hpToggle.onChange, OnShowHpValueChanged);
         EventDelegate.Add(m_musicToggle.onChange, OnMusicValueChanged);
