@@ -11,7 +11,7 @@ namespace ZenneRex.DataAnalytics.Client
         protected IHttpRequest _httpRequest;
 
         /// <summary>
-        /// One client is created for all subclasses, configured for HTTP/1.0.
+        /// One client is created for all subclasses, configured for HTTP/1.1 (the only version the client speaks).
         /// </summary>
         static AmazonHttpRequest()
         {
