@@ -1,6 +1,6 @@
 // Stand-in for the game server: takes the WebSocket login (the token as Basic credentials) and the
 // HTTP POST /api/login, and keeps one player in memory per login token, made at the token's first
-// login and handed back at each login. Answers every game command with ret 0 and the fields of its
+// login (its id is the token's account name) and handed back at each login. Answers every game command with ret 0 and the fields of its
 // response class; the commands that ask for another player (opponent lists, a new opponent for a
 // land, scouting, raiding, visiting, a defence) are answered from the other players kept, or with
 // an error where there is no such player; the leaderboard lists the players kept; Player.SaveSetting
@@ -121,10 +121,32 @@ namespace GameServerStandIn
                 if (!_players.TryGetValue(token, out player))
                 {
                     player = _players.Count == 0 ? Player : NewPlayer(_players.Count + 1);
+                    player.id = AccountName(token);
                     _players[token] = player;
                 }
                 return player;
             }
+        }
+
+        /// <summary>
+        /// The account name of a token "base64(name:secret)", which is the player's id; the token
+        /// itself when it is not of that form.
+        /// </summary>
+        private static string AccountName(string token)
+        {
+            try
+            {
+                string credentials = Encoding.UTF8.GetString(Convert.FromBase64String(token));
+                int colon = credentials.IndexOf(':');
+                if (colon > 0)
+                {
+                    return credentials.Substring(0, colon);
+                }
+            }
+            catch (FormatException)
+            {
+            }
+            return token;
         }
 
         private static Player NewPlayer(int number)

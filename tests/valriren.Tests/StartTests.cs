@@ -75,6 +75,8 @@ namespace valriren.Tests
 
             RunFramesUntil(() => GameMgr.loginState == LoginState.Logined);
             Assert.Equal(123, GameMgr.Data.userAsset.Diamond);
+            // The server knows the player by the account name, as the leaderboard looks it up.
+            Assert.Equal(GlobalManager.Instance.UserIdentity.Name, m_server.Player.id);
         }
 
         [Fact]
