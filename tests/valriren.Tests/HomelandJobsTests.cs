@@ -32,17 +32,7 @@ namespace valriren.Tests
         {
             m_resources = CopyResources(m_folder);
             m_server = StartServer(m_resources);
-            // The homeland tables that EnterHomeland reads again; the tests write the rows they need.
-            foreach (string table in s_tables)
-            {
-                if (!File.Exists(ConfigPath(table)))
-                {
-                    File.WriteAllText(ConfigPath(table), "{}");
-                }
-            }
         }
-
-        private static readonly string[] s_tables = { "BuildingConfig", "BuildingResLevelConfig", "BuildingQuantityLimitConfig", "PlayerSkillLevelConfig", "UserLevelConfig" };
 
         public void Dispose()
         {
