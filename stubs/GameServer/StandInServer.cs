@@ -1,10 +1,11 @@
 // Stand-in for the game server: takes the WebSocket login (the token as Basic credentials) and the
 // HTTP POST /api/login, and keeps one player in memory per login token, made at the token's first
-// login (its id is the token's account name) and handed back at each login. Answers every game command with ret 0 and the fields of its
-// response class; the commands that ask for another player (opponent lists, a new opponent for a
-// land, scouting, raiding, visiting, a defence) are answered from the other players kept, or with
-// an error where there is no such player; the leaderboard lists the players kept; Player.SaveSetting
-// keeps the setting in the player. The replay records (/record/*) are served by RecordStore.
+// login (its id is the token's account name) and handed back at each login. Answers every game
+// command with ret 0 and the fields of its response class; the commands that ask for another player
+// (opponent lists, a new opponent for a land, scouting, raiding, visiting, a defence) are answered
+// from the other players kept, or with an error where there is no such player; the leaderboard
+// lists the players kept; Player.SaveSetting keeps the setting in the player. The replay records
+// (/record/*) are served by RecordStore.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -310,14 +311,13 @@ namespace GameServerStandIn
                 case "Invasion.FindNewOpponent":
                     // Another player than the one on the land, where there is one.
                     List<Player> others = Others(player);
-                    others.Remove(other);
-                    others.AddRange(Others(player));
                     if (others.Count == 0)
                     {
                         return Error("No other player");
                     }
+                    Player next = others.Find(p => p != other) ?? others[0];
                     player.lands.Remove(land);
-                    land = new Land { id = request.landId, invader = new Invader { type = (int)InvaderType.Player, invasionTime = DateTime.UtcNow, player = Info(others[0]) } };
+                    land = new Land { id = request.landId, invader = new Invader { type = (int)InvaderType.Player, invasionTime = DateTime.UtcNow, player = Info(next) } };
                     player.lands.Add(land);
                     ((FindNewOpponentResponse)response).opponent = land;
                     break;
