@@ -14,12 +14,11 @@ namespace valriren.Tests
 {
     /// <summary>
     /// The level jobs: main menu start (J3), opening (J4), world map level start (J5), async PvP
-    /// scout, raid and its end (J8) and the sandbox (J26), through GameMgr from the start scene
-    /// with the repository's Resources (one main level: 101, map "Level_101"), logged in to the
-    /// game-server stand-in on a free 127.0.0.1 port. The modes that load a scene stop at the
-    /// missing loading-screen prefab (no prefab is written), so the tests check what the mode
-    /// switch sets up to that point, and make in code the scene objects and prefabs that a
-    /// level's end needs.
+    /// opponent panel, scout, raid and its end (J8) and the sandbox (J26), through GameMgr from the
+    /// start scene with the repository's Resources (one main level: 101, map "Level_101"), logged in
+    /// to the game-server stand-in on a free 127.0.0.1 port. The modes that load a scene stop at the
+    /// missing loading-screen prefab (no prefab is written), so the tests check what the mode switch
+    /// sets up to that point, and make in code the scene objects and prefabs that a level's end needs.
     /// </summary>
     [Collection("Engine")]
     public class LevelJobsTests : IDisposable
@@ -164,6 +163,41 @@ namespace valriren.Tests
             GameMgr.GameOver(true);
             RunFramesUntil(() => GameMgr.Data.userLevels.GetLand(501).invader == null);
             Assert.Contains("Invasion.AttackPlayerFinished", m_sent);
+        }
+
+        [Fact]
+        public void TheOpponentPanelShowsEachPickedOpponent()
+        {
+            GameMgr.Init();
+            LoginAnotherPlayer("rival-token");
+            LoginAnotherPlayer("second-token");
+            LogIn();
+            LevelSingleton<AsyncPVPManager>.CreateInstance();
+            List<Opponent> listed = null;
+            AsyncPVPManager.OpponentsChangeCallback = list => listed = list;
+
+            // The map's opponent panel as the scene holds it; its Start asks for the opponents.
+            var panel = new GameObject("AsyncPVPUI");
+            panel.SetActive(false);
+            AsyncPVPUIManager ui = panel.AddComponent<AsyncPVPUIManager>();
+            ui.m_AsyncEnemyName = Child(panel, "Name").AddComponent<UILabel>();
+            ui.m_TitleBG = Child(panel, "Title").AddComponent<UISprite>();
+            ui.m_enterButton = Child(panel, "Enter").AddComponent<UIButton>();
+            ui.m_changeButton = Child(panel, "Change").AddComponent<UIButton>();
+            ui.m_explorerButton = Child(panel, "Explore").AddComponent<UIButton>();
+            ui.m_root = Child(panel, "Root");
+            panel.SetActive(true);
+            RunFramesUntil(() => listed != null);
+            Assert.Equal(2, listed.Count);
+
+            // The enemy points' picks (UI_AsEnemyPoint.OnSelected).
+            foreach (Opponent picked in listed)
+            {
+                LevelSingleton<AsyncPVPManager>.Instance.SelectOpponent(picked);
+                Assert.Equal(string.Format("{0} (Lv{1})", picked.player.name, picked.player.level), ui.m_AsyncEnemyName.text);
+                Assert.True(ui.m_enterButton.isEnabled);
+                Assert.True(ui.m_root.activeSelf);
+            }
         }
 
         /// <summary>

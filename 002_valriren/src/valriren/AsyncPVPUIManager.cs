@@ -24,6 +24,7 @@ namespace valriren
             EventDelegate.Add(m_changeButton.onClick, OnClickBtnChange);
             EventDelegate.Add(m_enterButton.onClick, OnClickBtnEnter);
             EventDelegate.Add(m_explorerButton.onClick, OnClickBtnExplore);
+            AsyncPVPManager.SelectOpponentCallback += OnSelectOpponent;
         }
 
         void Start()
@@ -40,6 +41,7 @@ namespace valriren
             EventDelegate.Remove(m_changeButton.onClick, OnClickBtnChange);
             EventDelegate.Remove(m_enterButton.onClick, OnClickBtnEnter);
             EventDelegate.Remove(m_explorerButton.onClick, OnClickBtnExplore);
+            AsyncPVPManager.SelectOpponentCallback -= OnSelectOpponent;
         }
 
         /// <summary>
@@ -89,6 +91,7 @@ namespace valriren
             }
             else
             {
+                m_root.SetActive(true);
                 ShowOpponent(opp);
             }
         }
