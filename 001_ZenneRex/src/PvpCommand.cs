@@ -106,9 +106,13 @@ public abstract class PvpCommand
         }
 
         // Sort command type by name
-        Comparison<Type> iq = ((x, y) => String.Compare(x.Name, y.Name));
+        Comparison<Type> iq = ((x, y) =>
+        {
+            int c = String.CompareOrdinal(x.Name, y.Name);
+            return c != 0 ? c : String.CompareOrdinal(x.FullName, y.FullName);
+        });
         // Sorting by short Name makes ids independent of assembly load order; two types sharing a
-        // Name get no fixed order.
+        // Name are ordered by FullName.
         types.Sort(iq);
 
         // Map between type ids and types
