@@ -296,6 +296,7 @@ public class PvpEngine : MonoBehaviour {
 
         _commandsIn.Clear();
         _commandsOut.Clear();
+        frameLogs.Clear();
 		clearComList ();
 
         _playedFrames = 0;
