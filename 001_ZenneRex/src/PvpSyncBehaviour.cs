@@ -275,7 +275,7 @@ public class PvpSyncBehaviour : MonoBehaviour, IPvpUpdateInterface
 
 		public void Invoke(float time)
 		{
-			// A repeat rate of 0 marks a one-shot call, which is cancelled right after it fires.
+			// A repeat rate of 0 marks a one-shot call, which is cancelled as it fires.
 			InvokeRepeating (time, 0.0f);
 		}
 
@@ -316,17 +316,17 @@ public class PvpSyncBehaviour : MonoBehaviour, IPvpUpdateInterface
             // dropped.
             mDeltaTime = 0;
 
+            if (mIntervalTime == 0)
+            {
+                CancelInvoke();
+            }
+
             if (!_Invoke(methodName))
             {
                 return false;
             }
 
-            if (mIntervalTime == 0)
-            {
-                CancelInvoke();
-                return false;
-            }
-            return true;
+            return mbActive;
         }
 
     }
@@ -586,7 +586,7 @@ public class PvpSyncBehaviour : MonoBehaviour, IPvpUpdateInterface
         int n = FindTask(stack, task);
         if (n == -1)
             return;
-        n = stack.Count - n;
+        n = n + 1;
         while (n-- > 0)
         {
             stack.Pop();
@@ -951,6 +951,7 @@ public class PvpSyncBehaviour : MonoBehaviour, IPvpUpdateInterface
         if (NeedSync)
         {
             RegisterUpdateInvoke();
+            finishedMethods.Remove(method);
 
             if (!addingInvokeMethods.ContainsKey(method) && !mInvokeMethods.ContainsKey(method))
             {
@@ -986,6 +987,7 @@ public class PvpSyncBehaviour : MonoBehaviour, IPvpUpdateInterface
         {
 
             RegisterUpdateInvoke();
+            finishedMethods.Remove(method);
 
             if (!addingInvokeMethods.ContainsKey(method) && !mInvokeMethods.ContainsKey(method))
             {
