@@ -183,7 +183,10 @@ public static class UGUnityPlugins{
 		if (shortVersion != null)
 			return shortVersion;
 		// Keeps three dot-separated parts: 0.7.1.0.0 gives 0.7.1.
-		string[] tmp = GameVersion().Split(".".ToCharArray());
+		string full = GameVersion();
+		string[] tmp = full.Split(".".ToCharArray());
+		if (tmp.Length < 3)
+			return full;
 		shortVersion = tmp[0]+"."+tmp[1]+"."+tmp[2];
 		return shortVersion;
 	}
