@@ -461,7 +461,7 @@ namespace GameServerStandIn
             WebSocket socket = (await context.AcceptWebSocketAsync(null)).WebSocket;
             if (string.IsNullOrEmpty(token))
             {
-                // A refused login is a close: the client runs no callback for authenticated=false.
+                // A refused login is a close, which the client reports to the login's error handler.
                 await socket.CloseAsync((WebSocketCloseStatus)4001, "No token", CancellationToken.None);
                 return;
             }

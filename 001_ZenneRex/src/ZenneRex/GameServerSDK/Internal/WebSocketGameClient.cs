@@ -529,7 +529,9 @@ internal class WebSocketGameClient : IGameClient {
         // unmatched.
         lock (_responseCallbacks) {
             foreach (var bucket in _responseCallbacks) {
-                bucket.Clear();
+                lock (bucket) {
+                    bucket.Clear();
+                }
             }
         }
     }
@@ -582,7 +584,7 @@ internal class WebSocketGameClient : IGameClient {
 
     private void ParseLoginMessageAndCallback(EasyJsonData json) {
         var loginData = EasyJson.EasyJson.ToObject<LoginData>(json);
-        // When authenticated is false, no callback is invoked at all.
+        // When authenticated is false, the login error handler is invoked instead.
         if (loginData.authenticated) {
             var onLoginResponse = _onLoginResponse;
             if (onLoginResponse != null) {
@@ -594,6 +596,14 @@ internal class WebSocketGameClient : IGameClient {
                 };
                 SingletonMonoBehaviour<WebSocketCallback>.Instance.AddCallback(delegate {
                     onLoginResponse(response);
+                });
+            }
+        } else {
+            var onLoginError = _onLoginError;
+            if (onLoginError != null) {
+                var error = new GameServerError { type = GameServerErrorCode.InternalError.ToString(), message = "Login not authenticated." };
+                SingletonMonoBehaviour<WebSocketCallback>.Instance.AddCallback(delegate {
+                    onLoginError(error);
                 });
             }
         }
