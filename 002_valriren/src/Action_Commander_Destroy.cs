@@ -108,6 +108,7 @@ public class Action_Commander_Destroy : ActionTask {
 
         if (IsAllTargetDestroy)
         {
+            LoadUnits();
             EndAction(true);
             return;
         }
@@ -177,7 +178,11 @@ public class Action_Commander_Destroy : ActionTask {
     {
         BaseUnit unit = e.sender;
         if (unit == null || unit.Tag != commanderTag || !(unit is Unit))
+        {
+            if (unit != null && e.unitEvent == UnitEvent.PlayerOwnerChange)
+                commandGroupUnits.Remove(unit);
             return;
+        }
         if(e.unitEvent == UnitEvent.UnitCreate || e.unitEvent == UnitEvent.PlayerOwnerChange)
         {
             commandGroupUnits.Add(e.sender);
