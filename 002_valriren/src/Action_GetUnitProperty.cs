@@ -110,8 +110,8 @@ public class Action_GetUnitProperty : ActionTask
 			}
 			break;
 		case UnitProperty.TauntTarget:
-			// unit is already known non-null here, but battle is not checked and may be null.
-			if( unit )
+			// unit is already known non-null here; battle may be null.
+			if( unit.battle != null )
 			{
 				saveAsObject.value = unit.battle.taunter;
 			}
