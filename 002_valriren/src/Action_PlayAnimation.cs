@@ -181,7 +181,7 @@ public class Action_PlayAnimation : UnitActionTask
             aniCom.PlayAnimation(currentAnimation);
             aniCom.beginMatchingMoveSpeed();
         }
-        else if (!agentUnit.isMoving && currentAnimation != UnitAnimation.None)
+        else if (!agentUnit.isMoving && currentAnimation != UnitAnimation.Stand)
         {
             currentAnimation = UnitAnimation.Stand;
             aniCom.endMoveSpeed();
