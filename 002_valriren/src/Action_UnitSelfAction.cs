@@ -23,8 +23,8 @@ public class Action_UnitSelfAction : ActionTask
     protected override string OnInit()
     {
 
-        // Only a valriren.Unit is kept; for any other unit kind unit stays null and OnExecute and
-        // OnStop will dereference null.
+        // Only a valriren.Unit is kept; for any other unit kind unit stays null and the action
+        // does nothing.
         if (unit == null && agent != null && agent.gameObject != null)
         {
             BaseUnit baseUnit = UnitManager.GetUnit(agent.gameObject);
@@ -38,6 +38,8 @@ public class Action_UnitSelfAction : ActionTask
 
     protected override void OnExecute()
     {
+        if (unit == null)
+            return;
         switch (m_actionType)
         {
             case UnitSelfActionType.Attack:
@@ -78,6 +80,11 @@ public class Action_UnitSelfAction : ActionTask
 
     protected override void OnStop()
     {
+        if (unit == null)
+        {
+            base.OnStop();
+            return;
+        }
         switch (m_actionType)
         {
             // Running starts nothing but stops both attack and skill when the node ends.
