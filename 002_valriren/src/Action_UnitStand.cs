@@ -25,9 +25,8 @@ public class Action_UnitStand : UnitActionTask
         {
             agentUnit.Stand();
         }
-        else if (agentUnit.battle != null)
+        else
         {
-            agentUnit.battle.StopAttack();
             EndAction(true);
         }
     }
