@@ -83,11 +83,12 @@ public class CheckUnitCondition : ConditionTask
             case UnitCondition.IsValidFriend:
                 return battle && battle.IsValidFriend(checkObject.value);
             case UnitCondition.IsTacticsSelected:
-                return battle && baseUnit.isSelected;
+                BaseUnit selectedUnit = (checkObject != null && checkObject.value != null) ? checkObject.value.GetComponent<BaseUnit>() : null;
+                return selectedUnit && selectedUnit.battle && selectedUnit.isSelected;
             case UnitCondition.IsValidHealTarget:
-                return baseUnit.healer != null && baseUnit.healer.IsValidHealTarget(checkObject.value);
+                return baseUnit != null && baseUnit.healer != null && baseUnit.healer.IsValidHealTarget(checkObject.value);
             case UnitCondition.IsInHealRange:
-                return baseUnit.healer != null && baseUnit.healer.IsInHealRange(checkObject.value);
+                return baseUnit != null && baseUnit.healer != null && baseUnit.healer.IsInHealRange(checkObject.value);
             case UnitCondition.IsNeedReturnToHive:
                 Unit_ArmsHiveFighter fighter = baseUnit as Unit_ArmsHiveFighter;
                 return fighter && fighter.needReturnToHive;
