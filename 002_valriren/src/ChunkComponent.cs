@@ -238,8 +238,8 @@ public class ChunkComponent : PvpBehaviour
     /// </summary>
     public void changeRace(WarOfChunkSys.WarOfChunkType currentPlayerTag)
     {
-        m_chunkType = currentPlayerTag;
         clear();
+        m_chunkType = currentPlayerTag;
         LevelSingleton<WarOfChunkSys>.Instance.registerInit(this);
     }
 
@@ -976,5 +976,6 @@ public class ChunkComponent : PvpBehaviour
 
         clearGrowGizmos();
         m_openList.Clear();
+        m_GrowSideList.Clear();
     }
 }
