@@ -252,7 +252,7 @@ public class ChunkMessage
         }
         actionSideListener += actionFunction;
 
-        if (!canBeGrow() && type == m_chunkType)
+        if (canBeGrow() && type == m_chunkType)
         {
             bIsWeakness = false;
         }
