@@ -229,13 +229,18 @@ public class GridsTrigger : PvpBehaviour
                 else if (x != cellx || z != celly)
                 {
                     // The old cell is left even when the new one is off the map, after which cellx
-                    // and celly still point at a cell that no longer holds this trigger.
+                    // and celly are reset so the trigger registers again when it returns.
                     globalCells[cellx, celly].Remove(this);
                     if (x >= 0 && x < MapCellsX && z >= 0 && z < MapCellsY)
                     {
                         cellx = x;
                         celly = z;
                         globalCells[cellx, celly].AddLast(this);
+                    }
+                    else
+                    {
+                        cellx = -1;
+                        celly = -1;
                     }
                 }
             }
@@ -369,9 +374,8 @@ public class GridsTrigger : PvpBehaviour
     }
     private void CalculateRotatedCells()
     {
-        // Offsets are rotated by the inverse rotation and rounded up with CeilToInt; for example,
-        // (1, 0) turned 90 degrees gives about (0, -1) plus float error, which CeilToInt can turn
-        // into (1, -1).
+        // Offsets are rotated by the inverse rotation and rounded to the nearest cell; for example,
+        // (1, 0) turned 90 degrees gives about (0, -1) plus float error, which rounds to (0, -1).
         Quaternion inverse = Quaternion.Inverse(transform.rotation);
         Vector3 from = Vector3.zero;
         for (int i = 0; i < cellsx.Length; i++)
@@ -380,8 +384,8 @@ public class GridsTrigger : PvpBehaviour
             from.y = cellsy[i];
             from.z = 0;
             from = inverse * from;
-            rotatedCellsX[i] = Mathf.CeilToInt(from.x);
-            rotatedCellsY[i] = Mathf.CeilToInt(from.y);
+            rotatedCellsX[i] = Mathf.RoundToInt(from.x);
+            rotatedCellsY[i] = Mathf.RoundToInt(from.y);
         }
     }
 
@@ -463,6 +467,8 @@ public class GridsTrigger : PvpBehaviour
         if (cellx != -1 && celly != -1)
         {
             globalCells[cellx, celly].Remove(this);
+            cellx = -1;
+            celly = -1;
         }
     }
 
