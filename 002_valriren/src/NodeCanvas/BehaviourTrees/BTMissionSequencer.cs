@@ -123,8 +123,11 @@ namespace NodeCanvas.BehaviourTrees
                     controller.SetLevelAI(false);
 
                 this.bGameWin = bDone;
-                valriren.MissionController.Instance.MainMissionStatus = this.bGameWin ? valriren.MissionStatus.MS_COMPLETED : valriren.MissionStatus.MS_FAILED;
-                valriren.MissionController.Instance.SaveMM(this.bGameWin);
+                if(controller)
+                {
+                    controller.MainMissionStatus = this.bGameWin ? valriren.MissionStatus.MS_COMPLETED : valriren.MissionStatus.MS_FAILED;
+                    controller.SaveMM(this.bGameWin);
+                }
             }
             else
             {
@@ -153,7 +156,8 @@ namespace NodeCanvas.BehaviourTrees
                 valriren.GameMgr.SetGameState(bGameWin ? valriren.GameState.STATE_VICTORY : valriren.GameState.STATE_DEFEATED);
                 // Level time is truncated to whole units for the summary, so 93.7 is stored as 93.
                 valriren.LevelManager.Instance.SummaryStat.GameTime = (int)valriren.GameMgr.levelTime;
-                valriren.MissionController.Instance.SaveLevel();
+                if (valriren.MissionController.Instance)
+                    valriren.MissionController.Instance.SaveLevel();
             }
             mCachedStatus = Status.Success;
         }
