@@ -33,7 +33,7 @@ public class TriggerListener : ConditionTask {
   }
 
   void OnTriggerDestroy(SpaceTrigger trigger) {
-    if (trigger && trigger.gameObject && m_Objects.Contains(trigger.gameObject)) {
+    if (m_Objects != null && trigger && trigger.gameObject && m_Objects.Contains(trigger.gameObject)) {
       m_Objects.Remove(trigger.gameObject);
     }
   }
