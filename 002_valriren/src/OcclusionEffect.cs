@@ -165,6 +165,10 @@ public class OcclusionEffect : MonoBehaviour {
 
     private void OnDisable()
     {
+        if (m_tk2dCameraOcclusion) Destroy(m_tk2dCameraOcclusion.gameObject);
+        if (m_tk2dCameraOutlineUnit) Destroy(m_tk2dCameraOutlineUnit.gameObject);
+        if (m_depthTexture) { m_depthTexture.Release(); Destroy(m_depthTexture); }
+        if (m_blendMaterial) Destroy(m_blendMaterial);
     }
 
     // Use this for initialization

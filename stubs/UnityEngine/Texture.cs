@@ -70,5 +70,10 @@ namespace UnityEngine
             m_depth = depth;
             m_format = format;
         }
+
+        /// <summary>Frees the texture's GPU copy; the stand-in holds none.</summary>
+        public void Release()
+        {
+        }
     }
 }
