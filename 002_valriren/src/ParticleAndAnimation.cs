@@ -46,6 +46,13 @@ public class ParticleAndAnimation : MonoBehaviour
 			// A null state name replays the current state on each Animator.
 			ae.Play(null);
 		}
+
+		var anims = GetComponentsInChildren<Animation>(true);
+		foreach(var anim in anims)
+		{
+			anim.wrapMode = WrapMode.Once;
+			anim.Play();
+		}
 	}
 
 }
