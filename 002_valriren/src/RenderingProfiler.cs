@@ -80,11 +80,14 @@ public class RenderingProfiler : PvpSyncBehaviour
         isProfiling = true;
         // Pauses game time and disables every other script so that only rendering changes the
         // frame time between samples.
+        float prevTimeScale = PvpTime.timeScale;
         PvpTime.timeScale = 0;
+        List<MonoBehaviour> disabledScripts = new List<MonoBehaviour>();
         foreach (MonoBehaviour mb in GameObject.FindObjectsOfType<MonoBehaviour>())
         {
             if (mb != null && !(mb is RenderingProfiler))
             {
+                if (mb.enabled) disabledScripts.Add(mb);
                 mb.enabled = false;
             }
         }
@@ -114,6 +117,18 @@ public class RenderingProfiler : PvpSyncBehaviour
         }
         // CostComparer sorts descending, so the most expensive group is listed first.
         costs.Sort(new CostComparer());
+        foreach (var kvp in dictRenderer)
+        {
+            foreach (var r in kvp.Value)
+            {
+                if (r != null) r.enabled = true;
+            }
+        }
+        foreach (var mb in disabledScripts)
+        {
+            if (mb != null) mb.enabled = true;
+        }
+        PvpTime.timeScale = prevTimeScale;
         isProfiling = false;
     }
 
