@@ -18,6 +18,9 @@ public class SubAnimator : PvpBehaviour {
     public int orderOffset = 1;
     public bool followParentColor = true;
 
+    protected Vector3 m_scale = Vector3.one;
+    protected bool m_flipByDirection = true;
+
     public bool playing {
         get { return tkAnimator.Playing && gameObject.activeInHierarchy && tkAnimator.CurrentClip != null; }
     }
@@ -92,6 +95,8 @@ public class SubAnimator : PvpBehaviour {
         } else {
             sprite.scale = scale;
         }
+        m_scale = sprite.scale;
+        m_flipByDirection = flipByDirection;
 
         if (m_hostSpriteRenderer != null && m_spriteRenderer != null) {
             // An empty or "Default" layer name means inherit the host's sorting layer.
@@ -157,7 +162,11 @@ public class SubAnimator : PvpBehaviour {
 
     protected void UpdateScale() {
         if (sprite && hostSprite) {
-            sprite.scale = hostSprite.scale;
+            Vector3 hostScale = hostSprite.scale;
+            if (!m_flipByDirection) {
+                hostScale.x = Mathf.Abs(hostScale.x);
+            }
+            sprite.scale = Vector3.Scale(m_scale, hostScale);
         }
     }
 
