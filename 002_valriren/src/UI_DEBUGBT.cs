@@ -31,6 +31,7 @@ public class UI_DEBUGBT : MonoBehaviour
         {
             m_Itmes = new List<Graph>();
         }
+        m_trees = new List<Graph>(FindObjectsOfType<Graph>());
         // Nothing is listed while m_trees is empty.
         if (m_trees == null || m_trees.Count <= 0)
         {
