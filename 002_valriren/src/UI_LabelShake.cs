@@ -12,6 +12,8 @@ public class UI_LabelShake : MonoBehaviour
     UnitInformation m_unitInfo = null;
     UILabel m_label;
     private Transform mCacheLabTrans;
+    private Coroutine mShake;
+    private Vector3 mRestScale;
 
     void Start()
     {
@@ -56,10 +58,16 @@ public class UI_LabelShake : MonoBehaviour
     public void Play()
     {
         iTween.Stop(gameObject);
+        if (mShake != null)
+        {
+            StopCoroutine(mShake);
+            mShake = null;
+            mCacheLabTrans.localScale = mRestScale;
+        }
 
         if (m_type == UI_LabelShakeType.SHAKE && gameObject.activeInHierarchy)
         {
-            StartCoroutine(ShakeScale());
+            mShake = StartCoroutine(ShakeScale());
         }
     }
 
@@ -69,6 +77,7 @@ public class UI_LabelShake : MonoBehaviour
     protected IEnumerator ShakeScale()
     {
         Vector3 scale = mCacheLabTrans.localScale;
+        mRestScale = scale;
         iTween.ScaleBy(m_label.gameObject, UI_iTween.HashX("amount", m_amount, "time", m_time));
         yield return new WaitForSeconds(m_time);
         iTween.ScaleTo(m_label.gameObject, UI_iTween.HashX("scale", scale, "time", m_time));

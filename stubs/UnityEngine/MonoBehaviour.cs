@@ -86,6 +86,14 @@ namespace UnityEngine
             PlayerLoop.StopCoroutine(this, routine);
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null)
+            {
+                PlayerLoop.StopCoroutine(this, routine.m_Routine);
+            }
+        }
+
         public void StopCoroutine(string methodName)
         {
             PlayerLoop.StopCoroutines(this, methodName);
