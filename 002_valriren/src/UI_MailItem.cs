@@ -84,33 +84,33 @@ public class UI_MailItem : MonoBehaviour
 	
 	public void SetDiamond(int count)
 	{
-		// Each resource setter overwrites the flag, so only the one called last decides whether
-		// the attachment area is shown.
-		mbAccessorie = count > 0;
+		// Each resource setter only raises the flag, so any positive resource shows
+		// the attachment area.
+		mbAccessorie |= count > 0;
 		LabelDetailDiamond.text = LabelSummaryDiamond.text = string.Format("x{0}", count);
 	}
 	
 	public void SetCrystal(int count)
 	{
-		mbAccessorie = count > 0;
+		mbAccessorie |= count > 0;
 		LabelDetailCrystal.text = LabelSummaryCrystal.text = string.Format("x{0}", count);
 	}
 	
 	public void SetTitanium(int count)
 	{
-		mbAccessorie = count > 0;
+		mbAccessorie |= count > 0;
 		LabelDetailTitanium.text = LabelSummaryTitanium.text = string.Format("x{0}", count);
 	}
 	
 	public void SetIron(int count)
 	{
-		mbAccessorie = count > 0;
+		mbAccessorie |= count > 0;
 		LabelDetailIron.text = LabelSummaryIron.text = string.Format("x{0}", count);
 	}
 	
 	public void SetUranium(int count)
 	{
-		mbAccessorie = count > 0;
+		mbAccessorie |= count > 0;
 		LabelDetailUranium.text = LabelSummaryUranium.text = string.Format("x{0}", count);
 	}
 	
