@@ -23,6 +23,7 @@ public class UI_SpriteFillAnimation : MonoBehaviour
 	public float Show () 
 	{
 		gameObject.SetActive (true);
+		StopAllCoroutines();
 		StartCoroutine(ShowAnimation());
 
 		return m_time;
