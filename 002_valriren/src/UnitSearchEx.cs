@@ -134,6 +134,9 @@ public class UnitSearchEx : PvpBehaviour
 		if (rows * columns == 0) {
 			// Retries sizing each frame until a tile map has been found.
 			OnLevelWasLoaded(0);
+			if (rows * columns == 0) {
+				return;
+			}
 		}
 
 		// Clear
