@@ -297,7 +297,7 @@ public class WarOfChunkSys : LevelSingleton<WarOfChunkSys>
 
     /// <summary>
     /// True only if the tile and all eight neighbours on layer 0 are compatible with the tag.
-    /// Off-map positions return false. The neighbour IDs are not range-checked.
+    /// Off-map positions return false. Neighbours off the map are skipped.
     /// </summary>
     public bool isChunkCompatibilityTag(Vector3 position, WarOfChunkType tag)
     {
@@ -310,43 +310,35 @@ public class WarOfChunkSys : LevelSingleton<WarOfChunkSys>
             {
                 return false;
             }
-            message = warChunkLayers[0, ChunkIndex.makeID(x + 1, y + 1)];
-            if (!message.isTagCompatibility(tag))
+            if (!isNeighbourCompatibility(x + 1, y + 1, tag))
             {
                 return false;
             }
-            message = warChunkLayers[0, ChunkIndex.makeID(x - 1, y - 1)];
-            if (!message.isTagCompatibility(tag))
+            if (!isNeighbourCompatibility(x - 1, y - 1, tag))
             {
                 return false;
             }
-            message = warChunkLayers[0, ChunkIndex.makeID(x + 1, y)];
-            if (!message.isTagCompatibility(tag))
+            if (!isNeighbourCompatibility(x + 1, y, tag))
             {
                 return false;
             }
-            message = warChunkLayers[0, ChunkIndex.makeID(x, y + 1)];
-            if (!message.isTagCompatibility(tag))
+            if (!isNeighbourCompatibility(x, y + 1, tag))
             {
                 return false;
             }
-            message = warChunkLayers[0, ChunkIndex.makeID(x - 1, y)];
-            if (!message.isTagCompatibility(tag))
+            if (!isNeighbourCompatibility(x - 1, y, tag))
             {
                 return false;
             }
-            message = warChunkLayers[0, ChunkIndex.makeID(x, y - 1)];
-            if (!message.isTagCompatibility(tag))
+            if (!isNeighbourCompatibility(x, y - 1, tag))
             {
                 return false;
             }
-            message = warChunkLayers[0, ChunkIndex.makeID(x + 1, y - 1)];
-            if (!message.isTagCompatibility(tag))
+            if (!isNeighbourCompatibility(x + 1, y - 1, tag))
             {
                 return false;
             }
-            message = warChunkLayers[0, ChunkIndex.makeID(x - 1, y + 1)];
-            if (!message.isTagCompatibility(tag))
+            if (!isNeighbourCompatibility(x - 1, y + 1, tag))
             {
                 return false;
             }
@@ -356,6 +348,15 @@ public class WarOfChunkSys : LevelSingleton<WarOfChunkSys>
             return false;
         }
         return true;
+    }
+
+    private bool isNeighbourCompatibility(int x, int y, WarOfChunkType tag)
+    {
+        if (!tileMap.isRationalTile(x, y))
+        {
+            return true;
+        }
+        return warChunkLayers[0, ChunkIndex.makeID(x, y)].isTagCompatibility(tag);
     }
 
     public void maskBuild()
