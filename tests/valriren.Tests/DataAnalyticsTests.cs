@@ -135,7 +135,7 @@ namespace valriren.Tests
 
             // The signature checks out against the key (signature version 4).
             Match auth = Regex.Match(request.Headers["authorization"],
-                @"^AWS4-HMAC-SHA256 Credential=([^/]+)/([^,]+), SignedHeaders=(\S+) Signature=([0-9a-f]{64})$");
+                @"^AWS4-HMAC-SHA256 Credential=([^/]+)/([^,]+), SignedHeaders=([^,\s]+), Signature=([0-9a-f]{64})$");
             Assert.True(auth.Success, request.Headers["authorization"]);
             Assert.Equal(AccessKey, auth.Groups[1].Value);
             string scope = auth.Groups[2].Value;

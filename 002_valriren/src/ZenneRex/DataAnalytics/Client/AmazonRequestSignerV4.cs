@@ -19,7 +19,7 @@ namespace ZenneRex.DataAnalytics.Client
 			DateTime timestamp = DateTime.UtcNow;
 			request.SetHeader(
 				AmazonCommonConst.X_AMZ_DATE_HEADER,
-				timestamp.ToString(AmazonCommonConst.ISO8601_DATETIME_BASIC_FMT));
+				timestamp.ToString(AmazonCommonConst.ISO8601_DATETIME_BASIC_FMT, CultureInfo.InvariantCulture));
 			if(!string.IsNullOrEmpty(credential.SecurityToken))
 			{
 				request.SetHeader(
@@ -36,7 +36,7 @@ namespace ZenneRex.DataAnalytics.Client
 				_buildCanonicalRequestSignedString(request, out headerNames);
 			StringBuilder sb = new StringBuilder();
 			sb.Append(HASH_ALORGRITHM).Append("\n")
-				.Append(timestamp.ToString(AmazonCommonConst.ISO8601_DATETIME_BASIC_FMT)).Append("\n")
+				.Append(timestamp.ToString(AmazonCommonConst.ISO8601_DATETIME_BASIC_FMT, CultureInfo.InvariantCulture)).Append("\n")
 				.Append(credentialScope).Append("\n")
 				.Append(canonicalRequestSignedString);
 			byte[] derivedKey = _deriveKey(timestamp, serviceName, credential);
@@ -53,7 +53,7 @@ namespace ZenneRex.DataAnalytics.Client
 			string serviceName)
 		{
 			StringBuilder sb = new StringBuilder();
-			sb.Append(timestamp.ToString(AmazonCommonConst.ISO8601_DATE_BASIC_FMT))
+			sb.Append(timestamp.ToString(AmazonCommonConst.ISO8601_DATE_BASIC_FMT, CultureInfo.InvariantCulture))
 				.Append("/").Append(region).Append("/").Append(serviceName).Append("/")
 				.Append(CREDENTIAL_SUFFIX);
 			return sb.ToString();
@@ -96,7 +96,7 @@ namespace ZenneRex.DataAnalytics.Client
 			SortedDictionary<string, string> reqHeaders = new SortedDictionary<string, string>();
 			foreach(string name in reqHeaderNames)
 			{
-				reqHeaders[name] = request.GetHeader(name);
+				reqHeaders[name.Trim().ToLowerInvariant()] = request.GetHeader(name);
 			}
 
 			StringBuilder headersBuilder = new StringBuilder();
@@ -121,7 +121,7 @@ namespace ZenneRex.DataAnalytics.Client
 			sb.Append(HASH_ALORGRITHM).Append(" ")
 				.Append("Credential=").Append(credential.AccessKey).Append("/")
 				.Append(credentialScope).Append(",")
-				.Append(" SignedHeaders=").Append(headerNames)
+				.Append(" SignedHeaders=").Append(headerNames).Append(",")
 				.Append(" Signature=").Append(signature);
 			return sb.ToString();
 		}
@@ -157,7 +157,7 @@ namespace ZenneRex.DataAnalytics.Client
 		private static byte[] _deriveKey(DateTime timestamp, string serviceName, AmazonServiceCredential credential)
 		{
 			byte[] key = Encoding.UTF8.GetBytes(KEY_PREFIX + credential.SecretKey);
-			key = _sign(timestamp.ToString(AmazonCommonConst.ISO8601_DATE_BASIC_FMT), key);
+			key = _sign(timestamp.ToString(AmazonCommonConst.ISO8601_DATE_BASIC_FMT, CultureInfo.InvariantCulture), key);
 			key = _sign(credential.Region, key);
 			key = _sign(serviceName, key);
 			key = _sign(CREDENTIAL_SUFFIX, key);
