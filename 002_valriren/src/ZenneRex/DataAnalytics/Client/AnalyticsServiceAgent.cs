@@ -85,7 +85,7 @@ namespace ZenneRex.DataAnalytics.Client
 					case ResultType.NetworkError:
 					case ResultType.Timeout:
 						retryCount++;
-						interval = retryCount << _config.MinSendInterval;
+						interval = _config.MinSendInterval << Math.Min(retryCount, 16);
 						break;
 					default:
 						interval = _config.MaxSendInterval;
