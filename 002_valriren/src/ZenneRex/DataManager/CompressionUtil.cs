@@ -47,9 +47,14 @@ namespace ZenneRex.DataManager
 				using(ZipInputStream zipReader = new ZipInputStream(reader))
 				{
 					ZipEntry zipEntry;
+					string rootDirectory = Path.GetFullPath(outputDirectory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
 					while((zipEntry = zipReader.GetNextEntry()) != null)
 					{
-						string localDirectory = Path.Combine(outputDirectory, Path.GetDirectoryName(zipEntry.Name));
+						string localDirectory = Path.GetFullPath(Path.Combine(outputDirectory, Path.GetDirectoryName(zipEntry.Name)));
+						if(!(localDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar).StartsWith(rootDirectory, StringComparison.Ordinal))
+						{
+							continue;
+						}
 						string fileName = Path.GetFileName(zipEntry.Name);
 						string localFile = Path.Combine(localDirectory, fileName);
 						if(!string.IsNullOrEmpty(localDirectory))
