@@ -979,7 +979,7 @@ namespace valriren
 					{
 						continue;
 					}
-					float spd = unit.move.buffSpeed;
+					float spd = unit.move != null ? unit.move.buffSpeed : float.MaxValue;
 					if (m_memberRole.ContainsKey (iKey))
 					{
 						// Comparison uses the role enum order; Back is the starting bound, so
@@ -1352,7 +1352,7 @@ namespace valriren
                     Unit unit = UnitManager.GetUnit(m_allMemberSorted[i].m_memberGO) as Unit;
                     m_memberFinalTargetPos[unit.networkID] = validTargets[realOrder];
                 }
-                farestTargetPos = validTargets[validTargets.Count - 1];
+                farestTargetPos = validTargets[Mathf.Clamp(m_allMemberSorted.Count - 1, 0, validTargets.Count - 1)];
             }
             else
             {
