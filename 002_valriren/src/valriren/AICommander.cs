@@ -165,7 +165,11 @@ namespace valriren
                     }
                     break;
                 case AIAttackerState.AllocUnits:
-                    if (AllocAttackTeam(attackAlloc))
+                    if (attackAlloc == null || attackAlloc.target == null || isMyUnit(attackAlloc.target))
+                    {
+                        attackerState = AIAttackerState.Idle;
+                    }
+                    else if (AllocAttackTeam(attackAlloc))
                     {
                         attackerState = AIAttackerState.AttackTarget;
                     }
@@ -748,9 +752,9 @@ namespace valriren
             List<Unit> result = AllocTeamUnits(allocPower);
             if (result != null && result.Count > 0)
             {
-                // The units are added to the team directly, not through TeamAddUnits, so they stay
-                // in myUnallocUnits.
-                ta.team.AddUnits(result);
+                // The units are added through TeamAddUnits, which also takes them out of
+                // myUnallocUnits.
+                TeamAddUnits(ta.team, result);
                 TeamMoveAttack(ta.team, ta.target.transform.position);
                 ta.preAllocTime = PvpTime.time;
                 print(string.Format("Team {0} ReAlloc, Power Add = {1} ",
