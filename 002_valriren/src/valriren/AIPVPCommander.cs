@@ -85,6 +85,7 @@ namespace valriren
                 return;
             }
             List<Building> result = new List<Building>();
+            result.Add(from);
             GetWarningBuildings(from, ref result);
             foreach (Building b in result)
             {
@@ -93,8 +94,8 @@ namespace valriren
         }
 
         /// <summary>
-        /// Depth-first over unitsInSight. The result list is the visited set, so cycles end, and
-        /// the source counts too when it sees another building that sees it back.
+        /// Depth-first over unitsInSight. The result list is the visited set, so cycles end;
+        /// SendAlarm puts the source in it first.
         /// </summary>
         protected void GetWarningBuildings(Building b, ref List<Building> result)
         {
