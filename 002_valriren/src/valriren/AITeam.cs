@@ -227,6 +227,7 @@ namespace valriren
             foreach (int networkID in invalidMembers)
             {
                 m_allMembers.Remove(networkID);
+                m_membersToGroupMap.Remove(networkID);
             }
 
             //将原来不满足条件的unit 从原groud移除 进入新的group
@@ -292,13 +293,17 @@ namespace valriren
                         {
                             foreach (int aid in membersA.Keys)
                             {
-                                GameObject a = m_allMembers[aid];
+                                GameObject a;
+                                if (!m_allMembers.TryGetValue(aid, out a))
+                                    continue;
                                 Unit ua = UnitManager.GetUnit(a) as Unit;
                                 if (ua == null)
                                     continue;
                                 foreach (int bid in membersB.Keys)
                                 {
-                                    GameObject b = m_allMembers[bid];
+                                    GameObject b;
+                                    if (!m_allMembers.TryGetValue(bid, out b))
+                                        continue;
                                     Unit ub = UnitManager.GetUnit(b) as Unit;
                                     if (ub == null)
                                         continue;
@@ -322,7 +327,9 @@ namespace valriren
                             //Combine groupB to groupA
                             foreach (int id in membersB.Keys)
                             {
-                                GameObject unit = m_allMembers[id];
+                                GameObject unit;
+                                if (!m_allMembers.TryGetValue(id, out unit))
+                                    continue;
                                 m_groups[groupA].AddUnit(unit);
                                 m_membersToGroupMap[id] = groupA;
                             }
