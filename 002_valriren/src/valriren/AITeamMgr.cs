@@ -110,7 +110,8 @@ namespace valriren
                     m_originalTeamToActiveTeamMap.Remove(t);
                 RemoveInvalidActiveTeam();
                 t.DestroyAITeam();
-                activeTeam.DestroyAITeam();
+                if (!m_originalTeamToActiveTeamMap.ContainsValue(activeTeam))
+                    activeTeam.DestroyAITeam();
             }
         }
 
