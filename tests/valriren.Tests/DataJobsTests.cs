@@ -265,6 +265,26 @@ namespace valriren.Tests
         }
 
         [Fact]
+        public void AnAchievementReachedInTwoBattlesBeforeTheSummaryCountsOnce()
+        {
+            DataManager.DeleteLocalFile("AchievementData.dat");
+            AchievementManager manager = GlobalManager.Instance.AchievementManager;
+            DataManager.Unregister(manager);
+            LevelSummaryStat stat = LevelManager.Instance.SummaryStat;
+            stat.Clear();
+
+            // Two wins, each reaching a phase, before a summary notifies.
+            stat.SampleSkillData(SkillIDEnum.Skill_SubmachineGun, 1, 10);
+            manager.Process();
+            stat.SampleSkillData(SkillIDEnum.Skill_SubmachineGun, 1, 10);
+            manager.Process();
+            stat.Clear();
+            manager.NotifyAndReward();
+
+            Assert.Equal(1, manager.CompletedCount);
+        }
+
+        [Fact]
         public void TextComesFromTheDownloadedFolderWhenTheIndexNamesIt()
         {
             string index = VerConfig.LocalResIndex;

@@ -305,9 +305,9 @@ namespace valriren
             {
                 foreach(var achv in list)
                 {
-                    // Any non-negative result queues the item. This includes the 0 the processor
-                    // returns when the level is outside LevelLimit.
-                    if (achv.Process() >= 0)
+                    // Any non-negative result queues the item once. This includes the 0 the
+                    // processor returns when the level is outside LevelLimit.
+                    if (achv.Process() >= 0 && !this.NotNotifiedAchievement.Contains(achv))
                     {
                         this.NotNotifiedAchievement.Add(achv);
                     }
