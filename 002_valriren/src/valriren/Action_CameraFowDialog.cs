@@ -69,9 +69,14 @@ namespace valriren
 					}
 					else
 					{
+						Object.Destroy(fowGO);
 						EndAction();
 					}
 				}
+			}
+			else
+			{
+				EndAction();
 			}
 		}
 
