@@ -204,6 +204,26 @@ namespace valriren.Tests
             Assert.Equal(armor, unit.battle.finalArmor);
         }
 
+        [Fact]
+        public void AChangeHpIncreaseHealsItsWoundedTarget()
+        {
+            Unit healer = CreateUnit(PlayerTag.Player0.ToString());
+            Unit wounded = CreateUnit(PlayerTag.Player0.ToString());
+            Strike(CreateUnit(PlayerTag.Player1.ToString()), wounded);
+            EngineHost.RunFrames(1);
+            float hp = wounded.battle.hp;
+            Assert.True(hp < Hp - 20);
+
+            // A skill's Change Hp node as it is set by default (the hit event sent), on the
+            // wounded unit.
+            var heal = new GameObject("Skill").AddComponent<Action_ChangeHp>();
+            heal.changeType = ChangeType.Increase;
+            heal.target.value = wounded.gameObject;
+
+            Assert.Equal(NodeCanvas.Status.Success, heal.ExecuteAction(healer, null, null));
+            Assert.Equal(hp + 20, wounded.battle.hp);
+        }
+
         /// <summary>
         /// Whether the position lies on the tile as the path graph lays it (RhombusGridGraph): a
         /// square of 48 in logic space round the tile's position.

@@ -118,13 +118,12 @@ namespace valriren
 				{
 					value = finalValue*0.01f*unit.battle.fullHp;
 				}
-				if(sendOnHitEvent && agentUnit)
+				if(sendOnHitEvent && agentUnit && changeType != ChangeType.Increase)
 				{
 					hitinfo.Reset();
 					hitinfo.from = agentUnit.battle;
 					hitinfo.to = unit.battle;
-					// GetHit receives the magnitude only, so the Increase or Decrease direction is
-					// dropped on this path.
+					// Only a decrease is sent as a hit; GetHit receives the magnitude.
 					hitinfo.hitValue = Mathf.Abs(value);
 					unit.battle.GetHit(hitinfo);
 				}
