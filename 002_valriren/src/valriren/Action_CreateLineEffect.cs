@@ -101,9 +101,11 @@ namespace valriren
 			// Spawns one node effect at each end, each attached to its object so it follows it.
 			if (nodeEffect)
 			{
+				go.SetActive(true);
 				go = PoolUtil.InstantiateWithPool(nodeEffect.gameObject, from.transform.position);
 				EffectBase fromNodeEffect = go.GetComponent<EffectBase>();
 				if (fromNodeEffect) fromNodeEffect.AttachToObject(from);
+				go.SetActive(true);
 
 				go = PoolUtil.InstantiateWithPool(nodeEffect.gameObject, to.transform.position);
 				EffectBase toNodeEffect = go.GetComponent<EffectBase>();
