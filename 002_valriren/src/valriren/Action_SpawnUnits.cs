@@ -98,7 +98,7 @@ public class Action_SpawnUnits : UnitActionTask
 		StopCoroutine("SpawnWave");
 		isSpawningWave = false;
 		base.OnStop();
-		spawn.StopWave();
+		if (spawn != null) spawn.StopWave();
 	}
 	
 	/// <summary>
