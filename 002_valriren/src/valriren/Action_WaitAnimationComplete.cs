@@ -38,6 +38,10 @@ namespace valriren
 				clip = agentUnit.spriteAnimator.CurrentClip;
 				agentUnit.spriteAnimator.AnimationCompleted += OnAnimationCompleted;
 			}
+			else
+			{
+				EndAction(true);
+			}
 		}
 
 		protected override void OnUpdate()
