@@ -33,7 +33,8 @@ namespace valriren
 		protected override void OnUpdate()
 		{
 			base.OnUpdate();
-			if(agentUnit.spriteAnimator.CurrentClip == null 
+			if(!agentUnit || !agentUnit.spriteAnimator
+			   || agentUnit.spriteAnimator.CurrentClip == null 
 			   || agentUnit.spriteAnimator.CurrentClip != clip)
 			{
 				EndAction(true);
@@ -49,7 +50,8 @@ namespace valriren
 		{
 			clip = null;
 			// Unsubscribing here covers every exit: the event, a clip change, or an interruption.
-			agentUnit.spriteAnimator.AnimationEventTriggered -= OnAnimationEventTriggered;
+			if(agentUnit && agentUnit.spriteAnimator)
+				agentUnit.spriteAnimator.AnimationEventTriggered -= OnAnimationEventTriggered;
 			base.OnStop();
 		}
 
