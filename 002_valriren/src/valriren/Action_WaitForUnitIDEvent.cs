@@ -26,11 +26,16 @@ namespace valriren {
 			current = 0;
 			return base.OnInit();
 		}
+
+		protected override void OnExecute() {
+			current = 0;
+			base.OnExecute();
+		}
 		
 		
 		/// <summary>
-		/// Every matching unit event adds one to the count, and the count is only cleared in
-		/// OnInit, so with number = 3 the third matching event completes the wait.
+		/// Every matching unit event adds one to the count, and the count is cleared each time
+		/// the task starts, so with number = 3 the third matching event completes the wait.
 		/// </summary>
 		protected override bool CheckUnit(BaseUnit u) {
 			if(!string.IsNullOrEmpty(strUnitId) && strUnitId.Equals(u.id)) {
