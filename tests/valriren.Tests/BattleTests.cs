@@ -225,6 +225,41 @@ namespace valriren.Tests
         }
 
         /// <summary>
+        /// A ground unit with its sprite animation, in a battle without an occlusion manager (an
+        /// exception in one behaviour's update ends the engine's frame for the rest).
+        /// </summary>
+        [Fact]
+        public void AGroundUnitWithItsAnimationRunsItsFramesWithoutAnOcclusionManager()
+        {
+            var prefab = CreatePrefab<Unit>(UnitID.ToString());
+            prefab.m_unitID = UnitID;
+            prefab.gameObject.AddComponent<BattleComponent>();
+            prefab.gameObject.AddComponent<MeshRenderer>();
+            prefab.gameObject.AddComponent<tk2dSprite>();
+            prefab.gameObject.AddComponent<tk2dSpriteAnimator>();
+            prefab.gameObject.AddComponent<AnimationComponent>();
+            int exceptions = 0;
+            Application.LogCallback count = (condition, stackTrace, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    exceptions++;
+                }
+            };
+            Application.logMessageReceived += count;
+            try
+            {
+                UnitManager.CreateUnit(Vector3.zero, prefab, PlayerTag.Player0.ToString());
+                EngineHost.RunFrames(5);
+            }
+            finally
+            {
+                Application.logMessageReceived -= count;
+            }
+            Assert.Equal(0, exceptions);
+        }
+
+        /// <summary>
         /// Whether the position lies on the tile as the path graph lays it (RhombusGridGraph): a
         /// square of 48 in logic space round the tile's position.
         /// </summary>

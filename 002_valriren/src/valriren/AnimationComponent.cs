@@ -347,6 +347,8 @@ namespace valriren
         {
             if (null == m_BaseUnit)
                 return;
+            if (null == m_occlusionPrenetrateMgr)
+                return;
             if (m_BaseUnit is Building)
                 return;
 
