@@ -96,7 +96,8 @@ namespace valriren
 					TriggerState (UnitAnimation.BuildProcessing);
 					break;
 			    case UnitEvent.BuildFinished:
-                    TriggerState(UnitAnimation.DynamicWalkOrStand);//播放动画, 可移动时播放帧动画，不能移动时播放单帧动画
+                    if (currentState == UnitAnimation.BuildProcessing)
+                        TriggerState(UnitAnimation.DynamicWalkOrStand);//播放动画, 可移动时播放帧动画，不能移动时播放单帧动画
 					break;
 				case UnitEvent.AttackActionStart:
 					{

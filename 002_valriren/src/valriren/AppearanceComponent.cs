@@ -99,8 +99,8 @@ namespace valriren
                 SetTeamColor(PlayerSetting.GetColorIndex(PlayerTag.Neutral));
             }
 
-            // A building raises BuildFinished after its look changes, which moves its animation
-            // back to walk or stand.
+            // A building raises BuildFinished after its look changes, which moves a build
+            // animation back to walk or stand.
             if (mUnit != null && mUnit is Building)
             {
                 mUnit.RaiseUnitEvent(UnitEvent.BuildFinished, mUnit);
