@@ -113,8 +113,9 @@ namespace valriren
             {
                 for (int i = 0, iMax = m_Appearances.Length; i < iMax; i++)
                 {
-                    // Returns the sprite of the first active look. Entries are not checked for
-                    // null here.
+                    // Returns the sprite of the first active look. Empty entries are skipped.
+                    if (m_Appearances[i] == null)
+                        continue;
                     if (m_Appearances[i].gameObject.activeSelf)
                         return m_Appearances[i].GetComponentInChildren<tk2dBaseSprite>();
                 }
