@@ -117,7 +117,7 @@ namespace valriren
 		{
 			Vector3 sourcePos = pos;
 			int areaID = (int)AstarUtil.getAreaID( sourcePos );
-			return getNearestWalkPos(sourcePos, areaID);
+			return LogicToGamePos( getNearestWalkPos( GameToLogicPos( sourcePos ), areaID ) );
 		}
 
 		/// <summary>
