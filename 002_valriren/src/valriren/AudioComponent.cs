@@ -361,6 +361,7 @@ namespace valriren
         {
             // Rebuilds the list in enum order with one entry per type except Default. Existing
             // configs are kept and gaps get placeholders.
+            InitSpeakAudio();
             List<SpeakAudioConfig> tempLst = new List<SpeakAudioConfig>();
             var values = System.Enum.GetValues(typeof(UnitSpeakType)) as UnitSpeakType[];
             for (int i = 0, iMax = values.Length; i < iMax; i++)
