@@ -892,7 +892,7 @@ namespace valriren
 			hp += changeValue;
 			// The floor is minus full hp, not zero, so hp can go negative; isDead tests finalHp,
 			// which also adds hpFactor.
-			hp = Mathf.Clamp (hp, -this.fullHp, this.fullHp);
+			hp = Mathf.Clamp (hp, -this.fullHp, m_fullHp);
 			this.lastHpChangeTime = PvpTime.time;
 			OnHpChanged (unit, hp);
 
