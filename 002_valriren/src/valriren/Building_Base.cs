@@ -72,6 +72,7 @@ namespace valriren
         {
             base.CleanUp();
             preHpPercent = 1;
+            for (int i = 0; i < allLootResource.Count; i++) allLootResource[i] = 0;
         }
 
         protected void InitResourceLoot()
