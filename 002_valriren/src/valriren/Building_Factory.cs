@@ -193,6 +193,7 @@ namespace valriren
             base.OnPlayerOwnerChange();
 
             MercaneryStop();
+            mercaneryTeamAI = null;
             preAlarmTime = -1;
             preWaveTime = -1;
             newSpawnUnits.Clear();
@@ -236,7 +237,7 @@ namespace valriren
 
             m_isSpawning = true;
 
-            for (int i = 0; i < mercenaryCount; i++)
+            for (int i = 0; i < mercenaryCount && !isMaxMercaneryNumberCreated; i++)
             {
                 m_unitSpawnProgress = 0;
 
