@@ -55,9 +55,9 @@ namespace valriren
 
         protected virtual void CleanUp()
         {
-            // hitInfo is nulled here; InitHitInfo on a reused bullet then dereferences null unless
-            // hitInfo is reassigned first.
-            hitInfo = null;
+            // hitInfo is replaced with a fresh instance here, so a reused bullet starts with clean
+            // hit info.
+            hitInfo = new HitInfo();
             targetObj = null;
             senderObj = null;
         }
