@@ -780,9 +780,8 @@ namespace valriren
 
         void CalcCameraMoveSizeAfterZoom()
         {
-            // Same size as the unzoomed move rect but floored at 0, for maps smaller than the
-            // screen.
-            Vector2 calcSize = CameraRect.size - NativeResolution;
+            // Map rect less the zoomed view size, floored at 0 for maps smaller than the view.
+            Vector2 calcSize = CameraRect.size - NativeResolution / mZoomfacOfTk2dCam;
             calcSize.x = Mathf.Max(calcSize.x, 0);
             calcSize.y = Mathf.Max(calcSize.y, 0);
             mCamMoveRectAfterZoom.size = calcSize;
@@ -905,7 +904,7 @@ namespace valriren
             {
                 var rect = new Rect();
                 // Same as NativeSceneRect, but built from the zoomed move rect.
-                rect.size = mCamMoveRectAfterZoom.size + NativeResolution;
+                rect.size = mCamMoveRectAfterZoom.size + NativeResolution / mZoomfacOfTk2dCam;
                 rect.center = mCamMoveRectAfterZoom.center;
                 return rect;
             }
