@@ -68,6 +68,7 @@ namespace valriren {
 			if(m_timerBegan) {
 				m_time = 0f;
 				m_timerBegan = false;
+				m_triggerObjectCount = 0;
 				SetSpriteActive(false);
 			}
 		}
