@@ -105,9 +105,9 @@ namespace valriren
 
 		protected override void CleanUp ()
 		{
-			// Cleared before base cleanup; nothing here creates a new HitInfo, so a reused
-			// instance does not get one back.
-			hitInfo = null ; 
+			// Replaced with a fresh HitInfo before base cleanup, so a reused
+			// instance starts with a clean one.
+			hitInfo = new HitInfo() ; 
 			base.CleanUp ();
 		}
 	}
