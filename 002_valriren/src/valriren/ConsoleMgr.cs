@@ -479,6 +479,7 @@ namespace valriren
                         break;
                     case "close":
                         ConsoleMgr.showConsole = false;
+                        SetPlayerUIEnabled(true);
                         break;
                     case "mapall":
                         // 开启所有副本任务位置
