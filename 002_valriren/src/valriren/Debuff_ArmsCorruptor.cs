@@ -43,9 +43,9 @@ namespace valriren
 		{
 			get
 			{
-				// The lookup indexes buffLevel - 1, so levels 1 up to Length - 1 use the table and
+				// The lookup indexes buffLevel - 1, so levels 1 up to Length use the table and
 				// higher levels use the per-level default, e.g. level 3 gives 30 per second.
-				if (buffLevel >= 0 && buffLevel < corruptSpeedForLevels.Length)
+				if (buffLevel >= 0 && buffLevel <= corruptSpeedForLevels.Length)
 				{
 					return corruptSpeedForLevels[buffLevel - 1];
 				}
@@ -57,7 +57,7 @@ namespace valriren
 		{
 			get
 			{
-				if (buffLevel >= 0 && buffLevel < corruptHpAddForLevels.Length)
+				if (buffLevel >= 0 && buffLevel <= corruptHpAddForLevels.Length)
 				{
 					return corruptHpAddForLevels[buffLevel - 1];
 				}
