@@ -203,6 +203,31 @@ namespace valriren.Tests
         }
 
         [Fact]
+        public void ANewBuildingGetsAnIndexThatNoBuildingOfItsTypeHolds()
+        {
+            // The base's smelters hold indexes 0 and 2 (the one at 1 is gone).
+            DateTime now = DateTime.UtcNow;
+            m_server.Player.bases[0].buildings.Add(new GameServer.Models.Building { id = (int)UnitIDEnum.US_CrystalSmelter, index = 2, x = 30, y = 20, level = 1, buildStartAt = now, lastCollect = now });
+            EnterHomeland();
+            DefenseManager manager = new GameObject("DefenseManager").AddComponent<DefenseManager>();
+            foreach (CachedBuilding saved in GameMgr.Data.GetBase(SiegeConfig.MainBaseId).buildings.FindAll(b => b.id == UnitIDEnum.US_CrystalSmelter))
+            {
+                Building placed = CreateBuilding(UnitIDEnum.US_CrystalSmelter);
+                placed.cacheData = saved;
+                placed.DefenseData = manager.GetDefenseData(placed);
+                manager.AddBuilding(placed);
+            }
+
+            // What UI_TouchOnDefense.StartBuild does before the server is told.
+            Building smelter = CreateBuilding(UnitIDEnum.US_CrystalSmelter);
+            smelter.cacheData = new CachedBuilding();
+            smelter.DefenseData = manager.GetDefenseData(smelter);
+            manager.AddBuilding(smelter);
+
+            Assert.Equal(3, smelter.cacheData.index);
+        }
+
+        [Fact]
         public void AUnitInTrainingJoinsItsCommanderWhenItsTimeIsUp()
         {
             m_server.Player.teamLeaders.Add(new GameServer.Models.TeamLeader

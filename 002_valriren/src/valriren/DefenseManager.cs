@@ -587,19 +587,24 @@ namespace valriren
 
         #region 数量级
 
+        private Dictionary<UnitIDEnum, int> mNextIndex = new Dictionary<UnitIDEnum, int>();
+
         public void AddBuilding(BaseUnit b)
         {
             var data = b.DefenseData;
             if (data != null)
             {
                 data.count++;
-                // A unit that is new (index below 0) takes the next slot by count, so the first of
-                // its type gets index 0. Loaded units keep their saved index, which is sent to the
-                // server with every request.
+                // A unit that is new (index below 0) takes the index after the highest one seen for
+                // its id, so the first of its type gets index 0. Loaded units keep their saved index,
+                // which is sent to the server with every request.
+                int next;
+                mNextIndex.TryGetValue(b.unitID, out next);
                 if (b.cacheData.index < 0)
                 {
-                    b.cacheData.index = data.count - 1;
+                    b.cacheData.index = next;
                 }
+                mNextIndex[b.unitID] = Math.Max(next, b.cacheData.index + 1);
             }
 
             CachedSingleBuilding(b as Building);
@@ -610,8 +615,8 @@ namespace valriren
             var data = b.DefenseData;
             if (data != null)
             {
-                // The count drops but indexes are never reused or compacted. A later new unit can
-                // therefore get an index that an existing unit already holds.
+                // The count drops but indexes are never reused or compacted. A later new unit
+                // therefore takes an index above every one seen so far.
                 data.count--;
             }
 
