@@ -164,14 +164,28 @@ namespace valriren
 									int bufferSize = 8192;
 									byte[] buffer = new byte[bufferSize];
 									int readLeng = 0;
-									readLeng = responseStream.Read(buffer,0,bufferSize);
-									while(readLeng>0)
+									try
 									{
-										fs.Write(buffer,0,readLeng);
-										downloading_complete += readLeng;
 										readLeng = responseStream.Read(buffer,0,bufferSize);
-										UniLog.Log("downloading :"+fs.Length+"byte/"+total+"byte----"+(fs.Length*100.0/total).ToString()+"%");
-									}				
+										while(readLeng>0)
+										{
+											fs.Write(buffer,0,readLeng);
+											downloading_complete += readLeng;
+											readLeng = responseStream.Read(buffer,0,bufferSize);
+											UniLog.Log("downloading :"+fs.Length+"byte/"+total+"byte----"+(fs.Length*100.0/total).ToString()+"%");
+										}
+									}
+									catch(System.Exception ex)
+									{
+										UniLog.LogError("download flow error : "+ex.Message);
+										fs.Close();
+										responseStream.Close();
+										response.Close();
+										webReq.Abort();
+										downloadlist[i].retry++;
+										flag = true;
+										continue;
+									}
 									fs.Close();
 									responseStream.Close();
 									response.Close();
@@ -184,7 +198,6 @@ namespace valriren
 									
 									File.Move(urlsave,downloadlist[i].savepath);
 					
-									if(isContinue)
 									{
 										if((!downloadlist[i].compress &&  VerTool.FetchMD5(downloadlist[i].savepath) != downloadlist[i].hash)
 											|| (downloadlist[i].compress && VerTool.FetchMD5(downloadlist[i].savepath) != downloadlist[i].compressHash))
@@ -192,6 +205,7 @@ namespace valriren
 											downloading_complete -= downloadlist[i].size;
 											downloading_total -= downloadlist[i].tempSize;
 											downloading_total += downloadlist[i].size;
+											downloadlist[i].retry++;
 											
 											flag = true;
 											continue;			
