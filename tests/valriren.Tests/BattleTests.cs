@@ -260,6 +260,28 @@ namespace valriren.Tests
         }
 
         /// <summary>
+        /// A unit that an effect hides until it appears (ExecuteMode.UnitAppear), made as
+        /// EffectManager makes it: the effect has no particles and so ends before the unit's
+        /// appear time, and the unit appears all the same.
+        /// </summary>
+        [Fact]
+        public void AUnitHiddenByAnAppearEffectThatEndsFirstStillAppears()
+        {
+            Unit unit = CreateUnit(PlayerTag.Player0.ToString());
+            var effect = CreatePrefab<ParticleEffect>("Effect_Appear");
+            effect.executeMode = EffectBase.ExecuteMode.UnitAppear;
+            effect.unitAppearTime = 2f;
+
+            GameObject go = EffectManager.CreateEffect(unit.gameObject, effect.gameObject);
+            Assert.False(unit.gameObject.activeSelf);
+            EngineHost.RunFrames(5);
+
+            // The effect has ended: destroyed, or back in the pool.
+            Assert.True(go == null || !go.activeSelf);
+            Assert.True(unit.gameObject.activeSelf);
+        }
+
+        /// <summary>
         /// Whether the position lies on the tile as the path graph lays it (RhombusGridGraph): a
         /// square of 48 in logic space round the tile's position.
         /// </summary>

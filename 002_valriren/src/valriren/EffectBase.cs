@@ -156,6 +156,8 @@ namespace valriren
             if (originScale != Vector3.zero)
                 transform.localScale = originScale;
 
+            if (IsInvoking("UnitAppear"))
+                UnitAppear();
             RemoveAttach();
             if (isMaterialDirty) {
                 ResetMaterialColor();
@@ -355,14 +357,14 @@ namespace valriren
                 if (r==null || r.sharedMaterial==null || r.material==null)
                     continue;
 
-                // Colors come from the shared asset, so they match the prefab even after SetAlpha.
+                // Colors come from the values saved at init, so they match the prefab even after SetAlpha.
                 if (r.sharedMaterial.HasProperty("_Color"))
                 {
-                    r.material.color = r.sharedMaterial.color;
+                    r.material.color = materialOriginColors[i];
                 }
                 if (r.sharedMaterial.HasProperty("_TintColor"))
                 {
-                    var originColor = r.sharedMaterial.GetColor("_TintColor");
+                    var originColor = materialOriginColors[i];
                     r.material.SetColor("_TintColor", originColor);
                 }
             }
