@@ -34,7 +34,7 @@ namespace UnityEngine
         }
 
         /// <summary>A copy with the same shader and property values.</summary>
-        internal Material(Material source)
+        public Material(Material source)
         {
             name = source.name;
             shader = source.shader;

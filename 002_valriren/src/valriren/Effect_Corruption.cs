@@ -3,8 +3,8 @@ using UnityEngine;
 namespace valriren
 {
     /// <summary>
-    /// Swaps the sprite's material for a shared corruptor material and encodes the corruption
-    /// amount in the sprite color's red channel.
+    /// Swaps the sprite's material for its own copy of the corruptor material and encodes the
+    /// corruption amount in the sprite color's red channel.
     /// </summary>
     public class Effect_Corruption : MonoBehaviour
     {
@@ -44,8 +44,8 @@ namespace valriren
 
             if (m_corruptorMaterial == null)
             {
-                // This is assigned as renderer.material below, so Unity uses an instance copy; the
-                // loaded asset gets this sprite's texture set on it.
+                // The loaded asset is shared, so each sprite works on its own copy of it and only
+                // that copy gets this sprite's texture set on it.
                 m_corruptorMaterial = Resources.Load(materialPath, typeof(Material)) as Material;
 
                 if (m_corruptorMaterial == null)
@@ -53,6 +53,7 @@ namespace valriren
                     UniLog.LogError("Debuff_ArmsCorruptor is error Corrup material load fail");
                     return;
                 }
+                m_corruptorMaterial = new Material(m_corruptorMaterial);
             }
 
 
@@ -112,6 +113,7 @@ namespace valriren
         protected void CleanUp()
         {
             detachCorruptor();
+            if (m_corruptorMaterial != null) Destroy(m_corruptorMaterial);
             m_corruptorMaterial = null;
         }
     }
