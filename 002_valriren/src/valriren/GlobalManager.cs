@@ -181,7 +181,7 @@ public class GlobalManager : MonoBehaviour
 	void Awake()
 	{
 		// A second copy destroys itself so only the first instance keeps handling events.
-		if(__Instance != null)
+		if(__Instance != null && __Instance != this)
 		{
 			Destroy(gameObject);
 			return;
