@@ -96,7 +96,7 @@ namespace valriren {
 					Buff buff = u.AddBuff(m_buff, gameObject);
 					// The config stun time overrides the duration of the added buff; a zero
 					// m_bufTimeLength keeps that value.
-					if(buff != null) {
+					if(buff != null && m_bufTimeLength > 0) {
 						buff.lastTime = m_bufTimeLength;
 					}
 				}
