@@ -59,7 +59,7 @@ namespace valriren
 		{
 			if(m_ui_leaderboard)
 			{
-				GameObject.Destroy(m_ui_leaderboard);		
+				GameObject.Destroy(m_ui_leaderboard.gameObject);		
 			}
 		}
 
