@@ -54,11 +54,13 @@ namespace valriren
 
             List<string> list = new List<string>();
             var itemcount = mCsvItems.Count;
-            // Assumes keys are 0..Count-1. Rows are stored under split indices that skip blank
-            // entries, so mCsvItems[i] can throw KeyNotFoundException.
+            var keys = new List<int>(mCsvItems.Keys);
+            keys.Sort();
+            // Rows are stored under split indices that skip blank entries, so they are read
+            // through the sorted keys in index order.
             for (int i = 0; i < itemcount; i++)
             {
-                var cell = mCsvItems[i];
+                var cell = mCsvItems[keys[i]];
                 // The first cell is taken as the level ID, so a header row's first name would also
                 // be listed.
                 var key = cell[0];
