@@ -335,5 +335,33 @@ namespace valriren.Tests
             }
             Assert.True(OnTile(map, unit.transform.position, 12, 8));
         }
+
+        /// <summary>
+        /// A gate closed again within the 2 seconds that its opening takes keeps its obstacles.
+        /// </summary>
+        [Fact]
+        public void AGateClosedWhileItOpensKeepsItsObstacles()
+        {
+            var go = new GameObject("Gate");
+            go.SetActive(false);
+            var gate = go.AddComponent<LevelElement_Gate>();
+            gate.m_closed = new GameObject("Closed");
+            gate.m_open = new GameObject("Open");
+            gate.m_obsacles = new GameObject("Obstacles");
+            go.SetActive(true);
+
+            gate.Open(true);
+            EngineHost.RunFrames(5);
+            gate.Open(false);
+            float closedAt = PvpTime.time;
+            for (int frame = 0; frame < 600 && PvpTime.time < closedAt + 3; frame++)
+            {
+                EngineHost.RunFrames(1);
+            }
+
+            Assert.True(PvpTime.time >= closedAt + 3);
+            Assert.False(gate.IsOpen);
+            Assert.True(gate.m_obsacles.activeSelf);
+        }
     }
 }

@@ -51,9 +51,9 @@ namespace valriren
             }
             else
             {
-                // Closing blocks at once; a pending opening timer is not cancelled and can still
-                // clear the obstacles.
+                // Closing blocks at once and cancels any pending opening timer.
                 m_obsacles.SetActive(true);
+                mWaitOpening = -1f;
             }
         }
 
