@@ -55,6 +55,7 @@ namespace valriren
                 m_buff = null;
             }
 
+            m_currentUnit = null;
             CaptureByNeutral();
         }
 
@@ -76,6 +77,8 @@ namespace valriren
                 m_buff.RemoveBuff();
                 m_buff = null;
             }
+
+            m_currentUnit = null;
 
             // Tag is left unchanged until Reset makes the item neutral again.
             Invoke("Disappear", 3.0f);
@@ -135,8 +138,8 @@ namespace valriren
 
         private void ActiveTrigger()
         {
-            // The subscription is not guarded, so each neutral capture after a prior one adds a
-            // handler that is never removed.
+            // Any earlier subscription is removed first, so the handler is attached only once.
+            m_setTrigger.OnStrivedCallback -= OnStrivedCallback;
             m_setTrigger.OnStrivedCallback += OnStrivedCallback;
             m_setTrigger.Resume();
         }
