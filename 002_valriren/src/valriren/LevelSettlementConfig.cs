@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ZenneRex.DataManager;
 
@@ -40,7 +41,7 @@ namespace valriren
 
                 totalWeight += item.Weight;
             }
-            if (totalWeight != 1)
+            if (Math.Abs(totalWeight - 1) > 1e-9)
             {
                 return false;
             }
@@ -123,6 +124,14 @@ namespace valriren
                 }
 
                 tmp = RankBoundary[i++];
+            }
+
+            foreach (var level in this.LevelConfig.Values)
+            {
+                if (level == null || !level.Validate())
+                {
+                    return false;
+                }
             }
 
             return true;
