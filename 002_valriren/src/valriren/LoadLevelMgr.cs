@@ -197,7 +197,8 @@ namespace valriren
 
 			if (loadingUI != null)
 			{
-				Destroy(loadingUI);
+				Destroy(loadingUI.gameObject);
+				loadingUI = null;
 			}
 		}
 
@@ -259,9 +260,12 @@ namespace valriren
 			loadLevelOperation = null;
 			// AsyncLoad stays true for the whole load.
 			TNManager.AsyncLoad = false;
-			// This assumes loadingUI was created by LoadSyncPvpBattleLevel.
-			loadingUI.SetProgress(1f);
-			loadingUI.Hide();
+			// loadingUI may already have been destroyed by OnLevelWasLoaded.
+			if (loadingUI != null)
+			{
+				loadingUI.SetProgress(1f);
+				loadingUI.Hide();
+			}
 		}
 		#endregion SyncPvp&Stage
 
