@@ -88,9 +88,9 @@ namespace valriren
 				{
 					UnitIDEnum creatingUnit = this.CreatingUnit;
 					UnitLevelData unitLevelData = UnitLevelData.Get(creatingUnit, GameMgr.Data.unitData.GetUnitLevel(creatingUnit));
-					// Uses the assigned count plus queued count of the unit in training, not only
-					// the queued ones, so an id missing from that dictionary cannot occur here.
-					int num = this.UnitsIfFinishedCreating[creatingUnit];
+					// Uses the queued count of the unit in training only, not the assigned ones,
+					// so an id missing from that dictionary cannot occur here.
+					int num = this.m_creatingUnits[creatingUnit];
 					return unitLevelData.Time * num;
 				}
 				return 0f;
