@@ -52,7 +52,8 @@ namespace valriren
 		public static MiniLVResultConfig CreateMiniLevel( int mighty , int seed , int level)
 		{
 			var mlType = Create(mighty,seed);
-			mlType.Lv = level;
+			if (mlType != null)
+				mlType.Lv = level;
 			return mlType;
 		}
 
@@ -148,7 +149,10 @@ namespace valriren
 				UniLog.LogError("配表错误MiniLevelGen:战力值与地图不匹配.");
 				return null;
 			}
-			MiniLevelCfg = null;
+			MiniLevelCfg = new MiniLVResultConfig();
+			MiniLevelCfg.MapID = mapConfig.MapID;
+			MiniLevelCfg.MapName = mapConfig.MapName;
+			MiniLevelCfg.Mighty = Mighty;
 			return MiniLevelCfg;
 		}
 
