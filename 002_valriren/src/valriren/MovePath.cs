@@ -664,7 +664,7 @@ namespace valriren {
 
 		public void resetMoveTo()
 		{
-			MoveTo(m_targetObj,m_targetPos);
+			MoveTo(m_targetObj,AstarUtil.LogicToGamePos(m_targetPos));
 		}
 
 		public bool checkTouchSameTargetCode()
