@@ -158,12 +158,12 @@ namespace valriren
                 int count = Mathf.FloorToInt(dis / test_dis);
                 for (int v = 1; v < count; ++v)
                 {
-                    Vector3 testPos = curNode + dolt_s.normalized * test_dis;
+                    Vector3 testPos = curNode + dolt_s.normalized * (test_dis * v);
                     if(checkModify(testPos, Vector3.Cross(Vector3.back,dir.normalized), out modify, true))
                     {
                         // At most one point is inserted per segment. Incrementing i steps over the
                         // inserted point.
-                        nodes.Insert(i + v, modify);
+                        nodes.Insert(i + 1, modify);
                         i += 1;
                         break;//no loop
                     }
