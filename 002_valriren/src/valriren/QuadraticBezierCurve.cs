@@ -132,7 +132,9 @@ namespace valriren
             float C = b.x * b.x + b.y * b.y;
             float Sabc = 2 * Mathf.Sqrt(A + B + C);
             // A is zero when p1 is the midpoint of p0 and p2, the straight-line case; this formula
-            // divides by A there.
+            // divides by A there, so that case uses the constant speed instead.
+            if (A <= Mathf.Epsilon)
+                return Mathf.Sqrt(C);
             float A_2 = Mathf.Sqrt(A);
             float A_32 = 2 * A * A_2;
             float C_2 = 2 * Mathf.Sqrt(C);
