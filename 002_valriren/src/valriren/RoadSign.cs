@@ -66,8 +66,6 @@ namespace valriren
 
         protected override void OnDestroy()
         {
-            base.OnDestroy();
-
             var worldStriveCmpt = GetComponentInChildren<StriveComponent>();
             if (worldStriveCmpt)
             {
