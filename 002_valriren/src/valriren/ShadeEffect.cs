@@ -49,6 +49,7 @@ namespace valriren
 				Graphics.Blit(src, dest, this.m_mat);
 				return ;
 			}
+			Graphics.Blit(src, dest);
 		}
 	}
 }
