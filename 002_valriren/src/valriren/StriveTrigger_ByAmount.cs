@@ -45,9 +45,8 @@ public class StriveTrigger_ByAmount : StriveTrigger {
   void OnDespawned() {
     CancelInvoke("UpdateProgress");
     mUnits.Clear();
-    // Nulled on despawn, so any later tick that reads the dictionary would throw; the repeating
-    // invoke is cancelled first for that reason.
-    mUnits = null;
+    // Emptied on despawn; the repeating invoke is cancelled first and only Resume starts it again.
+    mUnits = new Dictionary<string, List<Unit>>();
   }
 
   protected override void OnDestroy() {
@@ -153,9 +152,9 @@ public class StriveTrigger_ByAmount : StriveTrigger {
 
   protected void UpdateProgress() {
     UpdateUnitsInRange();
-    // Zero or fewer means the current side no longer outnumbers everyone else combined, so the
-    // claim is dropped before the new tally.
-    if (DominantCount <= 0) {
+    // Zero or fewer means the current side no longer outnumbers everyone else combined; the
+    // claim is dropped only once its bar has drained to empty.
+    if (DominantCount <= 0 && m_progressbar.Value < PROGRESS_MIN) {
       Dominant = null;
     }
     var b = IsLocalPlayerDominant;
@@ -174,8 +173,8 @@ public class StriveTrigger_ByAmount : StriveTrigger {
     if (string.IsNullOrEmpty(mDominant)) {
       return;
     }
-    // DominantCount is always at least 1 here, so the bar only rises; with 3 units against 1 and
-    // m_factor 5, each tick adds 2*0.01*5 = 0.1.
+    // DominantCount can be negative here, so an outnumbered side's bar drains before another side
+    // claims it; with 3 units against 1 and m_factor 5, each tick adds 2*0.01*5 = 0.1.
     m_progressbar.Value = Mathf.Clamp01(m_progressbar.Value + DominantCount * 0.01f * m_factor);
     if (m_progressbar.Value < PROGRESS_MIN) {
       mDominant = null;
