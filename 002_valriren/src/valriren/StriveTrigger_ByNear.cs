@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using valriren;
 
@@ -8,6 +9,8 @@ namespace valriren {
         int m_nAI = 0;
 
         bool m_strived = false;
+
+        HashSet<object> m_inside = new HashSet<object>();
 
         protected override void RealAwake() {
             InitCollider();
@@ -35,6 +38,7 @@ namespace valriren {
             // Subscribed only while inside, so a death lowers this zone's count only if the unit
             // is in range.
             u.UnitEventCallback += OnUnitEventCallback;
+            m_inside.Add(u);
             Mark(u.Tag, 1);
         }
 
@@ -48,7 +52,9 @@ namespace valriren {
             var u = other.GetComponent<BaseUnit>();
             if (u == null) { return; }
             u.UnitEventCallback -= OnUnitEventCallback;
-            Mark(u.Tag, -1);
+            if (m_inside.Remove(u)) {
+                Mark(u.Tag, -1);
+            }
         }
 
         public override bool ShouldPlayerCapture {
@@ -58,7 +64,7 @@ namespace valriren {
         }
 
         void OnUnitEventCallback(UnitEventInfo info) {
-            if (info.unitEvent == UnitEvent.UnitDead) {
+            if (info.unitEvent == UnitEvent.UnitDead && m_inside.Remove(info.sender)) {
                 Mark(info.sender.Tag, -1);
             }
         }
@@ -69,8 +75,7 @@ namespace valriren {
         void Mark(string t, int n) {
             if (t == SiegeConfig.tagOfPlayer) {
                 m_nPlayer += n;
-                // A unit that dies inside is counted off at death and again when it leaves, so
-                // counts are clamped at zero.
+                // Counts are clamped at zero.
                 if (m_nPlayer < 0) { m_nPlayer = 0; }
             } else if (t == SiegeConfig.tagOfAI) {
                 m_nAI += n;
@@ -97,7 +102,7 @@ namespace valriren {
                 OnStrivedCallback(PlayerTag.Player.ToString(), true);
                 m_strived = true;
             } else {
-                OnStrivedCallback(PlayerTag.PlayerAI.ToString(), false);
+                OnStrivedCallback(PlayerTag.PlayerAI.ToString(), true);
                 m_strived = true;
             }
         }
