@@ -239,10 +239,13 @@ public class Team : PvpBehaviour
                 continue;
             }
 
-            // The unit is still handed to the team AI even when AppendUnit turned it away as dead,
-            // foreign or already a member.
+            // The unit is handed to the team AI only when AppendUnit accepted it as a new member.
+            int countBefore = mUnits.Count;
             AppendUnit(u);
-            TeamAIAddUnit(u.gameObject);
+            if (mUnits.Count > countBefore)
+            {
+                TeamAIAddUnit(u.gameObject);
+            }
         }
         if(UI)
         {
@@ -258,7 +261,8 @@ public class Team : PvpBehaviour
             Unit u = mUnits[i];
             if (!u)
             {
-                TeamAIRemoveUnit(mUnits[i].gameObject);
+                // A destroyed unit's gameObject cannot be read; the team AI drops destroyed
+                // members itself.
                 DeleteUnitAt(i);
             }
         }
