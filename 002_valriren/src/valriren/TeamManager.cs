@@ -378,9 +378,10 @@ namespace valriren
             for (int i = 0, cnt = teamId.Length; i < cnt; ++i)
             {
                 Team t = GetTeam(teamId[i]);
-                // Throws if an id is no longer in mTeams, because GetTeam returns null for unknown
+                // Skips an id that is no longer in mTeams, because GetTeam returns null for unknown
                 // ids.
-                t.addCommandID();
+                if (t)
+                    t.addCommandID();
             }
         }
 
