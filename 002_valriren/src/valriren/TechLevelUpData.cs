@@ -503,7 +503,7 @@ public class TechLevelUpData
             {
                 foreach (SkillIDEnum skillType in m_skills.Keys)
                 {
-                    if (m_skills[skillType].LevelUping)
+                    if (m_skills[skillType].Actived && m_skills[skillType].LevelUping)
                     {
                         res = true;
                         break;
@@ -531,7 +531,7 @@ public class TechLevelUpData
         }
         foreach (SkillIDEnum skillType in m_skills.Keys)
         {
-            if (m_skills[skillType].LevelUping)
+            if (m_skills[skillType].Actived && m_skills[skillType].LevelUping)
             {
                 unitID = (int)skillType;
                 return UI_UnitType.Skill;

@@ -374,7 +374,7 @@ namespace valriren
                 for (int i = 0; i < valriren.PlayerSkillStaticData.GetAllPlayerSkills().Count; i++)
                 {
                     SkillIDEnum id = valriren.PlayerSkillStaticData.GetAllPlayerSkills()[i];
-                    if (m_data.m_skills.ContainsKey(id) && m_data.m_skills[id].LevelUping)
+                    if (m_data.m_skills.ContainsKey(id) && m_data.m_skills[id].Actived && m_data.m_skills[id].LevelUping)
                     {
                         levelUpingFound = true;
 
