@@ -151,7 +151,7 @@ namespace valriren
         {
             get
             {
-                UnitLevelData config = UnitLevelData.Get(m_unitID, CurLevel);
+                UnitLevelData config = m_unitLevelInfo == null ? null : UnitLevelData.Get(m_unitID, CurLevel);
                 return m_unitLevelInfo != null &&
                         m_unitLevelInfo.m_level > 0 &&
                         config != null;
@@ -481,7 +481,7 @@ namespace valriren
         {
             get
             {
-                BuildingTrapLevelData config = BuildingTrapLevelData.Get(
+                BuildingTrapLevelData config = m_trapLevelInfo == null ? null : BuildingTrapLevelData.Get(
                                                 m_unitID, CurLevel);
                 return m_trapLevelInfo != null &&
                         m_trapLevelInfo.m_level > 0 &&
