@@ -713,10 +713,12 @@ namespace valriren
                             }
                             if (totalCostDiamond <= GameMgr.Data.userAsset.diamond)
                             {
-                                // Only crystal is zeroed. Titanium, iron and uranium stay as they
-                                // were, even when they were part of the shortfall paid in
-                                // diamonds.
+                                // Crystal is zeroed. Titanium, iron and uranium are charged what
+                                // the player holds, up to the need; diamonds pay the shortfall.
                                 GameMgr.Data.userAsset.crystal = 0;
+                                GameMgr.Data.userAsset.titanium = System.Math.Max(0, GameMgr.Data.userAsset.titanium - m_data.m_skills[skillID].NeedTitanium);
+                                GameMgr.Data.userAsset.iron = System.Math.Max(0, GameMgr.Data.userAsset.iron - m_data.m_skills[skillID].NeedIron);
+                                GameMgr.Data.userAsset.uranium = System.Math.Max(0, GameMgr.Data.userAsset.uranium - m_data.m_skills[skillID].NeedUranium);
                                 GameMgr.Data.userAsset.diamond -= totalCostDiamond;
                                 m_data.m_skills[skillID].StartLevelUp();
                                 result = TechLevelUpResult.Success;
