@@ -14,6 +14,8 @@ namespace valriren
 
         void Awake()
         {
+            m_anim = this.GetComponent<tk2dSpriteAnimator>();
+
             // The object starts hidden, so it only shows once something enables it.
             if( m_DisableOnStart )
                 this.gameObject.SetActive(false);
@@ -27,8 +29,7 @@ namespace valriren
 
         void Start()
         {
-            // Start runs after the first OnEnable, so m_anim is still null there and the first
-            // enable skips Play.
+            // Start runs after the first OnEnable; m_anim is already assigned in Awake for it.
             m_anim = this.GetComponent<tk2dSpriteAnimator>();
 
             if( m_DisableOnComplete )
