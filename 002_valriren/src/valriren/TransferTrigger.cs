@@ -50,6 +50,14 @@ public class TransferTrigger : SpaceTrigger {
   }
 
   void OnTriggerExitGT(GridsTrigger other) {
+    m_Objects.Remove(other);
+    if (other == m_current) {
+      StopTimer();
+      m_current = null;
+      if (m_Objects.Count > 0) {
+        StartTimer(m_Objects[0]);
+      }
+    }
   }
 
 
@@ -59,7 +67,12 @@ public class TransferTrigger : SpaceTrigger {
     if (m_current && (info.unitEvent == UnitEvent.UnitDestroy) &&
         (info.sender == m_current.GetComponent<BaseUnit>())) {
       StopTrigger(m_current);
+      m_Objects.Remove(m_current);
+      StopTimer();
       m_current = null;
+      if (m_Objects.Count > 0) {
+        StartTimer(m_Objects[0]);
+      }
     }
   }
 
