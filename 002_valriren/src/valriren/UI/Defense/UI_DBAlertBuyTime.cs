@@ -192,7 +192,14 @@ namespace valriren.UI.Defense
 		{
 			if( items != null && items.Count > 0 )
 			{
-				// The list is rebuilt on every call, so earlier icons are no longer tracked here.
+				// The list is rebuilt on every call, so earlier icons are destroyed first.
+				if( mRes != null )
+				{
+					for(int i = 0; i < mRes.Count; ++i)
+					{
+						if( mRes[i] != null ) { Destroy(mRes[i].gameObject); }
+					}
+				}
 				mRes = new List<Transform>();
 
 				for(int i = 0, length = items.Count; i < length; ++i) {
