@@ -69,7 +69,7 @@ namespace valriren.UI.Framework
                 {
                     // The widget gives the scroll view real content bounds, so the scroll bar can
                     // follow the full list length rather than only the recycled rows.
-                    CreateWidget(UIWidget.Pivot.Top, new Vector3(0, itemSize, 0));
+                    CreateWidget(UIWidget.Pivot.Top, new Vector3(0, itemSize * 0.5f, 0));
                 }
             }
         }
