@@ -8,7 +8,7 @@ namespace valriren.UI
     /// </summary>
     public class UIAdapter : MonoBehaviour
     {
-        public AdapteMode m_execute = AdapteMode.Awake;
+        public AdapteMode m_execute = AdapteMode.OnAwake;
         public AdapteOrder m_order = AdapteOrder.Default;
         public bool m_CameraPosition = false;
         public bool m_ScaleToDesign = true;
@@ -17,7 +17,7 @@ namespace valriren.UI
         #region 脚本逻辑
         void Awake()
         {
-            if (m_execute == AdapteMode.Awake)
+            if (m_execute == AdapteMode.OnAwake)
             {
                 Adapte();
                 return;
