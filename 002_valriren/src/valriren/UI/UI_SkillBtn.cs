@@ -38,7 +38,7 @@ namespace valriren.UI
 
 		protected override void OnAwake()
 		{
-			if(m_numberLabel)
+			if(m_costLabel)
 				mCostNormalColor = m_costLabel.color;
 			if (m_tk2dSprite)
 				m_tk2dSprite.gameObject.SetActive (false);
@@ -221,6 +221,7 @@ namespace valriren.UI
 		void OnDragEnd()
 		{
 			if(!mDragging) return;
+			mDragging = false;
 			UI_Battle.SetTouchRespond(true);
 			m_progressContainer.ShowRingRange(false);
 			m_dragIconSprite.gameObject.SetActive(false);
