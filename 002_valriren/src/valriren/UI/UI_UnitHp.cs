@@ -188,16 +188,18 @@ namespace valriren.UI
         }
 
         /// <summary>
-        /// Any BuffAdd sets m_corruptbuff from eventData[0]. The `as` cast leaves it null when that
-        /// entry is not a Debuff_ArmsCorruptor. Any BuffRemove clears the bar.
+        /// A BuffAdd sets m_corruptbuff from eventData[0] when that entry is a Debuff_ArmsCorruptor.
+        /// Removing a Debuff_ArmsCorruptor clears the bar.
         /// </summary>
         void HandleOnUnitEventCallback(UnitEventInfo obj)
         {
             if (obj.unitEvent == UnitEvent.BuffAdd)
             {
-                m_corruptbuff = obj.eventData[0] as Debuff_ArmsCorruptor;
+                Debuff_ArmsCorruptor added = obj.eventData[0] as Debuff_ArmsCorruptor;
+                if (added != null)
+                    m_corruptbuff = added;
             }
-            else if (obj.unitEvent == UnitEvent.BuffRemove)
+            else if (obj.unitEvent == UnitEvent.BuffRemove && obj.eventData[0] is Debuff_ArmsCorruptor)
             {
                 m_CorruptBar.dimensions = Vector2.zero;
                 m_corruptbuff = null;
@@ -207,6 +209,11 @@ namespace valriren.UI
             {
                 m_IsEffect = false;
                 StopCoroutine("StartEffect");
+                m_EffectAniming = false;
+                if (mCacheEffectGO)
+                    mCacheEffectGO.SetActive(false);
+                if (mCacheArrowGO)
+                    mCacheArrowGO.SetActive(false);
             }
         }
 	
@@ -521,6 +528,7 @@ namespace valriren.UI
 		{
 			if (m_unit)
 			{
+				m_unit.UnitEventCallback -= HandleOnUnitEventCallback;
 				m_unit.hpUI = null;
 				transform.parent = null;
 				m_unit = null;
