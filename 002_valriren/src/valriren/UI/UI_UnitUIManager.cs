@@ -204,13 +204,14 @@ namespace valriren.UI
 
         void CancelSkillTip(BaseUnit u, PlayerSkill skill)
         {
-            // The tip goes back to the pool even when Hide(skill) returned early because another
-            // skill owns it.
+            // The tip goes back to the pool only when Hide(skill) released it from the unit; it
+            // stays when another skill owns it.
             if (u.skillTipUI)
             {
                 UI_UnitSkillTip ui = u.skillTipUI;
                 ui.Hide(skill);
-                mSkillTipUIPool.Destroy(ui.gameObject);
+                if (u.skillTipUI != ui)
+                    mSkillTipUIPool.Destroy(ui.gameObject);
             }
         }
 
