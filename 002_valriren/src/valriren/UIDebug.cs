@@ -95,7 +95,6 @@ public class UIDebug : MonoBehaviour
             }
             strError = name + "\n" + stack + "======================================================\n" + strError;
             errorCount++;
-            Application.logMessageReceived -= OnLogCallback;
         }
     }
 
