@@ -20,6 +20,8 @@ namespace valriren
         public UISprite m_checkSprite;
 		private	ArrayList m_checkSpriteList = new ArrayList();
         Vector3 m_showDetailAtPos;
+		private	string m_checkSpriteName;
+		private	Color m_checkSpriteColor;
 
         public bool IsActive
         {
@@ -34,6 +36,8 @@ namespace valriren
             SetActive(false);
             this.enabled = false;
             m_showDetailAtPos = m_lineSprite.transform.position;
+			m_checkSpriteName = m_checkSprite.spriteName;
+			m_checkSpriteColor = m_checkSprite.color;
 			// The scene's own check sprite is slot 0. Extra rows are cloned from it on demand and
 			// kept for reuse.
 			m_checkSpriteList.Add(m_checkSprite);
@@ -80,6 +84,8 @@ namespace valriren
 				{
 					spr = m_checkSpriteList[index] as UISprite;
 				}
+				spr.spriteName = m_checkSpriteName;
+				spr.color = m_checkSpriteColor;
 
                 if (v.CheckMask(MissionStatusMask.isSucc))
                 {
@@ -106,8 +112,8 @@ namespace valriren
                     else if (v.CheckMask(MissionStatusMask.isDone))
                     {
                         alltext = alltext + "[ff0000ff]" + v.Text() + "\n";
-						// This changes the pooled sprite itself. A reused slot keeps the cross and
-						// red tint on later updates, because only alpha is reset.
+						// This changes the pooled sprite itself. Each row restores the template
+						// image and tint before its state is applied.
 						spr.spriteName = "btn_close";
                         spr.color = Color.red;
                     }
