@@ -575,7 +575,7 @@ namespace valriren
         private float angleRotatCheck(float angle)
         {
             // Wraps into -180..180 while keeping the sign. 370 gives 10, and -190 gives 170.
-            float mark = angle / Mathf.Abs(angle);
+            float mark = angle < 0 ? -1f : 1f;
             float npercent = Mathf.Abs(angle);
             int integral = Mathf.FloorToInt(npercent / 180);
             float decimals = npercent - integral * 180;

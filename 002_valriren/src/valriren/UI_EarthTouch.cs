@@ -225,7 +225,7 @@ namespace valriren
         private float angleRotatCheck(float angle)
         {
             // Same wrap as in UI_3DEarthTouch: 190 becomes -170.
-            float mark = angle / Mathf.Abs(angle);
+            float mark = angle < 0 ? -1f : 1f;
             float npercent = Mathf.Abs(angle);
             int integral = Mathf.FloorToInt(npercent / 180);
             float decimals = npercent - integral*180;
