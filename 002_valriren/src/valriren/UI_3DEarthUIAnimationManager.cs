@@ -364,21 +364,27 @@ namespace valriren
                         {
                             case 0:
                                 targetArea = targets[0];
+                                choseStyle = ChoseArea.Unoccupied;
                                 break;
                             case 1:
                                 targetArea = targets[2];
+                                choseStyle = ChoseArea.Occupied;
                                 break;
                             case 2:
                                 targetArea = targets[4];
+                                choseStyle = ChoseArea.Normal;
                                 break;
                             case 3:
                                 targetArea = targets[6];
+                                choseStyle = ChoseArea.LevelSmall;
                                 break;
                             case 4:
                                 targetArea = targets[8];
+                                choseStyle = ChoseArea.LevelMain;
                                 break;
                             case 5:
                                 targetArea = targets[10];
+                                choseStyle = ChoseArea.Intrude;
                                 break;
                         }
 
@@ -402,21 +408,27 @@ namespace valriren
                         {
                             case 0:
                                 targetArea = targets[1];
+                                choseStyle = ChoseArea.Unoccupied;
                                 break;
                             case 1:
                                 targetArea = targets[3];
+                                choseStyle = ChoseArea.Occupied;
                                 break;
                             case 2:
                                 targetArea = targets[5];
+                                choseStyle = ChoseArea.Normal;
                                 break;
                             case 3:
                                 targetArea = targets[7];
+                                choseStyle = ChoseArea.LevelSmall;
                                 break;
                             case 4:
                                 targetArea = targets[9];
+                                choseStyle = ChoseArea.LevelMain;
                                 break;
                             case 5:
                                 targetArea = targets[11];
+                                choseStyle = ChoseArea.Intrude;
                                 break;
                         }
 
@@ -525,8 +537,7 @@ namespace valriren
             if (Math.Floor(levelScreenPos.x) > Math.Floor(Screen.width * 0.75f))
             {
                 StopAllAnimation();
-                // Uses choseStyle, which only PlayUI's lower-half branches set; the top-quarter
-                // branch keeps the previous style.
+                // Uses choseStyle, which every PlayUI side branch sets from AreaChosen.
                 PlayAnimaL((int)choseStyle);
 
                 switch ((int)choseStyle)
