@@ -163,6 +163,7 @@ namespace valriren {
         //Achievement Data
         private string Item_prefix = "AchivItem_";
         Dictionary<int, AchievementItem> cacheAchivList = new Dictionary<int, AchievementItem>();
+        List<int> cacheAchivOrder = new List<int>();
 
         ///////////////////////////////////////////////////////////////////////////////////////
         //
@@ -332,6 +333,7 @@ namespace valriren {
             index = scrolwrapcontent.transform.childCount;
            
             cacheAchivList.Clear();
+            cacheAchivOrder.Clear();
             // Uncompleted achievements go in first so they get the top positions. A later
             // duplicate ID overwrites the earlier one.
             AddAchievListToGridUI(ref index, m_UnCompletedList);
@@ -351,9 +353,9 @@ namespace valriren {
             int index = -1 * realIndex;           
             if (index < cacheAchivList.Count)
             {
-                // The cache is keyed by achievement ID, so index lookups rely on IDs being
-                // 0..count-1.
-                setItemData(go, cacheAchivList[index], index);  
+                // The cache is keyed by achievement ID; the row position maps to an ID through
+                // the insertion order.
+                setItemData(go, cacheAchivList[cacheAchivOrder[index]], index);  
 
                 // The down button shows again when scrolling back to the row that is one page
                 // before the end, and hides at the final row.
@@ -394,6 +396,10 @@ namespace valriren {
                     if(cacheAchivList.ContainsKey(iId))
                     {
                         UniLog.LogWarning("there have same id:" + iId + "old name is " + cacheAchivList[iId].Name + " new one is " + list[i].Name);
+                    }
+                    else
+                    {
+                        cacheAchivOrder.Add(iId);
                     }
                     cacheAchivList[iId] = list[i];
                 }
