@@ -41,6 +41,7 @@ namespace valriren
                 UniLog.LogError("UI_DB_CostRes.SetCosts got cost array is wrong." + cost);
                 return;
             }
+            gameObject.SetActive(true);
 
 			//----- 从资源管理器取得资源数
             List<ShowResItem> all = new List<ShowResItem>();
