@@ -40,13 +40,16 @@ namespace valriren
             this.m_valueLabel.text = cost.ToString();
 
             this.gameObject.SetActive(true);
+            // Under an inactive parent Awake has not run yet; OnEnable sets the colour later.
+            if (this.gameObject.activeInHierarchy)
+                m_valueLabel.color = bNormal ? mNoramlColor : mDisableColor;
         }
 
         public bool IsEnough
         {
             get {
-                // Compares against the colour applied on enable, so it follows bNormal only after
-                // OnEnable has run.
+                // Compares against the colour applied on enable or in Show, so it follows bNormal
+                // once either has run.
                 return m_valueLabel.color == mNoramlColor;
             }
         }
