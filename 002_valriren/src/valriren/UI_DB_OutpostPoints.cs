@@ -33,6 +33,10 @@ namespace valriren
 			UI_TouchOnDefense.Instance.OnBuildingMoved -= HandleOnBuildingMoved;
 		}
 
+		void OnDestroy() {
+			Destory();
+		}
+
 		void Start()
 		{
 		}
