@@ -126,13 +126,21 @@ namespace valriren
 		/// once and the bar never shows.
 		/// </summary>
 		void SetUI(BaseUnit u) {
+			// A unit already set means the timer runs (OnApplicationFocus); Done ends it as a tick
+			// would.
+			bool running = mUnit;
 			mUnit = u;
 			mTotalTime = u.cacheData.totaltime;
 			mStartTime = mUnit.cacheData.buildStartAt;
 			if (mTotalTime <= passTime) {
 				// if finished when app destroyed
 				DefenseManager.Instance.FinishNormally(mUnit);	
+				if (running) {
+					Done();
+					return;
+				}
 				mUnit.ProgressDone();
+				mUnit = null;
 				return;
 			}
 			m_attach.SetAttachObject(u.gameObject);
