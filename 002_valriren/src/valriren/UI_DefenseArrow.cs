@@ -99,6 +99,11 @@ namespace valriren
                 return;
             }
 
+            StopTweenMove();
+            if (mSprite)
+            {
+                mSprite.color = mSpriteColor;
+            }
             mUnit = unit;
             mSprite = mUnit.GetComponent<tk2dBaseSprite>();
             if (mSprite == null)
