@@ -313,7 +313,7 @@ namespace valriren
         {
             float deltaX = targetRotat.x - m_currentRotat.x;
             float deltaY = targetRotat.y - m_currentRotat.y;
-            float rotateX = 360 - deltaX;
+            float rotateX = deltaX > 0 ? deltaX - 360 : deltaX + 360;
 
             // Keeps whichever of the direct and 360-wrapped yaw differences has the smaller size.
             deltaX = Mathf.Abs(deltaX) < Mathf.Abs(rotateX) ? deltaX : rotateX;

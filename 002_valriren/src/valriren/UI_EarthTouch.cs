@@ -128,7 +128,7 @@ namespace valriren
         {
             float deltaX = targetRotat.x - m_currentRotat.x;
             float deltaY = targetRotat.y - m_currentRotat.y;
-            float rotateX = 360 - deltaX;
+            float rotateX = deltaX > 0 ? deltaX - 360 : deltaX + 360;
 
             deltaX = Mathf.Abs(deltaX) < Mathf.Abs(rotateX) ? deltaX : rotateX;
             return new Vector2(-deltaX, deltaY);
