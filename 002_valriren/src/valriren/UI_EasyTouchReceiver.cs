@@ -100,7 +100,7 @@ public class UI_EasyTouchReceiver
         {
             List<ITouchDelegate> list = item_value.Value;
             bool clean = true;
-            foreach (var item in list)
+            foreach (var item in list.ToArray())
             {
                 if (item == null)
                 {
