@@ -107,6 +107,7 @@ namespace valriren
                 if (index < arr.Count)
                 {
                     child = arr[index].gameObject;
+                    child.SetActive(true);
                 }
                 else
                 {
@@ -117,8 +118,8 @@ namespace valriren
                 index++;
             }//for
 
-            // i now equals list.Count, so after this step it is one past it.
-            i++;
+            // index now equals the number of children in use; the rest are hidden.
+            i = index;
 
             // Children are fetched again because the loop above may have added some.
             arr = this.m_grid.GetChildList();
