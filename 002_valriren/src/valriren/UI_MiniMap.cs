@@ -214,10 +214,9 @@ namespace valriren
 
 			mTk2dTarRect = mCacheCC.CameraRect;
 			mTk2dToUIFactor.x = mUISize.x / mTk2dWorldSize.x;
-			// The y factor divides by the camera rect height, not the world height, so x and y
-			// scale differently unless those heights match. LocalPosInMiniMap depends on both
-			// factors.
-			mTk2dToUIFactor.y = mUISize.y / mTk2dTarRect.size.y;
+			// Both factors divide by the world size, so x and y scale the same way as the map.
+			// LocalPosInMiniMap depends on both factors.
+			mTk2dToUIFactor.y = mUISize.y / mTk2dWorldSize.y;
         }
 
 		bool mHasFog = false;
