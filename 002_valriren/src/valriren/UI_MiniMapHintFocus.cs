@@ -38,7 +38,7 @@ namespace valriren
             // Start point is the centre of the minimap content, e.g. x 0 width 400 gives 200.
             Rect contentRect = LevelSingleton<HintManager>.Instance.m_miniMapUI.ContentRect;
             Vector3 position = new Vector3(contentRect.x + (LevelSingleton<HintManager>.Instance.m_miniMapUI.ContentSize.x / 2f), LevelSingleton<HintManager>.Instance.m_miniMapUI.ContentRect.y + (LevelSingleton<HintManager>.Instance.m_miniMapUI.ContentSize.y / 2f), 0f);
-            this.m_fromPosion = base.transform.TransformPoint(position);
+            this.m_fromPosion = base.transform.parent.TransformPoint(position);
             this.m_fromSizeX = (int) LevelSingleton<HintManager>.Instance.m_miniMapUI.ContentSize.x;
             this.m_fromSizeY = (int) LevelSingleton<HintManager>.Instance.m_miniMapUI.ContentSize.y;
             this.m_isPlayfocusAnim = true;
