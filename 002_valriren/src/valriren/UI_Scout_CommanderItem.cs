@@ -75,6 +75,8 @@ namespace valriren
             if (m_data.UnitIcon != string.Empty)
             {
 
+                m_unitIconSprite.gameObject.SetActive(true);
+                m_unitNumLable.gameObject.SetActive(true);
                 m_unitIconSprite.spriteName = m_data.UnitIcon;
                 m_unitNumLable.text = m_data.UnitNum.ToString();
                 
@@ -87,6 +89,7 @@ namespace valriren
 
             if (m_data.SkillIcon != string.Empty)
             {
+                m_skillIconSprite.transform.gameObject.SetActive(true);
                 m_skillIconSprite.spriteName = m_data.SkillIcon;
             }
             else
@@ -108,6 +111,11 @@ namespace valriren
                 m_commanderPostion = m_commanderBtnPanel.AddCommander(m_data);
                 SetCheck(true);
             }
+            else
+            {
+                // A rebound cell keeps its panel slot, so the leader that holds it finds it again.
+                SetCheck(isContain);
+            }
 
             if (m_data.IsLock || m_data.IsRescue)
             {
@@ -115,6 +123,12 @@ namespace valriren
                 m_commanderRankSprite.gameObject.SetActive(false);
                 m_commanderStateLable.text = string.Empty;
                 m_expProgressBar.gameObject.SetActive(false);
+            }
+            else
+            {
+                m_commanderRankSprite.gameObject.SetActive(true);
+                m_expProgressBar.gameObject.SetActive(true);
+                m_infoButtom.gameObject.SetActive(true);
             }
 
             if (m_data.IsRescue)
@@ -280,9 +294,9 @@ namespace valriren
                 if (leader.members.Count > 0 &&!isLock && !isRescue)
                 {
                     TeamMemberInfo info = leader.members[0];
-                    // If the first unit group is empty, the second is shown instead. A leader
-                    // whose first member has zero units must therefore have at least two members.
-                    if (info.currentNumber == 0)
+                    // If the first unit group is empty and a second one exists, the second is
+                    // shown instead.
+                    if (info.currentNumber == 0 && leader.members.Count > 1)
                     {
                         info = leader.members[1];
                     }
