@@ -36,6 +36,7 @@ namespace valriren
             // until ShowInfo.
             SetPVEActive(true);
             UI_BasePoint.TouchEarthPointCallback += OnTouchPoint;
+            InitTweens();
             HideInfo();
         }
 
@@ -199,7 +200,7 @@ namespace valriren
 
             this.UpdateText();
 
-            // m_tweenNumber is set only by InitTweens. Until that runs it is 0 and no tween plays.
+            // m_tweenNumber is set by InitTweens, which Awake calls.
             for (int i = 0; i < m_tweenNumber; i++)
             {
                 m_tweens[i].Play(true);
