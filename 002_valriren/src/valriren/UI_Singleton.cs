@@ -38,7 +38,10 @@ public abstract class UI_Singleton<T> : MonoBehaviour where T : MonoBehaviour
 	{
 		Terminate() ;
 		// Terminate runs before Instance is cleared, so the hook can still reach Instance.
-		Instance = null ;
+		if( mInstance == this as T )
+		{
+			Instance = null ;
+		}
 	}
 
 	protected virtual void OnAwake()
