@@ -31,14 +31,14 @@ namespace valriren
 
         void OnEnable()
         {
-            // Assumes UI_PvpPrepare.Instance is present; otherwise skills stays null and the Count
-            // read throws.
+            // If UI_PvpPrepare.Instance is absent, skills stays null and every slot is reset to
+            // the blank icon.
             List<SkillIDEnum> skills = null;
             if (valriren.UI_PvpPrepare.Instance)       
                 skills = valriren.UI_PvpPrepare.Instance.selectedSkills;
 
             // Only the first MAX_SKILLSLOT selections are shown; any further ones are ignored.
-            int n = (skills.Count >= MAX_SKILLSLOT) ? MAX_SKILLSLOT : skills.Count;
+            int n = (skills == null) ? 0 : ((skills.Count >= MAX_SKILLSLOT) ? MAX_SKILLSLOT : skills.Count);
             int k = 0;
             for (; k < n; ++k)
             {
