@@ -122,8 +122,9 @@ namespace valriren
 		    	
 	        if (m_achvManager.NotNotifiedAchievement.Count > 0)
 	        {
-	            // m_curItemIndex is never reset here, so a second call reads from wherever the
-	            // previous run stopped.
+	            // Each call starts again from the first pending item and waits out the delay.
+	            m_curItemIndex = 0;
+	            m_lastTime = 0;
 	            m_Item = m_achvManager.NotNotifiedAchievement[m_curItemIndex];
 	            if (m_Item == null)
 	            {
