@@ -41,6 +41,7 @@ namespace valriren
 		
 		private float			m_timeLeft;
 		private float			m_totalTime;
+		private int				m_timerGen;
 	
 		/// <summary>
 		/// Unity only calls a method spelled OnDestroy, so this removal runs only if something
@@ -175,14 +176,15 @@ namespace valriren
 		{
 			// The timer only runs while this leader is in the controller's training list; time
 			// left alone is not enough.
+			m_timerGen++;
 			m_timeLeft = m_leaderForce.TimeLeft;
 			m_totalTime = m_leaderForce.TotleTime;
 			if(m_timeLeft > 0)
 			{
                 if (BarracksCtrller.Instance.m_data.m_creatingUnitsleaders.Contains(m_leader))
 				{
-					// Each Show call while training starts another coroutine; earlier ones keep
-					// running until their own countdown ends.
+					// Each Show call while training starts another coroutine; earlier ones end
+					// at their next wake.
 					StartCoroutine(UpdateTimer());
 				}
 			}else{
@@ -195,6 +197,7 @@ namespace valriren
 			// Counts against a fixed finish time so the one second waits do not add drift; e.g.
 			// 90s left at Time.time 10 finishes at 100.
 			float	finishTime = Time.time + m_timeLeft;
+			int		gen = m_timerGen;
 			m_wTimer.transform.localScale = Vector3.one;
             while (m_timeLeft > 0)
 			{
@@ -206,6 +209,8 @@ namespace valriren
 				m_diamondCount.text = "x" + m_leaderForce.CostDiamond;
 									
 				yield return new WaitForSeconds(1.0f);
+				if(gen != m_timerGen)
+					yield break;
 			}
 			// The last pass may show a negative time left before the loop ends.
 			m_wTimer.transform.localScale = Vector3.zero;
