@@ -138,7 +138,7 @@ namespace valriren
                         step = -step;
                     }
                 } else {
-                    if (trans.localEulerAngles.y > 1)
+                    if (Mathf.DeltaAngle (0f, trans.localEulerAngles.y) > 1)
                         trans.Rotate (0, step, 0);
                     else {
                         trans.localEulerAngles = start;
