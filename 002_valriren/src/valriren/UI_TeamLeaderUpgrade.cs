@@ -132,26 +132,31 @@ namespace valriren
             // BinarySearch below needs this list sorted by the same comparer.
             lackResources.Sort(comparer);
 
-            // Cells are created only on an empty grid. Otherwise they are reused by index, and the
-            // grid must already hold at least as many cells as there are costs.
-            bool isAdd = m_ResGrid.GetChildList().Count == 0;
+            // Existing cells are reused by index, missing ones are created, and extra ones are hidden.
+            Transform gridTrans = m_ResGrid.gameObject.transform;
             int idx = 0;
 
             foreach (UI.BuyResourceItem buyResource in requireResources)
             {
                 GameObject go;
-                if (isAdd)
+                if (idx >= gridTrans.childCount)
                 {
-                    go = UtilUI.AddChild(m_ResGrid.gameObject.transform, "UI/Defense/UI_ResourceCell", false);
+                    go = UtilUI.AddChild(gridTrans, "UI/Defense/UI_ResourceCell", false);
                 }
                 else
                 {
-                    go = m_ResGrid.GetChild(idx).gameObject;
-                    ++idx;
+                    go = gridTrans.GetChild(idx).gameObject;
+                    go.SetActive(true);
                 }
+                ++idx;
                 ShowResItem item = new ShowResItem((ShowResType)buyResource.type, buyResource.count);
                 go.GetComponent<UI_ResourceCell>().Show(true, item, lackResources.BinarySearch(buyResource, comparer) >= 0);
             }
+            for (; idx < gridTrans.childCount; ++idx)
+            {
+                gridTrans.GetChild(idx).gameObject.SetActive(false);
+            }
+            m_ResGrid.repositionNow = true;
         }
 
         private void OnUpgradeBtn(GameObject go)
