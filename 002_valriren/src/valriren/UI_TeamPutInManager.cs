@@ -71,6 +71,13 @@ namespace valriren
             Init ();
         }
 
+        void OnDestroy ()
+        {
+            if (mIsWaiting) {
+                StopWaitSimpleTap ();
+            }
+        }
+
         void Init ()
         {		
             // Init can run from Start or lazily from PutInArea, and it adds areas only once per
@@ -153,6 +160,9 @@ namespace valriren
                 return;
             }
             mIndex = index;
+            if (mIsWaiting) {
+                StopWaitSimpleTap ();
+            }
             WaitSimpleTap ();
         }
 

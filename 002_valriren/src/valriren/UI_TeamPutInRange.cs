@@ -48,6 +48,9 @@ namespace valriren
         public void Cast (int index)
         {
             mIndex = index;
+            if (mIsWaiting) {
+                StopWaitSimpleTap ();
+            }
             WaitSimpleTap ();
         }
 
