@@ -33,7 +33,9 @@ namespace valriren
 
         void OnDestroy ()
         {
-
+            if (mIsWaiting) {
+                StopWaitSimpleTap ();
+            }
         }
 
         public void Cancel (int index)
