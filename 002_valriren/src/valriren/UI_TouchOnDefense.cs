@@ -1096,6 +1096,7 @@ namespace valriren
         /// Focus returns to the command center.
         /// </summary>
         public void CancelBuild(BaseUnit b) {
+            CurrentUnit = null;
             RemoveBuilding(b);
             SetFlag(b, false);
 			Destroy(b.gameObject);
