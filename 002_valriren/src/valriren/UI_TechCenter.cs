@@ -67,7 +67,7 @@ namespace valriren
                 else
                 {
                     cell = UtilUI.AddChild<UI_UnitUpCell>(m_tGrid, CellPrefabPath);
-                    // The cells share one list of original colours, saved before any greying.
+                    // Each cell saves its own original colours, before any greying.
                     cell.SaveOriginalColors();
                 }
                 cell.Show(true, m_tab, m_infos[i]);

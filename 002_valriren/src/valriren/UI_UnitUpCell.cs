@@ -42,7 +42,7 @@ namespace valriren
 
 		//------------------------------------------
 
-		static List<Color> originalColors = new List<Color>();
+		List<Color> originalColors = new List<Color>();
 
 		/// <summary>
 		/// 保存相关Sprite中原来的Color的数组中.这个操作要发生在SetChildrenToGrey之前
