@@ -163,7 +163,7 @@ namespace valriren
 				{
 					theEntry = null;
 				}
-				return true;
+				return null != fs;
 			}
 			catch(ICSharpCode.SharpZipLib.Zip.ZipException ex)
 			{
