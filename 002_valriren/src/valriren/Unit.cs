@@ -232,7 +232,8 @@ namespace valriren
                     }
                     else
                     {
-                        battle.damage = unitLevelData.Atk;
+                        if (unitLevelData != null)
+                            battle.damage = unitLevelData.Atk;
                         battle.attackRange = unitData.Range;
                         battle.attackInterval = unitData.AtkSpeed;
                     }
@@ -591,7 +592,10 @@ namespace valriren
                     }
                     else
                     {
-                        battle.damage = buildLevelData.Atk;
+                        if (buildLevelData != null)
+                        {
+                            battle.damage = buildLevelData.Atk;
+                        }
                         battle.attackRange = unitData.Range;
                         battle.attackInterval = unitData.AtkSpeed;
                     }
