@@ -318,7 +318,7 @@ namespace valriren
 
                 // Only units whose battle allows tactics, and which are active, can be selected by
                 // the polygon.
-                if (!uu.battle.canTactics)
+                if (uu.battle == null || !uu.battle.canTactics)
                 {
                     continue;
                 }
