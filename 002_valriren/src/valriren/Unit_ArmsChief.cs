@@ -82,10 +82,15 @@ namespace valriren {
 				}
 			}
 			aircrafts.Clear ();
+			protectTargets.Clear ();
 		}
 
 		public void OnAircraftDead(Unit_ArmsChiefAircraft f) {
-			aircrafts.Remove (f);
+			int index = aircrafts.IndexOf (f);
+			if (index >= 0) {
+				aircrafts.RemoveAt (index);
+				protectTargets.RemoveAt (index);
+			}
 		}
 
 		protected Unit_ArmsChiefAircraft CreateAircraft() {
