@@ -147,6 +147,7 @@ namespace valriren
 				num = Mathf.Clamp01(num);
 				this.devourUnit.battle.hpPercent = num;
 				this.devourUnit.gameObject.SetActive(true);
+				this.devourUnit = null;
 			}
 		}
 
