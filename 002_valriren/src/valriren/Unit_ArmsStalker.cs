@@ -298,8 +298,8 @@ namespace valriren
             {
                 spriteAnimator.AnimationEventTriggered -= OnAnimationEventTriggered;
             }
-            // Only the references are dropped here; the child effect objects stay under this
-            // transform.
+            // The child effect objects are discarded so a pooled unit does not accumulate them.
+            DiscardSmokeEffect();
             m_moveEffect = null;
             m_standEffect = null;
             base.CleanUp();
