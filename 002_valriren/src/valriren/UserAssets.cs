@@ -520,15 +520,15 @@ namespace valriren
 		}
 
 		/// <summary>
-		/// Recomputes the production of t from scratch over the cached production buildings. This
-		/// throws if the production cache was cleared and not rebuilt, because the dictionary is
-		/// indexed directly.
+		/// Recomputes the production of t from scratch over the cached production buildings. If
+		/// the production cache is empty, the production of t is zero.
 		/// </summary>
 		void RefreshResProduction(ResourceType t) {
 			if (t == ResourceType.None) {
 				return;
 			}
 			ResetResProduction (t);
+			InitProductionBuildingCachedDict ();
 			List<CachedBuilding> list = m_resProductionBuildings [t];
            
 			for (int i = 0; i < list.Count; ++i) {
@@ -668,6 +668,10 @@ namespace valriren
 		}
 
 		void ModifyResMax(BaseUnit u) {
+			if (u.cacheData != null && u.cacheData.id == UnitIDEnum.US_CommandCenter) {
+				InitResMax ();
+				return;
+			}
 			BuildingData buildingData = BuildingData.Get (u.unitID);
 			if (buildingData == null || buildingData.Reserve != SiegeConfig.TRUE ||
 				buildingData.ResType == ResourceType.None) {
