@@ -601,7 +601,7 @@ namespace valriren
             List<Land> OutputLand = new List<Land>();
             foreach (Land land in lands_dic.Values)
             {
-                if (null != land.freeVillage)
+                if (null != land && null != land.freeVillage)
                 {
                     OutputLand.Add(land);
                 }
