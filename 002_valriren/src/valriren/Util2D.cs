@@ -87,7 +87,7 @@ namespace valriren
 			if( skipZ ) {
 				Vector3 tmp = to-from;
 				
-				return tmp.x*tmp.x + tmp.y*tmp.y*4;
+				return Mathf.Sqrt(tmp.x*tmp.x + tmp.y*tmp.y*4);
 			} else {
 				Vector3 fromPos = from;
 				Vector3 toPos = to;
@@ -406,7 +406,7 @@ namespace valriren
 
             RaycastHit hitInfo;
 
-            if (Physics.SphereCast(ray, range, out hitInfo, float.PositiveInfinity, SiegeConfig.UnitLayerMask))
+            if (Physics.SphereCast(ray, range, out hitInfo, distance, layerMask))
             {
                 return hitInfo.collider.gameObject;
             }
