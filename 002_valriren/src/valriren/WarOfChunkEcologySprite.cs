@@ -20,6 +20,11 @@ namespace valriren
 			initState();
 		}
 		
+		void Update()
+		{
+			changeUpdate();
+		}
+		
 		void Awake()
 		{
 			// Pooled objects are reused, so the state is rebuilt on every spawn and not just in
