@@ -125,7 +125,7 @@ namespace valriren {
                     if (useRotation) {
                         //This case is much simpler since a matrix transformation doesn't affect the bounds
                         //Just expand to cover the new radius as well as the new position
-                        res = new Bounds(center, new Vector3(circleRadius * 2, height, circleRadius * 2));
+                        res = new Bounds(LogicTransformMtx.MultiplyPoint3x4(Vector3.zero) + center, new Vector3(circleRadius * 2, height, circleRadius * 2));
                     } else {
                         //This case is much simpler since a matrix transformation doesn't affect the bounds
                         //Just expand to cover the new radius as well as the new position
