@@ -166,13 +166,14 @@ namespace valriren
             m_movePath = graphAgent.gameObject.GetComponent<MovePath>();
         }
         protected override void Enter() {
+            m_movePath.tuchSameTargetTime = 0;
         }
         protected override void Stay() {
             m_movePath.updateTargetForce();
             m_movePath.updateSameTargetNeighbours();
             m_movePath.updatePathing(PvpTime.deltaTime);
             m_movePath.updatePathDistance();
-            // This timer is added to each frame; nothing in this class resets it.
+            // This timer is added to each frame; it is reset on entry to this state.
             m_movePath.tuchSameTargetTime += PvpTime.deltaTime;
         }
         protected override void Exit() {

@@ -92,13 +92,14 @@ namespace valriren.move
 
     public class StateTouchSameTarget : StateMovePathBase<StateTouchSameTarget> {
         public override void Enter(MovePathFsmOwner owner) {
+            owner.m_movePath.tuchSameTargetTime = 0;
         }
         public override void MovePathUpdate(MovePathFsmOwner owner) {
             owner.m_movePath.updateTargetForce();
             owner.m_movePath.updateSameTargetNeighbours();
             owner.m_movePath.updatePathing(PvpTime.deltaTime);
             owner.m_movePath.updatePathDistance();
-            // The time accumulates each frame; this state never resets it.
+            // The time accumulates each frame; it is reset on entry to this state.
             owner.m_movePath.tuchSameTargetTime += PvpTime.deltaTime;
         }
         protected override bool changeState(MovePathFsmOwner owner) {
