@@ -102,6 +102,51 @@ namespace valriren.Tests
             }
         }
 
+        /// <summary>
+        /// The client tries a bad reply three times, so the listener answers each connection alike.
+        /// </summary>
+        [Fact]
+        public void ABodyShorterThanItsContentLengthIsABadResponse()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    for (int i = 0; i < 3; i++)
+                    {
+                        using (TcpClient connection = listener.AcceptTcpClient())
+                        {
+                            NetworkStream stream = connection.GetStream();
+                            var head = new StringBuilder();
+                            while (!head.ToString().EndsWith("\r\n\r\n"))
+                            {
+                                head.Append((char)stream.ReadByte());
+                            }
+                            byte[] bytes = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 10\r\n\r\nhello");
+                            stream.Write(bytes, 0, bytes.Length);
+                        }
+                    }
+                }
+                catch (SocketException)
+                {
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            IHttpClient client = HttpClientFactory.CreateClient();
+            IHttpRequest request = client.CreateRequest(HttpMethod.GET, "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/res/index");
+            request.SendTimeout = TimeSpan.FromSeconds(10);
+
+            IHttpResponse response = client.SendRequest(request);
+
+            thread.Join(2000);
+            listener.Stop();
+            Assert.NotNull(response.Exception);
+            Assert.Equal(ErrorType.BadResponseFormat, response.Exception.Type);
+        }
+
         [Fact]
         public void PostSendsPayloadAndReadsChunkedReply()
         {

@@ -215,7 +215,11 @@ namespace ZenneRex.Net.Http
             }
             else
             {
-                _readBody(inStream, _getContentLength());
+                int contentLength = _getContentLength();
+                if (_readBody(inStream, contentLength) < contentLength)
+                {
+                    throw new HttpException(ErrorType.BadResponseFormat, "Inconsistent body data size");
+                }
             }
             
             Payload = _buffer.ToArray();
@@ -312,7 +316,8 @@ namespace ZenneRex.Net.Http
             start = ++end; // next non-space
             if (start == str.Length)
             {
-                throw new HttpException(ErrorType.BadResponseFormat, "Reason phrase not found");
+                ReasonPhrase = String.Empty;
+                return;
             }
             ReasonPhrase = str.Substring(start, str.Length - start);
         }
