@@ -83,7 +83,7 @@ namespace ZenneRex.Net.Tcp
 		{
     		try 
 			{
-				if (_stream == null) 
+				if (!(_stream is SslStream)) 
 				{
 					SslStream stream = new SslStream(_client.GetStream(), false, callback);
 					stream.AuthenticateAsClient(_destHost);
