@@ -106,14 +106,14 @@ public abstract class PvpCommand
         }
 
         // Sort command type by name
-        Comparison<Type> iq = ((x, y) =>
+        Comparison<Type> byName = ((x, y) =>
         {
             int c = String.CompareOrdinal(x.Name, y.Name);
             return c != 0 ? c : String.CompareOrdinal(x.FullName, y.FullName);
         });
         // Sorting by short Name makes ids independent of assembly load order; two types sharing a
         // Name are ordered by FullName.
-        types.Sort(iq);
+        types.Sort(byName);
 
         // Map between type ids and types
         ushort m_CurrentID = 300;

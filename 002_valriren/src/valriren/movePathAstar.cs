@@ -18,13 +18,13 @@ namespace valriren {
             // overflow here.
             m_MapGraphData = MapGraphData.Clone() as byte[];
 
-            long adf = 0;
+            long byteSum = 0;
 
             for (int i = 0; i < m_MapGraphData.Length; i++) {
-                adf += (int)m_MapGraphData[i];
+                byteSum += m_MapGraphData[i];
             }
 
-            UniLog.LogWarning("cacheData astarData:" + adf);
+            UniLog.LogWarning("cacheData astarData:" + byteSum);
         }
 
         /// <summary>

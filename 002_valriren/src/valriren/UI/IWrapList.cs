@@ -5,7 +5,6 @@ namespace valriren.UI
     {
         OnAwake,
         OnStart,
-        Awake = OnAwake,
     }
 } // namespace valriren.UI
 namespace valriren.UI.Framework
