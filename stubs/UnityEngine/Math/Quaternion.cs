@@ -113,8 +113,7 @@ namespace UnityEngine
                 return AngleAxis(180f, axis);
             }
             Vector3 c = Vector3.Cross(from, to);
-            Quaternion q = new Quaternion(c.x, c.y, c.z, 1f + dot);
-            return Normalize(q);
+            return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
         }
 
         public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
