@@ -70,14 +70,14 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
-                cc.m_GameObject = copy;
-                copy.m_Components.Add(cc);
-                if (cc is MonoBehaviour)
+                Component componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+                componentCopy.m_GameObject = copy;
+                copy.m_Components.Add(componentCopy);
+                if (componentCopy is MonoBehaviour)
                 {
-                    PlayerLoop.Register((MonoBehaviour)cc);
+                    PlayerLoop.Register((MonoBehaviour)componentCopy);
                 }
-                map[c] = cc;
+                map[c] = componentCopy;
             }
             foreach (Transform child in source.transform.m_Children)
             {
