@@ -294,8 +294,8 @@ namespace GameServerStandIn
         {
             Land land = player.lands.Find(l => l.id == request.landId);
             // The player that the command names: by id, else the one on the asking player's land.
-            Player other = Kept(request.playerId)
-                ?? (land != null && land.invader != null && land.invader.player != null ? Kept(land.invader.player.playerId) : null);
+            Player other = FindPlayer(request.playerId)
+                ?? (land != null && land.invader != null && land.invader.player != null ? FindPlayer(land.invader.player.playerId) : null);
             if (other == null && (command == "Invasion.ScoutPlayer" || command == "Invasion.VisitPlayer" || command == "09-16.RaidPlayer"))
             {
                 return Error("No such player");
@@ -373,7 +373,7 @@ namespace GameServerStandIn
             return opponents;
         }
 
-        private Player Kept(string id)
+        private Player FindPlayer(string id)
         {
             foreach (Player player in _players.Values)
             {
