@@ -13,9 +13,9 @@ using static valriren.Tests.GameHarness;
 namespace valriren.Tests
 {
     /// <summary>
-    /// The data jobs: save files (J30), cloud save (J23), settings and language (J21),
-    /// achievements (J22), assets and pooling (J31) and the shop (J19), each through the game's
-    /// own classes after the start (GameMgr on the start scene, the repository's Resources).
+    /// The data jobs: save files, cloud save, settings and language, achievements, assets and
+    /// pooling and the shop, each through the game's own classes after the start (GameMgr on the
+    /// start scene, the repository's Resources).
     /// The DataManager and VerConfig keep their folders in statics from their first use, as
     /// Unity's persistentDataPath never changes while the game runs: the tests use the paths
     /// that the game gives.

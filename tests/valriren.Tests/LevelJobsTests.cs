@@ -13,9 +13,9 @@ using static valriren.Tests.GameHarness;
 namespace valriren.Tests
 {
     /// <summary>
-    /// The level jobs: main menu start (J3), opening (J4), world map level start (J5), async PvP
-    /// opponent panel, scout, raid and its end (J8) and the sandbox (J26), through GameMgr from the
-    /// start scene with the repository's Resources (one main level: 101, map "Level_101"), logged in
+    /// The level jobs: main menu start, opening, world map level start, async PvP opponent panel,
+    /// scout, raid and its end and the sandbox, through GameMgr from the start scene with the
+    /// repository's Resources (one main level: 101, map "Level_101"), logged in
     /// to the game-server stand-in on a free 127.0.0.1 port. The modes that load a scene stop at the
     /// missing loading-screen prefab (no prefab is written), so the tests check what the mode switch
     /// sets up to that point, and make in code the scene objects and prefabs that a level's end needs.

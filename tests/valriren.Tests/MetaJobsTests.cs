@@ -14,8 +14,8 @@ using static valriren.Tests.GameHarness;
 namespace valriren.Tests
 {
     /// <summary>
-    /// The jobs battle messages (J16), guide (J17), leaderboard visiting (J20), GM console (J25)
-    /// and random mini-PvE levels (J27): GameMgr from the start scene with the repository's
+    /// The jobs battle messages, guide, leaderboard visiting, GM console and random mini-PvE
+    /// levels: GameMgr from the start scene with the repository's
     /// Resources, logged in to the game-server stand-in on a free 127.0.0.1 port, frames run by
     /// EngineHost.
     /// </summary>

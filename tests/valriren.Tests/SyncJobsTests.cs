@@ -15,8 +15,8 @@ using static valriren.Tests.GameHarness;
 namespace valriren.Tests
 {
     /// <summary>
-    /// The jobs "sync PvP" (J9: PvpEngine in lock-step over the in-process TNet channel) and the
-    /// download part of "resource update" (J1: the update flows against the update server's
+    /// The jobs "sync PvP" (PvpEngine in lock-step over the in-process TNet channel) and the
+    /// download part of "resource update" (the update flows against the update server's
     /// stand-in reached as the HTTP proxy). GameMgr runs from the repository's Resources.
     /// </summary>
     [Collection("Engine")]
