@@ -298,7 +298,7 @@ namespace valriren
                 else if (desiredType == typeof(short)) { return (short)UtilConvert.ToInt(s); }
                 else if (desiredType == typeof(ushort)) { return (ushort)UtilConvert.ToInt(s); }
                 else if (desiredType == typeof(float)) { return UtilConvert.ToFloat(s); }
-                else if (desiredType == typeof(long)) { long lv; return long.TryParse(s, out lv) ? lv : (long)UtilConvert.ToInt(s); }
+                else if (desiredType == typeof(long)) { long lv; return long.TryParse(s, out lv) ? lv : UtilConvert.ToInt(s); }
                 else if (desiredType == typeof(TNet.ObsInt)) { return new TNet.ObsInt(UtilConvert.ToInt(s)); }
             }
             else if (t == typeof(int))
