@@ -364,8 +364,7 @@ namespace valriren
                 }
                 if (r.sharedMaterial.HasProperty("_TintColor"))
                 {
-                    var originColor = materialOriginColors[i];
-                    r.material.SetColor("_TintColor", originColor);
+                    r.material.SetColor("_TintColor", materialOriginColors[i]);
                 }
             }
 
