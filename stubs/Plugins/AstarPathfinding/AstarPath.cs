@@ -273,10 +273,10 @@ namespace Pathfinding
                 {
                     return;
                 }
-                Vector3 v0 = (Vector3)a.GetVertex(edge);
-                Vector3 v1 = (Vector3)a.GetVertex((edge + 1) % 3);
+                Vector3 v0 = a.GetVertex(edge);
+                Vector3 v1 = a.GetVertex((edge + 1) % 3);
                 // Leaving a counter-clockwise triangle through its edge v0-v1, v1 is on the left.
-                if (Area2((Vector3)a.GetVertex(0), (Vector3)a.GetVertex(1), (Vector3)a.GetVertex(2)) >= 0)
+                if (Area2(a.GetVertex(0), a.GetVertex(1), a.GetVertex(2)) >= 0)
                 {
                     left.Add(v1);
                     right.Add(v0);

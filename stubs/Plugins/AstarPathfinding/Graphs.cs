@@ -476,8 +476,8 @@ namespace Pathfinding
                 TriangleMeshNode next = null;
                 for (int i = 0; i < 3 && next == null; i++)
                 {
-                    Vector3 a = (Vector3)node.GetVertex(i);
-                    Vector3 b = (Vector3)node.GetVertex((i + 1) % 3);
+                    Vector3 a = node.GetVertex(i);
+                    Vector3 b = node.GetVertex((i + 1) % 3);
                     Vector2 point;
                     if (!SegmentsIntersect(s, e, new Vector2(a.x, a.z), new Vector2(b.x, b.z), out point))
                     {

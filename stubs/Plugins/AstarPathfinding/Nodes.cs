@@ -241,9 +241,9 @@ namespace Pathfinding
         /// <summary>The point of the triangle nearest to p in XZ, at the triangle's height there.</summary>
         public override Vector3 ClosestPointOnNode(Vector3 p)
         {
-            Vector3 a = (Vector3)GetVertex(0);
-            Vector3 b = (Vector3)GetVertex(1);
-            Vector3 c = (Vector3)GetVertex(2);
+            Vector3 a = GetVertex(0);
+            Vector3 b = GetVertex(1);
+            Vector3 c = GetVertex(2);
             Vector2 q = new Vector2(p.x, p.z);
             Vector2 a2 = new Vector2(a.x, a.z);
             Vector2 b2 = new Vector2(b.x, b.z);
@@ -324,7 +324,7 @@ namespace Pathfinding
 
         public Vector3 ClosestPointOnNode(Vector3 p)
         {
-            return (Vector3)position;
+            return position;
         }
     }
 

@@ -172,7 +172,7 @@ namespace Pathfinding
             path.Reverse();
             for (int i = 0; i < path.Count; i++)
             {
-                vectorPath.Add((Vector3)path[i].position);
+                vectorPath.Add(path[i].position);
             }
         }
 
@@ -585,8 +585,8 @@ namespace Pathfinding
                 {
                     continue;
                 }
-                Vector3 a = (Vector3)tri.GetVertex(edge);
-                Vector3 b = (Vector3)tri.GetVertex((edge + 1) % 3);
+                Vector3 a = tri.GetVertex(edge);
+                Vector3 b = tri.GetVertex((edge + 1) % 3);
                 if (Vector3.Distance(a, b) <= 2 * radius)
                 {
                     return false;
@@ -606,7 +606,7 @@ namespace Pathfinding
         public NNInfo(GraphNode node)
         {
             this.node = node;
-            clampedPosition = node != null ? (Vector3)node.position : Vector3.zero;
+            clampedPosition = node != null ? node.position : Vector3.zero;
         }
     }
 }
