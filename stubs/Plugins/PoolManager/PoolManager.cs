@@ -149,7 +149,7 @@ namespace PathologicalGames
         /// <summary>A new instance under the pool's object, named after the prefab and its number.</summary>
         internal Transform Instantiate(Vector3 pos, Quaternion rot)
         {
-            Transform inst = (Transform)Object.Instantiate(prefab, pos, rot);
+            Transform inst = Object.Instantiate(prefab, pos, rot);
             inst.name = prefab.name + (spawned.Count + despawned.Count + 1).ToString("000");
             inst.parent = spawnPool.transform;
             return inst;
