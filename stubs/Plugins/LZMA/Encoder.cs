@@ -42,8 +42,7 @@ namespace SevenZip.Compression.LZMA
         {
             using (LzmaStream lzma = new LzmaStream(CreateProperties(), false, new MemoryStream()))
             {
-                byte[] properties = lzma.Properties;
-                outStream.Write(properties, 0, 5);
+                outStream.Write(lzma.Properties, 0, 5);
             }
         }
 

@@ -216,8 +216,7 @@ public class iTween : PvpSyncBehaviour
         {
             // MoveFrom: the object jumps to the given position and tweens back to where it was.
             Vector3 start = Position;
-            Vector3 target = (Vector3)args["position"];
-            Position = target;
+            Position = (Vector3)args["position"];
             mArgs = (Hashtable)args.Clone();
             mArgs["position"] = start;
         }
