@@ -87,8 +87,8 @@ public class UICamera : MonoBehaviour
     {
         get
         {
-            UICamera mouse = eventHandler;
-            return (mouse != null) ? mouse.GetComponent<Camera>() : null;
+            UICamera handler = eventHandler;
+            return (handler != null) ? handler.GetComponent<Camera>() : null;
         }
     }
 
