@@ -10,7 +10,7 @@ namespace valriren {
 
         bool m_strived = false;
 
-        HashSet<object> m_inside = new HashSet<object>();
+        HashSet<BaseUnit> m_inside = new HashSet<BaseUnit>();
 
         protected override void RealAwake() {
             InitCollider();
