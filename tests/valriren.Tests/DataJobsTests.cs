@@ -285,6 +285,21 @@ namespace valriren.Tests
         }
 
         [Fact]
+        public void AnAchievementLimitedToOtherLevelsIsNotQueuedForTheSummary()
+        {
+            string config = Path.Combine(m_resources, "Config", "AchievementConfig.json");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("\"Accumulate\"", "\"LevelLimit\": [\"elsewhere\"], \"Accumulate\""));
+            DataManager.DeleteLocalFile("AchievementData.dat");
+            Start();
+            AchievementManager manager = GlobalManager.Instance.AchievementManager;
+            DataManager.Unregister(manager);
+
+            manager.Process();
+
+            Assert.Empty(manager.NotNotifiedAchievement);
+        }
+
+        [Fact]
         public void TextComesFromTheDownloadedFolderWhenTheIndexNamesIt()
         {
             string index = VerConfig.LocalResIndex;

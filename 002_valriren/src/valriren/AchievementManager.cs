@@ -305,8 +305,7 @@ namespace valriren
             {
                 foreach(var achv in list)
                 {
-                    // Any non-negative result queues the item once. This includes the 0 the
-                    // processor returns when the level is outside LevelLimit.
+                    // Any non-negative result queues the item once.
                     if (achv.Process() >= 0 && !this.NotNotifiedAchievement.Contains(achv))
                     {
                         this.NotNotifiedAchievement.Add(achv);

@@ -24,18 +24,17 @@ namespace valriren
         /// 处理成就的进度，满足条件的阶段记为完成。
         /// </summary>
         /// <param name="achv"></param>
-        /// <returns>-1代表没有进入下一阶段，>=0代表进入了更高的阶段；不在限定关卡中时返回0</returns>
+        /// <returns>-1代表没有进入下一阶段，>=0代表进入了更高的阶段；不在限定关卡中时返回-1</returns>
         public int Process(AchievementItem achv)
         {
             var config = achv.Config;
             var data = achv.Data;
 
             var lm = GlobalManager.Instance.LevelManager;
-            // Outside the allowed levels, nothing is recorded, but the return value is 0 rather
-            // than -1.
+            // Outside the allowed levels, nothing is recorded and no phase advances.
             if (!config.ValidInLevel(lm.LevelId))
             {
-                return 0;
+                return -1;
             }
 
             var value = this._getStatValue(config);
