@@ -19,6 +19,7 @@ public class ServerConfigInfo
 
     public class VerConfig
     {
+        public static  bool JudgeDirectory = true;
 
         /// <summary>
         /// Built from PersistentDataPath during static init, so the assets directory is created the
@@ -49,8 +50,6 @@ public class ServerConfigInfo
         public static string GameVersion { get { return UGUnityPlugins.GameShortVersion(); } }
 
         public static ServerConfigInfo ServerConfig { get { return serverConfig; } set { serverConfig = value; } }
-
-        public static  bool JudgeDirectory = true;
    
 
         /// <summary>
