@@ -205,6 +205,22 @@ namespace valriren.Tests
         }
 
         [Fact]
+        public void ABuffLengthenedByItsTimeFactorGetsItsTimeBackWhenRemoved()
+        {
+            Unit unit = CreateUnit(PlayerTag.Player0.ToString());
+            var buff = CreatePrefab<Buff_CommonValue>("Buff_Armor");
+            buff.buffID = BuffIdEnum.UU_Crab_Armor;
+            buff.lastTime = 4;
+            buff.buffValue.armor = 5;
+            buff.buffValue.buffTimeFactor = 0.5f;
+
+            Buff added = unit.AddBuff(buff);
+            Assert.Equal(6, added.lastTime);
+            unit.RemoveBuff(added);
+            Assert.Equal(4, added.lastTime);
+        }
+
+        [Fact]
         public void AChangeHpIncreaseHealsItsWoundedTarget()
         {
             Unit healer = CreateUnit(PlayerTag.Player0.ToString());

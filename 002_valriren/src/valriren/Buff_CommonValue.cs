@@ -116,7 +116,6 @@ namespace valriren
 					ownerUnit.battle.hp = Mathf.Clamp(ownerUnit.battle.hp, 0, ownerUnit.battle.fullHp);
 					ownerUnit.battle.damagePercentFactor 	-= buffValue.damagePercent;
 					ownerUnit.battle.damageReceiveFactor 	-= buffValue.damageReceivePercent;
-					ownerUnit.battle.buffTimeFactor 	-= buffValue.buffTimeFactor;
 					
 					if(buffValue.attackSpeedPercent > 0 || buffValue.hp > 0 || buffValue.armor > 0 || buffValue.damagePercent > 0 || buffValue.damageReceivePercent > 0)
 					{
@@ -124,6 +123,7 @@ namespace valriren
 						// only if the factor has not changed since add.
 						lastTime /= (1 + ownerUnit.battle.buffTimeFactor.value);
 					}
+					ownerUnit.battle.buffTimeFactor 	-= buffValue.buffTimeFactor;
 				}
 				#endregion
 				
