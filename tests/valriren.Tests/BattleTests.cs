@@ -220,6 +220,29 @@ namespace valriren.Tests
             Assert.Equal(4, added.lastTime);
         }
 
+        private class SetCanBeAttacked : valriren.Actions.Action_SetUnitBehaviour
+        {
+            public void Set(BaseUnit unit, bool canBeAttacked)
+            {
+                mCategoryType = valriren.Actions.UnitCategoryType.SceneUnit;
+                mUnitsInScene.Add(unit);
+                mCommandType = valriren.Actions.UnitBehaviourType.CanBeAttacked;
+                mCommandToogleArg = canBeAttacked;
+            }
+        }
+
+        [Fact]
+        public void AControlUnitsActionSetToCannotBeAttackedMakesItsUnitsUntargetable()
+        {
+            Unit unit = CreateUnit(PlayerTag.Player0.ToString());
+            Assert.True(unit.canBeTargeted);
+            var action = new GameObject("Level").AddComponent<SetCanBeAttacked>();
+            action.Set(unit, false);
+
+            action.ExecuteAction(unit, null, null);
+            Assert.False(unit.canBeTargeted);
+        }
+
         [Fact]
         public void AChangeHpIncreaseHealsItsWoundedTarget()
         {

@@ -142,7 +142,7 @@ namespace valriren.Actions {
             }
             for (int i = 0, len = units.Count; i < len; i++) {
                 if (units[i]) {
-                    units[i].SetMask(mask);
+                    units[i].SetMask(mask, mCommandToogleArg);
                 }
             }
         }
@@ -150,8 +150,6 @@ namespace valriren.Actions {
         private string CommandString(string s) {
             switch (mCommandType) {
                 case UnitBehaviourType.CanBeAttacked:
-                    // The toggle argument only changes this label; the mask set in SetUnitMask
-                    // does not read it.
                     return string.Format("Set {0}'s {1} <color=#00ff00ff> {2} Be Attakced</color>", mPlayerTag, s, mCommandToogleArg ? "Can" : "Can't");
                 case UnitBehaviourType.MoveTo:
                     return string.Format(" {0}'s {1} <color=#00ff00ff> Move To</color> {2}", mPlayerTag, s, mCommandVector2Arg);
