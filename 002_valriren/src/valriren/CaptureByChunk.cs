@@ -22,7 +22,7 @@ namespace valriren
 	        if (tag != preChunkTag)
 	        {
 	            preChunkTag = tag;
-	            SendMessage("OnRaceChanged", tag, SendMessageOptions.DontRequireReceiver);
+	            SendMessage("OnRaceChanged", WarOfChunkSys.convertRace(tag), SendMessageOptions.DontRequireReceiver);
 	        }
 	    }
 
