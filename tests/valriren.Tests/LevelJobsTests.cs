@@ -200,6 +200,23 @@ namespace valriren.Tests
             }
         }
 
+        [Fact]
+        public void AnOpponentDeselectedAndPickedAgainIsSelectedAgain()
+        {
+            LevelSingleton<AsyncPVPManager>.CreateInstance();
+            AsyncPVPManager manager = LevelSingleton<AsyncPVPManager>.Instance;
+            var picked = new Opponent { player = new PlayerInfo { playerId = "rival" } };
+            var selections = new List<bool>();
+            AsyncPVPManager.SelectOpponentCallback = (opponent, selected) => selections.Add(selected);
+
+            manager.SelectOpponent(picked);
+            manager.SelectOpponent(null);
+            Assert.Null(manager.GetCurrentOpponent());
+            manager.SelectOpponent(picked);
+
+            Assert.Equal(new[] { true, false, true }, selections);
+        }
+
         /// <summary>
         /// What the scenes and prefabs hold for UI_AlertNetwork: a UI root with the UI camera, and
         /// the prefabs UI/Framework/UIAlertNetwork (content label, alert prefab) and

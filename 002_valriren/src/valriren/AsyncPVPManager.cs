@@ -142,10 +142,10 @@ namespace valriren
 				SelectOpponentCallback( m_currentOpponent, false );
 			}
 
-			// Passing null sends a deselect for the old opponent but leaves m_currentOpponent set.
+			// Passing null sends a deselect for the old opponent and clears m_currentOpponent.
+			m_currentOpponent = opponent;
 			if ( opponent != null )
 			{
-				m_currentOpponent = opponent;
 				SelectOpponentCallback( opponent, true );
 			}
 		}
