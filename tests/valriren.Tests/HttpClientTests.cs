@@ -217,6 +217,26 @@ namespace valriren.Tests
             Thread.Sleep(500);
         }
 
+        /// <summary>
+        /// The client keeps at most ten connections: the eleventh host takes a free one's place.
+        /// </summary>
+        [Fact]
+        public void AnEleventhHostIsServedAfterTenOthers()
+        {
+            var servers = new OneShotServer[11];
+            for (int i = 0; i < servers.Length; i++)
+            {
+                servers[i] = new OneShotServer("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n");
+            }
+            IHttpClient client = HttpClientFactory.CreateClient();
+
+            foreach (OneShotServer server in servers)
+            {
+                Assert.Equal(200, client.SendRequest(client.CreateRequest(HttpMethod.GET, server.Url("/"))).StatusCode);
+                server.Dispose();
+            }
+        }
+
         [Fact]
         public void NonHttpUrlIsRefused()
         {

@@ -86,7 +86,7 @@ namespace ZenneRex.Net.Http
            lock(_connections) 
            {
                 if (_currentConnectionCount == MaxConnectionCount) {
-                    // exceed connections max limit, clear closed connections
+                    // exceed connections max limit, clear closed and free connections
                     _clearConnection ();
                 }
 
@@ -121,7 +121,8 @@ namespace ZenneRex.Net.Http
         private void _clearConnection() {
             foreach (List<HttpConnection> connList in _connections.Values) {
                 for (int i = connList.Count - 1; i > -1; i--) {
-                    if (connList[i].Closed) {
+                    if (connList[i].Closed || connList[i].Acquire()) {
+                        connList[i].Dispose();
                         connList.RemoveAt(i);
                         _currentConnectionCount--;
                     }
