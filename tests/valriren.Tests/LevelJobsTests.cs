@@ -217,6 +217,33 @@ namespace valriren.Tests
             Assert.Equal(new[] { true, false, true }, selections);
         }
 
+        private static UI_3DEarthTouch Globe()
+        {
+            var globe = new GameObject("Earth");
+            globe.SetActive(false);
+            UI_3DEarthTouch touch = globe.AddComponent<UI_3DEarthTouch>();
+            touch.m_camera = Child(globe, "Camera").AddComponent<Camera>();
+            touch.e_camera = Child(globe, "EarthCamera").AddComponent<Camera>();
+            touch.m_cameraMax = 60;
+            touch.MoveValue = new[] { 1f, 1f };
+            globe.SetActive(true);
+            return touch;
+        }
+
+        [Fact]
+        public void TheGlobeShownAgainKeepsItsYawAndTilt()
+        {
+            // The first focus is at yaw -93.5 and pitch -41.457; a swipe turns the yaw to 0.
+            UI_3DEarthTouch first = Globe();
+            first.On_Swipe(new Gesture { deltaPosition = new Vector2(93.5f, 0) });
+            UnityEngine.Object.DestroyImmediate(first.gameObject);
+
+            UI_3DEarthTouch second = Globe();
+
+            Assert.Equal(0f, second.m_currentRotat.x, 2);
+            Assert.Equal(-41.457f, second.m_currentRotat.y, 2);
+        }
+
         /// <summary>
         /// What the scenes and prefabs hold for UI_AlertNetwork: a UI root with the UI camera, and
         /// the prefabs UI/Framework/UIAlertNetwork (content label, alert prefab) and

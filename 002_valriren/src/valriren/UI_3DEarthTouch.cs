@@ -81,11 +81,13 @@ namespace valriren
             m_FousRotatList[4] = new Vector2(25.62109f, 39.78125f);
 
             // A nonzero recorded field of view means the globe was shown before. The first focus
-            // is then taken from the last saved rotation; the zoom still restarts at m_cameraMax
-            // below.
+            // is then taken from the last saved rotation (yaw from the right and forward axes, pitch
+            // from the up axis); the zoom still restarts at m_cameraMax below.
             if (record_CameraFiledOfView != 0)
             {
-                m_FousRotatList[0] = new Vector2(-record_Rotation.y, record_Rotation.z);
+                Quaternion recorded = Quaternion.Euler(record_Rotation);
+                m_FousRotatList[0] = new Vector2(-Mathf.Atan2((recorded * Vector3.forward).x, (recorded * Vector3.right).x),
+                    Mathf.Atan2((recorded * Vector3.up).z, (recorded * Vector3.up).y)) * Mathf.Rad2Deg;
             }
 
             m_currentDistanceList = new float[m_FousRotatList.Length];
