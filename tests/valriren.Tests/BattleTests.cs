@@ -150,14 +150,23 @@ namespace valriren.Tests
             Assert.Contains(target, UnitManager.allUnits);
         }
 
+        /// <summary>
+        /// The crab's armour buff (+5 armour) as its prefab holds it, lasting the given time.
+        /// </summary>
+        private Buff_CommonValue ArmorBuff(float lastTime)
+        {
+            var buff = CreatePrefab<Buff_CommonValue>("Buff_Armor");
+            buff.buffID = BuffIdEnum.UU_Crab_Armor;
+            buff.lastTime = lastTime;
+            buff.buffValue.armor = 5;
+            return buff;
+        }
+
         [Fact]
         public void ABuffAddedAndRemovedChangesAndRestoresWhatItBuffs()
         {
             Unit unit = CreateUnit(PlayerTag.Player0.ToString());
-            var buff = CreatePrefab<Buff_CommonValue>("Buff_Armor");
-            buff.buffID = BuffIdEnum.UU_Crab_Armor;
-            buff.lastTime = -1;
-            buff.buffValue.armor = 5;
+            var buff = ArmorBuff(-1);
             buff.buffValue.hp = 20;
             buff.buffValue.damagePercent = 0.5f;
             float armor = unit.battle.finalArmor;
@@ -189,10 +198,7 @@ namespace valriren.Tests
         public void ABuffRemovesItselfWhenItsTimeIsOver()
         {
             Unit unit = CreateUnit(PlayerTag.Player0.ToString());
-            var buff = CreatePrefab<Buff_CommonValue>("Buff_Armor");
-            buff.buffID = BuffIdEnum.UU_Crab_Armor;
-            buff.lastTime = 0.5f;
-            buff.buffValue.armor = 5;
+            var buff = ArmorBuff(0.5f);
             float armor = unit.battle.finalArmor;
 
             unit.AddBuff(buff);
@@ -208,10 +214,7 @@ namespace valriren.Tests
         public void ABuffLengthenedByItsTimeFactorGetsItsTimeBackWhenRemoved()
         {
             Unit unit = CreateUnit(PlayerTag.Player0.ToString());
-            var buff = CreatePrefab<Buff_CommonValue>("Buff_Armor");
-            buff.buffID = BuffIdEnum.UU_Crab_Armor;
-            buff.lastTime = 4;
-            buff.buffValue.armor = 5;
+            var buff = ArmorBuff(4);
             buff.buffValue.buffTimeFactor = 0.5f;
 
             Buff added = unit.AddBuff(buff);
